@@ -1,0 +1,5 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class Menu : GameEngineMenu, INetworkManagerListener, IGameEngineNetworkManagerListener {
+}

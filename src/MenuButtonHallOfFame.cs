@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MenuButtonHallOfFame : MenuButton {
+	public Text labelHeader;
+
+	public override void Start() {
+		base.Start();
+	}
+
+	public override void OnUpdate() {
+		base.OnUpdate();
+	}
+}

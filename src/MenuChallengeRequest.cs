@@ -1,0 +1,7 @@
+public class MenuChallengeRequest : Menu
+{
+    public bool SetChallengeRequest(GameEngineChallengeRequest request)
+    {
+        return true;
+    }
+}

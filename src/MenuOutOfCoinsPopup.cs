@@ -1,0 +1,7 @@
+public class MenuOutOfCoinsPopup : GameEngineOutOfCoinsPopup
+{
+	public override void OnMenuOpened ()
+	{
+		base.OnMenuOpened();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PanelEditTeams : MonoBehaviour
+{
+    public PanelTeamLeagueSelectLeague panelLeagueSelect;
+    public PanelEditTeam panelTeamSelect;
+}

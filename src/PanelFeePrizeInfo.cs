@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PanelFeePrizeInfo : MonoBehaviour
+{
+    public PanelPriceInfo panelFeeInfo;
+    public PanelPriceInfo panelPrizeInfo;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PanelTeamLeagueSelect : MonoBehaviour
+{
+
+    public PanelTeamLeagueSelectLeague panelLeagueSelect;
+    public PanelTeamLeagueSelectTeam panelTeamSelect;
+}

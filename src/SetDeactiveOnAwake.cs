@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SetDeactiveOnAwake : MonoBehaviour
+{
+    void Awake()
+    {
+        gameObject.SetActive(false);
+    }
+}

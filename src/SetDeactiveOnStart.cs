@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SetDeactiveOnStart : MonoBehaviour
+{
+    void Start()
+    {
+        gameObject.SetActive(false);
+    }
+}

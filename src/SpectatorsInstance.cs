@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SpectatorsInstance : MonoBehaviour
+{
+    public Material[] originals;
+
+    void Awake()
+    {
+        this.GetComponent<Renderer>().material = originals[UnityEngine.Random.Range(0, originals.Length)];
+    }
+}

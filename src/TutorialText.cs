@@ -1,0 +1,41 @@
+/*
+ * Hides the attached CanvasGroup on enable, waits fadeInDelay seconds, then eases its alpha toward
+ * full opacity each frame.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TutorialText : MonoBehaviour
+{
+    public float fadeInDelay;
+    public Text labelText;
+    public CanvasGroup canvasGroup;
+    public Image backgroundImage;
+
+    public void OnEnable()
+    {
+        this.canvasGroup = GetComponent<CanvasGroup>();
+        this.canvasGroup.alpha = 0;
+    }
+
+    public void Update()
+    {
+        if(this.fadeInDelay > 0)
+        {
+            this.fadeInDelay -= Time.deltaTime;
+            // Clamping to exactly 0 is what lets the equality test below start the fade.
+            if(fadeInDelay < 0)
+            {
+                fadeInDelay = 0;
+            }
+        }
+
+        if (this.fadeInDelay == 0)
+        {
+            // Lerp by deltaTime closes part of the remaining gap each frame, so alpha approaches 1
+            // without a fixed end time.
+            canvasGroup.alpha = Mathf.Lerp(this.canvasGroup.alpha, 1, Time.deltaTime);
+        }
+    }
+
+}
