@@ -1,0 +1,242 @@
+// Stand-in for Unity's player loop, Time and coroutines: Awake / OnEnable when created active,
+// Start before the first Update, then Update, FixedUpdate, LateUpdate, coroutines and invokes each
+// frame. A frame is 1/60 s of real time, run as fast as the machine goes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class FrameLoop
+    {
+        public const float frameTime = 1f / 60f;
+        internal static readonly List<GameObject> objects = new List<GameObject>();
+        internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static readonly List<(Object obj, float at)> pendingDestroy = new List<(Object, float)>();
+        internal static bool loadingScene;
+        static float fixedTime;
+
+        // Builds a scene: behaviours added meanwhile wake only when it ends, so that the builder can set
+        // their inspector references first; they then wake in the order they were added.
+        public static void BuildScene(Action build)
+        {
+            var before = new HashSet<GameObject>(objects);
+            loadingScene = true;
+            try { build(); }
+            finally { loadingScene = false; }
+            foreach (var go in objects.Where(g => !before.Contains(g) && g && g.transform.parent == null).ToList())
+                if (go.activeInHierarchy) foreach (var mb in go.Behaviours()) if (!mb.awoken) mb.Wake();
+            Time.timeSinceLevelLoadStart = Time.time;
+        }
+
+        // Destroys every object that is not kept with DontDestroyOnLoad.
+        public static void UnloadScene()
+        {
+            foreach (var go in objects.Where(g => g && g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(go);
+        }
+
+        public static void Step()
+        {
+            float dt = frameTime * Time.timeScale;
+            Time.frameCount++;
+            Time.unscaledDeltaTime = frameTime;
+            Time.unscaledTime += frameTime;
+            Time.realtimeSinceStartup += frameTime;
+            Time.deltaTime = dt;
+            Time.time += dt;
+
+            foreach (var mb in Live()) if (!mb.started) { mb.started = true; mb.Message("Start", null); }
+            fixedTime += dt;
+            while (Time.timeScale > 0 && fixedTime >= Time.fixedDeltaTime)
+            {
+                fixedTime -= Time.fixedDeltaTime;
+                foreach (var mb in Live()) if (mb.started) mb.Message("FixedUpdate", null);
+                RunCoroutines(c => c.waitFixed);
+            }
+            foreach (var mb in Live()) if (mb.started) mb.Message("Update", null);
+            foreach (var mb in behaviours.Where(b => b && b.gameObject.activeInHierarchy).ToList()) mb.RunInvocations();
+            RunCoroutines(c => !c.waitFixed && !c.waitEndOfFrame);
+            foreach (var mb in Live()) if (mb.started) mb.Message("LateUpdate", null);
+            RunCoroutines(c => c.waitEndOfFrame);
+            foreach (var (obj, at) in pendingDestroy.Where(p => p.at <= Time.time).ToList())
+            {
+                pendingDestroy.Remove((obj, at));
+                DestroyNow(obj);
+            }
+            behaviours.RemoveAll(b => !b);
+            objects.RemoveAll(g => !g);
+        }
+
+        public static void Run(float seconds)
+        {
+            for (int frames = Mathf.RoundToInt(seconds / frameTime); frames > 0; frames--) Step();
+        }
+
+        // Runs frames until the condition holds or the seconds of real frame time pass; tells whether it held.
+        public static bool RunUntil(Func<bool> condition, float seconds)
+        {
+            for (float t = 0; t < seconds; t += frameTime)
+            {
+                if (condition()) return true;
+                Step();
+            }
+            return condition();
+        }
+
+        static List<MonoBehaviour> Live() => behaviours.Where(b => b && b.enabled && b.gameObject.activeInHierarchy).ToList();
+
+        static void RunCoroutines(Func<Coroutine, bool> which)
+        {
+            foreach (var mb in behaviours.Where(b => b && b.gameObject.activeInHierarchy).ToList())
+                foreach (var co in mb.coroutines.ToList())
+                    if (!co.done && co.owner == mb && mb.coroutines.Contains(co) && which(co) && co.Ready()) co.Step();
+        }
+
+        internal static void Destroy(Object obj, float t)
+        {
+            if (obj) pendingDestroy.Add((obj, Time.time + t));
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (!obj) return;
+            if (obj is Transform t) obj = t.gameObject;
+            if (obj is GameObject go)
+            {
+                bool wasActive = go.activeInHierarchy;
+                foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
+                foreach (var c in go.components.ToList()) if (!(c is Transform)) DestroyComponent(c, wasActive);
+                go.transform.parent?.children.Remove(go.transform);
+                go.transform.destroyed = go.destroyed = true;
+                return;
+            }
+            var component = (Component)obj;
+            DestroyComponent(component, component.gameObject.activeInHierarchy);
+            component.gameObject.components.Remove(component);
+        }
+
+        static void DestroyComponent(Component c, bool wasActive)
+        {
+            if (c is MonoBehaviour mb)
+            {
+                if (wasActive) mb.Deactivate();
+                if (mb.awoken) mb.Message("OnDestroy", null);
+                mb.invocations.Clear();
+            }
+            c.destroyed = true;
+        }
+
+        // Sends a message with no or one argument to every live behaviour (e.g. OnApplicationPause).
+        public static void Broadcast(string message, object arg = null)
+        {
+            foreach (var mb in Live()) mb.Message(message, arg);
+        }
+    }
+
+    public static class Time
+    {
+        public static float deltaTime { get; internal set; } = FrameLoop.frameTime;
+        public static float unscaledDeltaTime { get; internal set; } = FrameLoop.frameTime;
+        public static float time { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float realtimeSinceStartup { get; internal set; }
+        public static float fixedDeltaTime { get; set; } = FrameLoop.frameTime;
+        public static float fixedTime => time;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; internal set; }
+        internal static float timeSinceLevelLoadStart;
+        public static float timeSinceLevelLoad => time - timeSinceLevelLoadStart;
+        public static float smoothDeltaTime => deltaTime;
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly IEnumerator routine;
+        internal readonly string methodName;
+        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        object waiting;
+        float waitUntil;
+        internal bool done, waitFixed, waitEndOfFrame;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            this.routine = routine;
+            methodName = routine.GetType().Name.Split('>')[0].TrimStart('<');
+            stack.Push(routine);
+        }
+
+        internal bool Ready()
+        {
+            switch (waiting)
+            {
+                case WaitForSecondsRealtime r: return Time.realtimeSinceStartup >= waitUntil;
+                case WaitForSeconds w: return Time.time >= waitUntil;
+                case Coroutine c: return c.done;
+                case CustomYieldInstruction y: return !y.keepWaiting;
+                default: return true;
+            }
+        }
+
+        internal void Step()
+        {
+            waiting = null;
+            waitFixed = waitEndOfFrame = false;
+            while (stack.Count > 0)
+            {
+                bool moved;
+                try { moved = stack.Peek().MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); moved = false; stack.Clear(); }
+                if (!moved) { if (stack.Count > 0) stack.Pop(); continue; }
+                var current = stack.Peek().Current;
+                if (current is IEnumerator nested && !(current is CustomYieldInstruction)) { stack.Push(nested); continue; }
+                waiting = current;
+                if (current is WaitForSeconds w) waitUntil = Time.time + w.seconds;
+                if (current is WaitForSecondsRealtime r) waitUntil = Time.realtimeSinceStartup + r.waitTime;
+                waitFixed = current is WaitForFixedUpdate;
+                waitEndOfFrame = current is WaitForEndOfFrame;
+                return;
+            }
+            done = true;
+            owner.coroutines.Remove(this);
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public void Reset() { }
+    }
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        public float waitTime;
+        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public override bool keepWaiting => false;
+    }
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => !predicate();
+    }
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => predicate();
+    }
+}
