@@ -1,8 +1,5 @@
-using Rewired;
-using RootMotion.FinalIK;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 
 public partial class Game : MonoBehaviour

@@ -9,23 +9,6 @@
  */
 using UnityEngine;
 using System;
-using com.rewind.framework.managers;
-using com.rewind.framework.enums;
-using com.rewind.framework.loaders;
-using com.rewind.framework.assets;
-using com.rewind.gfws.services;
-using Facebook.Unity;
-using Rewired;
-using com.rewind.gfws.definitions;
-using com.rewind.gfws.enums;
-using com.rewind.gfws.medialoader;
-using com.rewind.gfws.interfaces;
-using com.rewind.gfws.analytics;
-using com.rewind.gfws.ads;
-using com.rewind.gfws.monetization;
-using com.rewind.framework.utils;
-using com.rewind.framework.controller;
-using FyberPlugin;
 
 public partial class Game : MonoBehaviour {
 	/// <summary>

@@ -389,7 +389,7 @@ public partial class Game : MonoBehaviour
         // One clip is picked at random (the int Random.Range excludes the upper bound). The timer
         // then restarts, and the raised count lifts the next threshold.
         int clip = UnityEngine.Random.Range(0, this.audioClipCrowdWhistle.Length);
-        this.PlayRecordableAudioClip(this.audioClipCrowdWhistle[clip], Vector3.zero, 1f);
+        PlayRecordableAudioClip(this.audioClipCrowdWhistle[clip], Vector3.zero, 1f);
         this.crowdWhistleTimer = 0f;
         this.crowdWhistlesDone++;
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TMPro;
-using Game;
 
 public class GameProfile : GameEngineGameProfile<GameProfile>
 {
@@ -322,7 +321,7 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
             if (firstRank)
             {
                 string winner = string.Empty;
-                int result = GameEngineSingleton<SeasonManager>.Instance.GetSeasonResult(autoselectDef, out winner);
+                int result = GameEngineSingleton<SeasonManager>.Instance.GetSeasonResult(autoselectDef, ref winner);
 
                 return result == 1;
             }

@@ -5,6 +5,7 @@ public class Joypad : MonoBehaviour
 {
     public const int PUSH_START = 1;
     public const int PUSH_END = -1;
+    public const int ButtonA = 1;
 
     public Canvas canvas;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SimpleJSON;
 
 public class NetworkPlayer : GameEngineNetworkPlayer
 {

@@ -5,8 +5,6 @@ using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
 using System.Security.Cryptography;
-using GameEngine.Messages;
-using GameEngine.Enums;
 
 using PlayerInventoryItem = PlayFab.ClientModels.ItemInstance;
 

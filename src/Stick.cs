@@ -231,7 +231,7 @@ public class Stick : MonoBehaviour {
 	// Update is called once per physics timestep
 	public void FixedUpdate()
 	{
-		if (Game.playbackModeActive || (game.syncPlaybackModeActive && role != Game.Role.Ref && faint == 0))
+		if (Game.playbackModeActive || (game.syncPlaybackModeActive && role != Game.Role.Referee && faint == 0))
 		{
 			return;
 		}
@@ -410,7 +410,7 @@ public class Stick : MonoBehaviour {
 		// default setup
 		if (prefabAnimatedCharacter == null)
 		{
-			if (this.role == Game.Role.Ref)
+			if (this.role == Game.Role.Referee)
 			{
 				prefabAnimatedCharacter = gameProfile.refereeDefinitions[Random.Range(0, gameProfile.refereeDefinitions.Count)];
 			}
@@ -618,7 +618,7 @@ public class Stick : MonoBehaviour {
 
 	public void Player()
 	{
-		if (this.role != Game.Role.Ref)
+		if (this.role != Game.Role.Referee)
 		{
 			if (Mathf.Abs(pos3d.z) < 4.65f)
 			{
@@ -1478,7 +1478,7 @@ public class Stick : MonoBehaviour {
 				else
 				{
 					backwards = game.hasBall != KI && !isSprinting && this.game.end == 0 && game.isGameRunningCached && Mathf.Abs (runDir.x) > 0.9f &&  !(Mathf.Sign(runDir.x) == Mathf.Sign(ball.x - pos3d.x));
-					if (this.role != Game.Role.Ref) backwards &= Mathf.Abs (this.ball.x - this.pos3d.x) > 12f && Mathf.Abs (this.ball.z - this.pos3d.z) < 12f;
+					if (this.role != Game.Role.Referee) backwards &= Mathf.Abs (this.ball.x - this.pos3d.x) > 12f && Mathf.Abs (this.ball.z - this.pos3d.z) < 12f;
 					
 					if (backwards)
 					{
@@ -1598,7 +1598,7 @@ public class Stick : MonoBehaviour {
 		SetAnimationState(AnimationState.Dancing, this.dance);
 	}
 	
-	public void doEmotion(bool onlyAngry)
+	public void doEmotion(bool onlyAngry = false)
 	{
 		if (this.emotion != 0)
 		{

@@ -45,6 +45,9 @@ namespace UnityEngine
             }
         }
         public bool isActiveAndEnabled => isEnabled && go != null && go.activeInHierarchy;
+
+        // Per-frame work of an engine component (an animator, a director), run after Update.
+        internal virtual void Tick() { }
     }
 
     public class MonoBehaviour : Behaviour

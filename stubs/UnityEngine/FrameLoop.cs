@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop, Time and coroutines: Awake / OnEnable when created active,
 // Start before the first Update, then Update, FixedUpdate, LateUpdate, coroutines and invokes each
-// frame. A frame is 1/60 s of real time, run as fast as the machine goes.
+// frame; a scene asked for with SceneManager.LoadScene is built at the start of the next frame.
+// A frame is 1/60 s of real time, run as fast as the machine goes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,6 +14,7 @@ namespace UnityEngine
         public const float frameTime = 1f / 60f;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        internal static readonly List<Behaviour> tickers = new List<Behaviour>();
         static readonly List<(Object obj, float at)> pendingDestroy = new List<(Object, float)>();
         internal static bool loadingScene;
         static float fixedTime;
@@ -38,6 +40,7 @@ namespace UnityEngine
 
         public static void Step()
         {
+            SceneManagement.SceneManager.LoadRequested();
             float dt = frameTime * Time.timeScale;
             Time.frameCount++;
             Time.unscaledDeltaTime = frameTime;
@@ -55,6 +58,7 @@ namespace UnityEngine
                 RunCoroutines(c => c.waitFixed);
             }
             foreach (var mb in Live()) if (mb.started) mb.Message("Update", null);
+            foreach (var t in tickers.Where(t => t && t.isActiveAndEnabled).ToList()) t.Tick();
             foreach (var mb in behaviours.Where(b => b && b.gameObject.activeInHierarchy).ToList()) mb.RunInvocations();
             RunCoroutines(c => !c.waitFixed && !c.waitEndOfFrame);
             foreach (var mb in Live()) if (mb.started) mb.Message("LateUpdate", null);
@@ -65,6 +69,7 @@ namespace UnityEngine
                 DestroyNow(obj);
             }
             behaviours.RemoveAll(b => !b);
+            tickers.RemoveAll(t => !t);
             objects.RemoveAll(g => !g);
         }
 

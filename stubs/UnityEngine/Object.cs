@@ -38,13 +38,14 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type)
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive = false)
         {
-            if (type == typeof(GameObject)) return FrameLoop.objects.Where(g => g && g.activeInHierarchy).ToArray();
-            return FrameLoop.objects.Where(g => g && g.activeInHierarchy)
-                .SelectMany(g => g.components).Where(c => c && type.IsInstanceOfType(c)
-                    && (!(c is Behaviour b) || b.enabled)).ToArray();
+            var live = FrameLoop.objects.Where(g => g && (includeInactive || g.activeInHierarchy));
+            if (type == typeof(GameObject)) return live.ToArray();
+            return live.SelectMany(g => g.components).Where(c => c && type.IsInstanceOfType(c)
+                && (includeInactive || !(c is Behaviour b) || b.enabled)).ToArray();
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
@@ -92,6 +93,7 @@ namespace UnityEngine
             var clone = (Object)Activator.CreateInstance(original.GetType(), true);
             CopyFields(original, clone, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
             clone.name = original.name + "(Clone)";
+            (clone as ScriptableObject)?.Wake();
             return clone;
         }
 
@@ -151,7 +153,15 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
+            so.Wake();
             return so;
+        }
+
+        // Awake and OnEnable, as Unity sends them to a new or loaded asset.
+        public void Wake()
+        {
+            foreach (var message in new[] { "Awake", "OnEnable" })
+                MonoBehaviour.FindMessage(GetType(), message)?.Invoke(this, null);
         }
     }
 }

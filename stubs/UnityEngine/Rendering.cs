@@ -13,6 +13,8 @@ namespace UnityEngine
         public bool isVisible => enabled && gameObject.activeInHierarchy;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
+        public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
+        public bool receiveShadows { get; set; } = true;
 
         public Material sharedMaterial { get => shared; set { shared = value; instance = null; } }
         // The first read gives this renderer a copy of its shared material, as Unity does.
@@ -33,7 +35,10 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
+        public SkinQuality quality { get; set; }
     }
+
+    public enum SkinQuality { Auto, Bone1 }
     public class LineRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer

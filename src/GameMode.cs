@@ -1,0 +1,13 @@
+public enum GameMode
+{
+    Tutorial,
+    FastGame,
+    Event,
+    Shootout,
+    Season,
+    League,
+    Worldcup,
+    Online,
+    QuickGame,
+    Count,
+}

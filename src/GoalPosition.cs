@@ -1,0 +1,5 @@
+public enum GoalPosition
+{
+    Left,
+    Right
+}

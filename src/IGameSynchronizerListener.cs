@@ -1,0 +1,5 @@
+public interface IGameSynchronizerListener
+{
+    void OnStartMatch();
+    void OnLeaveGame();
+}

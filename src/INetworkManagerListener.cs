@@ -1,0 +1,4 @@
+// The game's own listener of the network manager; the callbacks come from IGameEngineNetworkManagerListener.
+public interface INetworkManagerListener
+{
+}

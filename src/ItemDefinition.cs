@@ -1,0 +1,2 @@
+public class ItemDefinition : GameEngineItemDefinition {
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PanelBet : MonoBehaviour
+{
+    public InputField inputBet;
+    public int defaultBet = 100;
+    public int bet;
+
+    public void SetDefaultBet()
+    {
+        bet = defaultBet;
+        inputBet.text = string.Empty + bet;
+    }
+
+    public void OnBetEdited()
+    {
+        int value;
+        if (int.TryParse(inputBet.text, out value) && value > 0)
+        {
+            bet = value;
+        }
+        inputBet.text = string.Empty + bet;
+    }
+}

@@ -1,0 +1,13 @@
+public class PlayerAccountTitleDataGameConfiguration
+{
+	public PlayerAccountTitleDataGameConfigurationSlideFoulLimit SlideFoulLimit;
+	public PlayerAccountTitleDataGameConfigurationGameSpeedShift GameSpeedShift;
+	public PlayerAccountTitleDataGameConfigurationDefendTimeScale DefendTimeScale;
+	public PlayerAccountTitleDataGameConfigurationRandomSpecialCharactersAmount RandomSpecialCharactersAmount;
+	public float SeasonIncreaseDifficultyScale;
+	public bool AllowSkipFirstTutorial;
+	public bool ForceFirstTutorial;
+	public bool DisableEnergySystem;
+	public int ShowEnergyItems;
+	public int BattleLockRank;
+}

@@ -1,0 +1,5 @@
+public class PlayerAccountTitleDataNetwork
+{
+	public bool ShowPlayerCount;
+	public float PhotonBackgroundTimeout;
+}

@@ -1,0 +1,5 @@
+public class PlayerAccountTitleDataPrizeCalculation
+{
+	public PlayerAccountTitleDataPrizeMoneyQuickGame QuickGame;
+	public PlayerAccountTitleDataPrizeMoneyDivision Division;
+}

@@ -1,0 +1,6 @@
+public class PlayerAccountTitleDataXPCalculation
+{
+	public PlayerAccountTitleDataXPQuickGame QuickGame;
+	public PlayerAccountTitleDataXPDivision Division;
+	public PlayerAccountTitleDataXPOnline Online;
+}

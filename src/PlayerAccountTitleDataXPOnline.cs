@@ -1,0 +1,4 @@
+public class PlayerAccountTitleDataXPOnline
+{
+	public float InitialXP;
+}

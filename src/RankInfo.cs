@@ -1,0 +1,4 @@
+public class RankInfo {
+    public int rank;
+    public RankDefinition.League league;
+}

@@ -1,0 +1,5 @@
+public enum RewardConditionType
+{
+    TutorialStarted,
+    OpenedRewardMenu,
+}

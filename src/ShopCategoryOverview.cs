@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ShopCategoryOverview : MonoBehaviour
+{
+    public ShopCategoryNode[] shopCategoryNodes;
+}

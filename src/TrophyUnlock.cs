@@ -1,0 +1,10 @@
+public enum TrophyUnlock
+{
+    GoalsOverall,
+    GoalsInGame,
+    WinsOverall,
+    WinGame,
+    WinsDaily,
+    WinDivision,
+    Master,
+}
