@@ -1,5 +1,9 @@
 // Builds the scenes' objects in code, as the Unity scenes held them, with their inspector references.
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,6 +17,70 @@ public static class SceneBuilder
     }
 
     public static T Add<T>(string name, Transform parent = null) where T : Component => Create(name, parent).AddComponent<T>();
+
+    // Gives every still-null serialized field of a game component what the inspector would hold:
+    // a child object with the asked component (itself filled), a blank asset, an empty string, array,
+    // list or plain class. A field whose type is already in `shared` points at that object instead
+    // (the menus, the singletons). Fields named prefab* get an inactive template outside the scene.
+    public static void Fill(Component component, Dictionary<Type, Component> shared = null, int depth = 0)
+    {
+        for (var type = component.GetType(); type != null && type.Assembly != typeof(GameObject).Assembly; type = type.BaseType)
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (field.IsInitOnly || field.IsNotSerialized || field.GetCustomAttribute<HideInInspector>() != null
+                    || !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
+                var value = field.GetValue(component);
+                if (value is UnityEngine.Object o ? o : value != null) continue;
+                var filled = Blank(field.FieldType, field.Name, component.transform, shared, depth);
+                if (filled != null) field.SetValue(component, filled);
+            }
+    }
+
+    static object Blank(Type type, string name, Transform parent, Dictionary<Type, Component> shared, int depth)
+    {
+        if (type == typeof(string)) return "";
+        if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+        if (shared != null && shared.TryGetValue(type, out var known)) return known;
+        if (type == typeof(GameObject)) return Create(name, parent);
+        if (typeof(Component).IsAssignableFrom(type))
+        {
+            if (type.IsAbstract || depth > 3) return null;
+            bool prefab = name.StartsWith("prefab", StringComparison.OrdinalIgnoreCase);
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(prefab ? Prefabs() : parent, false);
+            var c = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AddComponent(type);
+            if (type.Assembly != typeof(GameObject).Assembly) Fill(c, shared, depth + 1);
+            return c;
+        }
+        if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+        {
+            var so = ScriptableObject.CreateInstance(type);
+            so.name = name;
+            return so;
+        }
+        if (type == typeof(Material)) return Blank(name);
+        if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
+        if (type == typeof(AudioClip)) return new AudioClip { name = name };
+        if (type.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
+            && type.GetCustomAttribute<SerializableAttribute>() != null && type.GetConstructor(Type.EmptyTypes) != null)
+            return Activator.CreateInstance(type);
+        return null;
+    }
+
+    // Templates that Instantiate clones: kept under an inactive holder, so they never run themselves.
+    static Transform Prefabs()
+    {
+        var holder = GameObject.FindObjectsOfType<Transform>(true).FirstOrDefault(t => t.name == "Prefabs" && t.parent == null);
+        if (holder == null)
+        {
+            holder = new GameObject("Prefabs").transform;
+            holder.gameObject.SetActive(false);
+            UnityEngine.Object.DontDestroyOnLoad(holder.gameObject);
+        }
+        return holder;
+    }
 
     static Material Blank(string name) => new Material(Shader.Find("Standard")) { name = name };
 
@@ -63,7 +131,7 @@ public static class SceneBuilder
     // The visible state of the scene's objects, one line each.
     public static string Describe()
     {
-        var lines = Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy).Select(t =>
+        var lines = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy).Select(t =>
         {
             string line = t.name + " at " + t.position + " turned " + t.eulerAngles;
             var sprite = t.GetComponent<SpriteRenderer>();
