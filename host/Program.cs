@@ -1,29 +1,145 @@
-// The start: builds the scene, runs the frame loop and takes typed commands, one per line:
-// screen, wait S, quit.
+// The start: builds the menu scene, runs the frame loop and takes typed commands, one per line:
+// screen, click X, select X N, type X TEXT, wait S, press B S, stick X Y, controllers N, quit.
+// `--data DIR` sets the data folder (GAME_DATA); `--offline` leaves the machine without network (the
+// backend cannot be reached); `AutoPlay` stays on the command line for the game to read.
 using System;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
     public static int Main(string[] args)
     {
-        FrameLoop.BuildScene(SceneBuilder.BuildStadium);
-        FrameLoop.Step();
-        Console.WriteLine(SceneBuilder.Describe());
+        int data = Array.IndexOf(args, "--data");
+        if (data >= 0 && data + 1 < args.Length) Environment.SetEnvironmentVariable("GAME_DATA", System.IO.Path.GetFullPath(args[data + 1]));
+        PlayFab.PlayFabClientAPI.offline = args.Contains("--offline");
+        Start();
+        string last = MenuScene.Describe();
+        Console.WriteLine(last);
         string line;
         while ((line = Console.ReadLine()) != null)
         {
             var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
-            switch (words[0])
-            {
-                case "quit": return 0;
-                case "screen": Console.WriteLine(SceneBuilder.Describe()); break;
-                case "wait": FrameLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
-                default: Console.WriteLine("unknown command: " + words[0]); break;
-            }
+            if (words[0] == "quit") return 0;
+            string said = Run(words);
+            if (said != null) Console.WriteLine(said);
+            string screen = MenuScene.Describe();
+            if (words[0] == "screen" || screen != last) Console.WriteLine(screen);
+            last = screen;
         }
         return 0;
+    }
+
+    // Registers the scenes and builds the menu scene with its first frames run.
+    public static void Start()
+    {
+        SceneManager.builders["Stadium"] = SceneBuilder.BuildStadium;
+        MenuScene.Register();
+        typeof(Program).Assembly.GetType("LevelScene")?.GetMethod("Register", BindingFlags.Public | BindingFlags.Static)?.Invoke(null, null);
+        SceneManager.LoadScene("Menu");
+        FrameLoop.Run(0.5f);
+    }
+
+    // Runs one command; returns what it has to say besides the screen, if anything.
+    public static string Run(string[] words)
+    {
+        var input = GameEngineSingleton<GameEngineInput>.Instance;
+        try
+        {
+            switch (words[0])
+            {
+                case "screen": return null;
+                case "wait": FrameLoop.Run(Number(words[1])); return null;
+                case "click": return Click(words[1], words.Skip(2).ToArray());
+                case "select":
+                    var view = Find<GameEngineSnapScrollView>(words[1]);
+                    if (view == null) return "no scroll view " + words[1];
+                    view.ScrollTo(int.Parse(words[2]) - 1, false);
+                    FrameLoop.Step();
+                    return null;
+                case "press":
+                    input.SetButton(words[1], 0, true);
+                    FrameLoop.Run(words.Length > 2 ? Number(words[2]) : FrameLoop.frameTime);
+                    input.SetButton(words[1], 0, false);
+                    FrameLoop.Step();
+                    return null;
+                case "stick":
+                    input.SetAxis("Move Horizontal", 0, Number(words[1]));
+                    input.SetAxis("Move Vertical", 0, Number(words[2]));
+                    FrameLoop.Step();
+                    return null;
+                case "controllers": input.SetConnectedControllersCount(int.Parse(words[1])); FrameLoop.Step(); return null;
+                case "type":
+                    var field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.name == words[1] && f.gameObject.activeInHierarchy && Shown(f.transform));
+                    if (field == null) return "no input field " + words[1];
+                    field.text = string.Join(" ", words.Skip(2));
+                    field.onEndEdit.Invoke(field.text);
+                    FrameLoop.Step();
+                    return null;
+                default: return "unknown command: " + words[0];
+            }
+        }
+        catch (IndexOutOfRangeException) { return "missing argument: " + string.Join(" ", words); }
+        catch (FormatException) { return "not a number: " + string.Join(" ", words); }
+        catch (Exception e) { return "exception: " + (e is TargetInvocationException t ? t.InnerException : e); }
+    }
+
+    static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
+
+    // Presses the active button named X (in the top menu first), or calls the public handler Type.Method
+    // with the given arguments on the scene's component of that type, then runs a frame.
+    static string Click(string name, string[] args)
+    {
+        var button = MenuScene.VisibleButtons().FirstOrDefault(b => MenuScene.Name(b.transform) == name);
+        if (button != null)
+        {
+            if (!MenuScene.Interactable(button)) return name + " is locked";
+            button.onClick.Invoke();
+        }
+        else
+        {
+            int dot = name.LastIndexOf('.');
+            var type = dot < 0 ? null : typeof(GameProfile).Assembly.GetType(name.Substring(0, dot));
+            if (type == null) return "no button " + name;
+            var target = UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>().OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
+            var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+                .FirstOrDefault(m => m.Name == name.Substring(dot + 1) && m.GetParameters().Length == args.Length);
+            if (method == null || target == null && !method.IsStatic) return "no handler " + name;
+            var values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+            var returned = method.Invoke(method.IsStatic ? null : target, values);
+            FrameLoop.Step();
+            return method.ReturnType == typeof(void) ? null : name + " = " + returned;
+        }
+        FrameLoop.Step();
+        return null;
+    }
+
+    // False inside a snap scroll view's page that is not the selected one (the screen does not show it).
+    static bool Shown(Transform t)
+    {
+        for (; t.parent != null; t = t.parent)
+        {
+            var snap = t.parent.parent ? t.parent.parent.GetComponent<GameEngineSnapScrollView>() : null;
+            if (snap && snap.content == t.parent && snap.selectedTransform != t) return false;
+        }
+        return true;
+    }
+
+    // The active component named so, in the open menus from the top down, else anywhere in the scene.
+    static T Find<T>(string name) where T : Component
+    {
+        var manager = GameEngineMenuManager.menuManager;
+        if (manager && manager.gameObject.activeInHierarchy)
+            foreach (var menu in Enumerable.Reverse(manager.OpenMenus))
+            {
+                var found = menu.GetComponentsInChildren<T>().FirstOrDefault(c => MenuScene.Name(c.transform) == name);
+                if (found) return found;
+            }
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name && c.gameObject.activeInHierarchy);
     }
 }

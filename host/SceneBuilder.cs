@@ -18,12 +18,18 @@ public static class SceneBuilder
 
     public static T Add<T>(string name, Transform parent = null) where T : Component => Create(name, parent).AddComponent<T>();
 
+    // The scene's shared objects while a scene builder fills its objects (Fill's default).
+    public static Dictionary<Type, Component> shared;
+
     // Gives every still-null serialized field of a game component what the inspector would hold:
     // a child object with the asked component (itself filled), a blank asset, an empty string, array,
-    // list or plain class. A field whose type is already in `shared` points at that object instead
-    // (the menus, the singletons). Fields named prefab* get an inactive template outside the scene.
+    // list or plain class (the game's own assets stay unset). A field whose type is already in `shared`
+    // points at that object instead (the menus, the singletons); a menu not shared stays unset. Fields
+    // named prefab* get an inactive template outside the scene. An image gets the sprite resource that
+    // loads art into it by path; a control or scroll view its controller navigation.
     public static void Fill(Component component, Dictionary<Type, Component> shared = null, int depth = 0)
     {
+        shared ??= SceneBuilder.shared;
         for (var type = component.GetType(); type != null && type.Assembly != typeof(GameObject).Assembly; type = type.BaseType)
             foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
@@ -45,15 +51,18 @@ public static class SceneBuilder
         if (type == typeof(GameObject)) return Create(name, parent);
         if (typeof(Component).IsAssignableFrom(type))
         {
-            if (type.IsAbstract || depth > 3) return null;
             bool prefab = name.StartsWith("prefab", StringComparison.OrdinalIgnoreCase);
+            if (type.IsAbstract || depth > 6 || typeof(GameEngineMenu).IsAssignableFrom(type) && !prefab) return null;
             var go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(prefab ? Prefabs() : parent, false);
             var c = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AddComponent(type);
+            if (type == typeof(Image)) go.AddComponent<GameEngineSpriteResource>();
+            if (typeof(Selectable).IsAssignableFrom(type) || typeof(GameEngineScrollView).IsAssignableFrom(type)) go.AddComponent<GameEngineFocusable>();
             if (type.Assembly != typeof(GameObject).Assembly) Fill(c, shared, depth + 1);
             return c;
         }
-        if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+        // The game's own assets (teams, divisions, items...) are its data: a scene points at a loaded one or at none.
+        if (typeof(ScriptableObject).IsAssignableFrom(type) && type.Assembly == typeof(GameObject).Assembly && !type.IsAbstract)
         {
             var so = ScriptableObject.CreateInstance(type);
             so.name = name;

@@ -1,12 +1,17 @@
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The test bot started by the "AutoPlay" command-line argument: each frame the open menu plays itself
-/// through its UpdateAutoplay.
+/// through its UpdateAutoplay; a menu that has none gets one of its buttons pressed now and then.
 /// </summary>
 public class Autoplay : GameEngineSingleton<Autoplay>
 {
     public bool isEnabled;
+    public float pressInterval = 2f;
+
+    float nextPress;
 
     public void EnableAutoplay()
     {
@@ -21,9 +26,36 @@ public class Autoplay : GameEngineSingleton<Autoplay>
         }
 
         GameEngineMenu menu = GameEngineMenuManager.menuManager.CurrentMenu;
-        if (menu != null)
+        if (menu == null)
+        {
+            return;
+        }
+
+        if (menu.GetType().GetMethod("UpdateAutoplay").DeclaringType != typeof(GameEngineMenu))
         {
             menu.UpdateAutoplay();
         }
+        else if (Time.time >= nextPress)
+        {
+            nextPress = Time.time + pressInterval;
+            Button[] buttons = menu.GetComponentsInChildren<Button>().Where(Pressable).ToArray();
+            if (buttons.Length > 0)
+            {
+                buttons[Random.Range(0, buttons.Length)].onClick.Invoke();
+            }
+        }
+    }
+
+    static bool Pressable(Button button)
+    {
+        for (Transform t = button.transform; t != null; t = t.parent)
+        {
+            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            if (group != null && !group.interactable)
+            {
+                return false;
+            }
+        }
+        return button.interactable;
     }
 }

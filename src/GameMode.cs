@@ -8,6 +8,7 @@ public enum GameMode
     League,
     Worldcup,
     Online,
-    QuickGame,
     Count,
+    // The quick-game tile's mode is the fast game that Game plays.
+    QuickGame = FastGame,
 }

@@ -1,9 +1,11 @@
 /*
  * The in-match UI: top bar, player infos, overlays, shoot-out board, pause, dialogs and the
  * replay menu. Game control is blocked while the pause panel or the replay menu's controls show.
+ * The top bar shows the teams, the score and the match clock; after the match the menu scene
+ * comes back with the result menu (the tutorial goes back to the menu it started from).
  */
-using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class HUD : MonoBehaviour
@@ -11,6 +13,11 @@ public class HUD : MonoBehaviour
     public PlayerInfoOnline playerInfoLeft;
     public PlayerInfoOnline playerInfoRight;
     public Text labelTime;
+    public Text labelScore;
+    public Text labelTeamLeft;
+    public Text labelTeamRight;
+    public Text labelPenaltyLeft;
+    public Text labelPenaltyRight;
 
     public PanelOverlay panelOverlay;
     public PanelEasyGameHint panelEasyGameHint;
@@ -39,7 +46,28 @@ public class HUD : MonoBehaviour
 
     public void InitInfo()
     {
-        throw new NotImplementedException();
+        GameProfile pp = GameEngineSingleton<GameProfile>.Instance;
+        labelTeamLeft.text = pp.selectedTeam1.nameShort;
+        labelTeamRight.text = pp.selectedTeam2.nameShort;
+        labelPenaltyLeft.text = "";
+        labelPenaltyRight.text = "";
+        menuRecord.gameObject.SetActive(false);
+        panelPause.SetActive(false);
+        UpdateInfo();
+    }
+
+    void Update()
+    {
+        UpdateInfo();
+    }
+
+    // The score and the match clock in match minutes and seconds.
+    private void UpdateInfo()
+    {
+        MatchResult result = GameEngineSingleton<GameProfile>.Instance.matchResults;
+        labelScore.text = result.score[1] + " : " + result.score[2];
+        int seconds = (int)(Global.global.game.time / 60f);
+        labelTime.text = (seconds / 60).ToString("00") + ":" + (seconds % 60).ToString("00");
     }
 
     public void UpdateGameControlBlocking()
@@ -52,6 +80,24 @@ public class HUD : MonoBehaviour
         Global.global.Pause();
         panelPause.SetActive(true);
         UpdateGameControlBlocking();
+    }
+
+    public void OnResumeClicked()
+    {
+        panelPause.SetActive(false);
+        Global.global.Resume();
+        UpdateGameControlBlocking();
+    }
+
+    // Leaves the match from the pause panel without a result.
+    public void OnQuitClicked()
+    {
+        GameProfile pp = GameEngineSingleton<GameProfile>.Instance;
+        if (pp.selectedGameModeDefinition.gameMode != GameMode.Tutorial)
+        {
+            pp.returnToMenuAfterGame = "MenuGameMode";
+        }
+        LeaveMatch();
     }
 
     public void ShowPauseButton(bool show)
@@ -97,9 +143,11 @@ public class HUD : MonoBehaviour
         panelPenaltyScore.SetActive(show);
     }
 
+    // The shoot-out board: one mark per round, O for a goal and X for a miss.
     public void SetPenaltyResult(int team, bool scored, int round)
     {
-        throw new NotImplementedException();
+        Text label = team == (int)Game.Team.Team1 ? labelPenaltyLeft : labelPenaltyRight;
+        label.text = label.text.PadRight(round, '-').Substring(0, round) + (scored ? "O" : "X");
     }
 
     public void PlaySwipeImage()
@@ -123,6 +171,22 @@ public class HUD : MonoBehaviour
 
     public void ShowStatsAfterGame()
     {
-        throw new NotImplementedException();
+        GameProfile pp = GameEngineSingleton<GameProfile>.Instance;
+        if (pp.selectedGameModeDefinition.gameMode != GameMode.Tutorial)
+        {
+            pp.returnToMenuAfterGame = "MenuMatchResult";
+        }
+        LeaveMatch();
+    }
+
+    private void LeaveMatch()
+    {
+        if (Game.playbackModeActive)
+        {
+            menuRecord.OnCloseClicked();
+        }
+        Global.global.game.RemoveDelegates();
+        Global.global.Resume();
+        SceneManager.LoadScene("Menu");
     }
 }

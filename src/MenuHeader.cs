@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The bar over the menus that shows the player's coins.
+/// The bar over the menus that shows the player's coins, updated when the account or the inventory
+/// (which brings the balances) is read.
 /// </summary>
 public class MenuHeader : MonoBehaviour
 {
@@ -11,12 +12,16 @@ public class MenuHeader : MonoBehaviour
     void OnEnable()
     {
         GameEnginePlayerAccount<PlayerAccount>.onAccountInfoUpdated += UpdateCoins;
+        GameEnginePlayerAccount<PlayerAccount>.onInventoryUpdated += UpdateCoins;
+        GameEnginePlayerAccount<PlayerAccount>.onPlayerLogin += UpdateCoins;
         UpdateCoins();
     }
 
     void OnDisable()
     {
         GameEnginePlayerAccount<PlayerAccount>.onAccountInfoUpdated -= UpdateCoins;
+        GameEnginePlayerAccount<PlayerAccount>.onInventoryUpdated -= UpdateCoins;
+        GameEnginePlayerAccount<PlayerAccount>.onPlayerLogin -= UpdateCoins;
     }
 
     void UpdateCoins()

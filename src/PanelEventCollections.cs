@@ -10,6 +10,7 @@ public class PanelEventCollections : MonoBehaviour
         {
             button.Select(button == eventCollectionButton);
         }
+        menuOnlineChallenges.ShowEventCollection(eventCollectionButton.eventCollection);
     }
 
     public void OnEventCollectionSelectFirstSelectable()

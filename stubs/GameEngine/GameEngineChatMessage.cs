@@ -1,4 +1,6 @@
-// Stand-in for the maker's framework: a private chat message (the listeners' parameter type).
+// Stand-in for the maker's framework: a private chat message from another user.
 public class GameEngineChatMessage
 {
+    public string sender;
+    public string message;
 }

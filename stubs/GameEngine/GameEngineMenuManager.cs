@@ -1,9 +1,11 @@
 // Stand-in for the maker's framework: the menu stack. ShowMenu replaces the shown menu (remembered for
 // BackMenu), PushMenu lays a popup over it, PopMenu takes the top popup off. Opening activates the menu's
 // object and runs its opening, open and opened hooks at once; closing runs closing and close, deactivates
-// it and runs closed. It also holds the shared header and spinner.
+// it and runs closed. It also holds the shared header and spinner, and lays the notification popup over a
+// menu that allows notifications while the account has unread ones.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -35,6 +37,7 @@ public class GameEngineMenuManager : MonoBehaviour
     public MenuHeader menuHeader;
     public GameObject spinner;
     public Text labelSpinner;
+    public MenuNotificationPopup menuNotificationPopup;
 
     Entry shown;
     readonly List<Entry> popups = new List<Entry>();
@@ -42,10 +45,20 @@ public class GameEngineMenuManager : MonoBehaviour
 
     public GameEngineMenu CurrentMenu => popups.Count > 0 ? popups[popups.Count - 1].menu : shown?.menu;
     public bool spinnerActive { get; private set; }
+    // The shown menu and the popups over it, bottom first.
+    public List<GameEngineMenu> OpenMenus => (shown == null ? popups : popups.Prepend(shown)).Select(e => e.menu).ToList();
 
     void Awake()
     {
         current = this;
+    }
+
+    public virtual void Update()
+    {
+        var account = GameEnginePlayerAccountPlayFab.current;
+        if (menuNotificationPopup == null || menuNotificationPopup.IsOpen || account == null) return;
+        if (account.notifications.Any(n => !n.IsRead() && NotificationCanShow(n.Type)))
+            PushMenu(menuNotificationPopup);
     }
 
     public void ShowMenu(GameEngineMenu menu, Action onOpen = null, Action onOpened = null, Action onClose = null, Action onClosed = null)

@@ -1,6 +1,7 @@
 // Stand-in for the maker's framework: the network manager over Photon PUN and Photon Chat. It keeps
 // a NetworkPlayer for each player of the room, turns Photon's callbacks into its listeners' callbacks,
-// shares the master's match properties through the room and keeps the chat friends.
+// shares the master's match properties through the room and keeps the chat friends (online, or playing
+// while in a room) and passes on their private messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -138,11 +139,14 @@ public class GameEngineNetworkManager<T> : GameEngineSingleton<T>, IChatClientLi
 
     void OnJoinedRoom()
     {
+        chatClient?.SetOnlineStatus(3);
         players.Clear();
         foreach (var photonPlayer in PhotonNetwork.playerList) AddPlayer(photonPlayer);
         Notify(l => l.OnNetworkRoomJoined());
         foreach (var player in players.ToList()) OnNetworkPlayerJoined(player);
     }
+
+    void OnLeftRoom() => chatClient?.SetOnlineStatus(2);
 
     void OnPhotonPlayerConnected(PhotonPlayer photonPlayer) => OnNetworkPlayerJoined(AddPlayer(photonPlayer));
 
@@ -188,6 +192,14 @@ public class GameEngineNetworkManager<T> : GameEngineSingleton<T>, IChatClientLi
 
     public void OnDisconnected()
     {
+    }
+
+    public void SendChatPrivateMessage(string userId, string message) => chatClient?.SendPrivateMessage(userId, message);
+
+    public void OnPrivateMessage(string sender, object message, string channelName)
+    {
+        var chatMessage = new GameEngineChatMessage { sender = sender, message = message as string };
+        Notify(l => l.OnChatPrivateMessage(chatMessage));
     }
 
     public void OnStatusUpdate(string user, int status, bool gotMessage, object message)

@@ -29,10 +29,12 @@ public class GameEnginePlayerAccountPlayFab : MonoBehaviour
     [NonSerialized] public PlayerAccountTitleData titleData = new PlayerAccountTitleData();
     [NonSerialized] public List<CatalogItem> catalogItems = new List<CatalogItem>();
     [NonSerialized] public List<GameEnginePlayerAccountNotification> notifications = new List<GameEnginePlayerAccountNotification>();
+    [NonSerialized] public List<GameEngineItemDefinition> itemDefinitions = new List<GameEngineItemDefinition>();
 
     readonly Dictionary<string, GameEnginePlayerAccountLeaderboardResults> leaderboards = new Dictionary<string, GameEnginePlayerAccountLeaderboardResults>();
     bool loggedIn;
     bool reLoginRequired;
+    bool reLoggingIn;
 
     #region login
     public virtual void Awake()
@@ -150,9 +152,10 @@ public class GameEnginePlayerAccountPlayFab : MonoBehaviour
         }, Failed(onError, "Inventory not read"));
     }
 
-    // The game's item definitions take their settings from the catalog just read.
+    // The game's item definitions take their settings from the catalog just read; the shop panels list them.
     public void SetItemDefinitions(List<GameEngineItemDefinition> items)
     {
+        itemDefinitions = items;
         foreach (GameEngineItemDefinition item in items)
             item.ParseAttributes();
     }
@@ -185,10 +188,14 @@ public class GameEnginePlayerAccountPlayFab : MonoBehaviour
 
     public bool IsReLoginRequired(bool unused1 = false, bool unused2 = false) => reLoginRequired;
 
-    // Logs in again; the menu is shown once the account is back.
+    // Logs in again; the menu is shown once the account is back. A failed try asks for no new one while it runs.
     public void Relogin(GameEngineMenuManager menuManager, GameEngineMenu menu)
     {
-        Login(() => menuManager.ShowMenu(menu));
+        if (reLoggingIn)
+            return;
+        reLoggingIn = true;
+        try { Login(() => menuManager.ShowMenu(menu)); }
+        finally { reLoggingIn = false; }
     }
 
     // Leaves the account and logs in again as the device's guest.

@@ -1,7 +1,9 @@
 // Stand-in for the maker's framework: the popup showing a reward or purchase, with its default button
-// (closes the popup unless the caller sets another action) and buttons the caller adds.
+// (closes the popup unless the caller sets another action) and buttons the caller adds (named after their label:
+// "OPEN TEAM MANAGER" is buttonOpenTeamManager).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -37,6 +39,7 @@ public class GameEngineRewardPopup : GameEngineMenu
     public RewardButton AddButton(string label, Action onClick)
     {
         RewardButton rewardButton = Instantiate(buttonDefault.gameObject, buttonDefault.transform.parent).GetComponent<RewardButton>();
+        rewardButton.name = "button" + string.Concat(label.Split(' ').Where(word => word != "").Select(word => word[0] + word.Substring(1).ToLower()));
         rewardButton.label.text = label;
         rewardButton.onClicked = button => onClick();
         addedButtons.Add(rewardButton);

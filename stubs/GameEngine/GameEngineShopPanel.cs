@@ -1,5 +1,6 @@
 // Stand-in for the maker's framework: a panel listing the items of a store's categories as shop item
-// nodes in its scroll view (a snap scroll view where it pages through them).
+// nodes in its scroll view (a snap scroll view where it pages through them). The items are the game's
+// item definitions that the account holds and that the backend's catalog sells.
 using System;
 using UnityEngine;
 
@@ -9,6 +10,7 @@ public class GameEngineShopPanel : MonoBehaviour
     public GameEngineShopItemInterface menuShopInterface;
     public Action onItemsChanged;
     public GameEngineScrollView scrollView;
+    public GameEngineShopItem prefabShopItem;
     public string storeID;
     public string categories;
 
@@ -19,10 +21,31 @@ public class GameEngineShopPanel : MonoBehaviour
         storeID = storeID_;
     }
 
+    // One node per sold item of the categories (a comma-separated list), named after the item, whose
+    // purchase button is named Buy<itemID>.
     public void Rebuild(string categories_)
     {
         categories = categories_;
-        throw new NotImplementedException();
+        Clean();
+        var account = GameEngineSingleton<GameEnginePlayerAccountPlayFab>.Instance;
+        foreach (GameEngineItemDefinition itemDefinition in account.itemDefinitions)
+        {
+            if (!GameEngineMisc.CommaSeparatedStringMatches(categories, itemDefinition.itemCategory) || itemDefinition._catalogItem == null)
+                continue;
+            GameEngineShopItem item = Instantiate(prefabShopItem.gameObject, scrollView.content).GetComponent<GameEngineShopItem>();
+            item.name = itemDefinition.itemID;
+            item.buttonPurchase.name = "Buy" + itemDefinition.itemID;
+            item.shopPanel = this;
+            item.storeItem = new GameEngineShopItem.StoreItem { itemDefinition = itemDefinition };
+            item.UpdateContent();
+        }
+        if (snapScrollView != null)
+        {
+            snapScrollView.RebuildContent();
+            snapScrollView.ScrollTo(0, false);
+        }
+        if (onItemsChanged != null)
+            onItemsChanged();
     }
 
     public void UpdateItems()

@@ -11,6 +11,7 @@ public interface IGameEngineNetworkManagerListener
     void OnNetworkPlayerJoined(NetworkPlayer player);
     void OnNetworkPlayerDisconnected(NetworkPlayer player);
     void OnChatConnected();
+    void OnChatPrivateMessage(GameEngineChatMessage chatMessage);
     void OnChatOnlineStatusChanged(GameEngineChatFriend friend);
     void OnMatchPropertiesReceived();
 }

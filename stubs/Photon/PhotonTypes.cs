@@ -46,5 +46,6 @@ public enum MatchmakingMode
 
 public enum DisconnectCause
 {
-    ExceptionOnConnect
+    ExceptionOnConnect,
+    Exception
 }

@@ -1,6 +1,9 @@
-// Stand-in for Photon PUN (classic API): PhotonView, its id and owner, and RPCs. An RPC whose targets
-// include the local player runs the [PunRPC] method of that name on this object at once, with the
-// PhotonMessageInfo as last argument when the method takes one; other clients get nothing yet.
+// Stand-in for Photon PUN (classic API): PhotonView, its id and owner, and RPCs. Online, an RPC goes
+// through the relay to the others (and back to the sender for AllViaServer; kept for later joiners
+// for AllBuffered); an RPC whose targets include the local player and that does not go via the server
+// runs the [PunRPC] method of that name on this object at once, with the PhotonMessageInfo as last
+// argument when the method takes one.
+using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -20,16 +23,34 @@ public class PhotonView : MonoBehaviour
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.Others) return;
-        var info = new PhotonMessageInfo(PhotonNetwork.player, this);
+        var client = PhotonNetwork.client;
+        bool online = !PhotonNetwork.offlineMode && client.InRoom;
+        if (online) client.SendRpc(viewID, methodName, target, parameters);
+        if (target == PhotonTargets.Others || online && target == PhotonTargets.AllViaServer) return;
+        Invoke(methodName, parameters, PhotonNetwork.player);
+    }
+
+    // Runs an RPC that came from the server on the live views of that id.
+    public static void Deliver(int viewId, string methodName, object[] parameters, PhotonPlayer sender)
+    {
+        foreach (var view in FindObjectsOfType<PhotonView>())
+            if (view.viewID == viewId) view.Invoke(methodName, parameters, sender);
+    }
+
+    void Invoke(string methodName, object[] parameters, PhotonPlayer sender)
+    {
+        var info = new PhotonMessageInfo(sender, this);
         foreach (var behaviour in GetComponents<MonoBehaviour>())
             foreach (var method in behaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
                 if (method.Name != methodName || !method.IsDefined(typeof(PunRPC), true)) continue;
                 var types = method.GetParameters();
                 var args = types.Length == parameters.Length + 1 && types[^1].ParameterType == typeof(PhotonMessageInfo)
-                    ? parameters.Append(info).ToArray() : parameters;
-                if (types.Length == args.Length) method.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, args, null);
+                    ? parameters.Append(info).ToArray() : parameters.ToArray();
+                if (types.Length != args.Length) continue;
+                for (int i = 0; i < args.Length; i++)
+                    if (args[i] != null && types[i].ParameterType.IsEnum) args[i] = Enum.ToObject(types[i].ParameterType, args[i]);
+                method.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
     }
 }

@@ -1,28 +1,43 @@
 // Stand-in for Photon PUN (classic API): the room the client is in, its players and custom properties.
+// Changes made here go to the server when the client is online.
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 using ExitGames.Client.Photon;
 
 public class Room
 {
+    readonly PhotonClient client;
     internal readonly Dictionary<int, PhotonPlayer> players = new Dictionary<int, PhotonPlayer>();
     internal int masterClientId;
+    bool open = true;
 
+    public string Name { get; }
     public int PlayerCount => players.Count;
     public int MaxPlayers { get; set; }
-    public bool IsOpen { get; set; } = true;
     public Hashtable CustomProperties { get; } = new Hashtable();
 
-    internal Room(RoomOptions options, PhotonPlayer master)
+    public bool IsOpen
     {
-        MaxPlayers = options.MaxPlayers;
-        if (options.CustomRoomProperties != null) CustomProperties.Merge(options.CustomRoomProperties);
-        players[master.ID] = master;
-        masterClientId = master.ID;
+        get => open;
+        set
+        {
+            open = value;
+            if (!PhotonNetwork.offlineMode) client.Send(new JsonObject { ["op"] = "roomOpen", ["open"] = value });
+        }
+    }
+
+    internal Room(PhotonClient client, string name, int maxPlayers, int masterClientId)
+    {
+        this.client = client;
+        Name = name;
+        MaxPlayers = maxPlayers;
+        this.masterClientId = masterClientId;
     }
 
     public void SetCustomProperties(Hashtable propertiesToSet)
     {
         CustomProperties.Merge(propertiesToSet);
-        PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
+        if (!PhotonNetwork.offlineMode) client.Send(new JsonObject { ["op"] = "roomProps", ["props"] = PhotonCodec.EncodeTable(propertiesToSet) });
+        client.Callback("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
     }
 }

@@ -10,8 +10,16 @@ namespace PlayFab
 {
     public static class PlayFabClientAPI
     {
+        // Set for a machine without network (the host's --offline): every call fails.
+        public static bool offline;
+
         static void Call<T>(Action<T> resultCallback, Action<PlayFabError> errorCallback, Func<Store, T> call)
         {
+            if (offline)
+            {
+                errorCallback?.Invoke(new PlayFabError { ErrorMessage = "Cannot reach the server", HttpCode = 0 });
+                return;
+            }
             T result;
             try { result = Run(call); }
             catch (Refusal refusal)

@@ -19,12 +19,15 @@ namespace UnityEngine.Events
         {
             public Object target;
             public string methodName;
+            public object argument;
         }
 
         List<PersistentCall> persistentCalls = new List<PersistentCall>();
         [NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
 
         public void AddPersistentListener(Object target, string methodName) => persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        // With a fixed argument (an object, int, float, string or bool), as the inspector sets one.
+        public void AddPersistentListener(Object target, string methodName, object argument) => persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         public void RemoveAllListeners() => listeners.Clear();
 
         internal void InvokePersistent(object arg)
@@ -32,8 +35,9 @@ namespace UnityEngine.Events
             foreach (var call in persistentCalls.ToArray())
             {
                 if (!call.target) continue;
-                var m = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).First(x => x.Name == call.methodName && x.GetParameters().Length <= 1);
-                m.Invoke(call.target, m.GetParameters().Length == 1 ? new[] { arg } : null);
+                var m = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).First(x => x.Name == call.methodName && x.GetParameters().Length <= 1
+                    && (call.argument == null || x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType.IsInstanceOfType(call.argument)));
+                m.Invoke(call.target, m.GetParameters().Length == 1 ? new[] { call.argument ?? arg } : null);
             }
         }
     }

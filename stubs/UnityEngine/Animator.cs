@@ -1,7 +1,8 @@
 // Stand-in for Unity's Animator: states, triggers and parameters are kept; the current state's
 // normalized time runs with the frame loop from the clip length that the scene builder gives in the
 // controller, and the controller's animation events are sent to the object when their time passes.
-// A trigger leads to the state of the same name, as the game's controllers do.
+// A trigger leads to the state of the same name, as the game's controllers do; a state that plays
+// once goes on to its exit state when its clip ends.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -15,7 +16,11 @@ namespace UnityEngine
         public float defaultLength = 1f;
         public readonly Dictionary<int, (float length, (float normalizedTime, string function)[] events)> states = new Dictionary<int, (float, (float, string)[])>();
 
+        // States whose clip plays once, with the state the controller goes to when it ends.
+        public readonly Dictionary<int, int> exits = new Dictionary<int, int>();
+
         public void AddState(string name, float length, params (float normalizedTime, string function)[] events) => states[Animator.StringToHash(name)] = (length, events);
+        public void AddExit(string name, string exitTo) => exits[Animator.StringToHash(name)] = Animator.StringToHash(exitTo);
         internal float Length(int hash) => states.TryGetValue(hash, out var s) ? s.length : defaultLength;
     }
 
@@ -91,6 +96,7 @@ namespace UnityEngine
                 return;
             }
             Events(state, stateTime, stateTime += dt);
+            if (runtimeAnimatorController != null && runtimeAnimatorController.exits.TryGetValue(state, out int exit) && stateTime >= Length(state)) Enter(exit, 0f);
         }
 
         // Sends the state's animation events whose time lies after from and no later than to (seconds).

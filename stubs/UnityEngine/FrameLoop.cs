@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop, Time and coroutines: Awake / OnEnable when created active,
-// Start before the first Update, then Update, FixedUpdate, LateUpdate, coroutines and invokes each
-// frame; a scene asked for with SceneManager.LoadScene is built at the start of the next frame.
+// Start before the first Update, then Update, FixedUpdate, LateUpdate, coroutines, invokes and OnGUI
+// each frame; a scene asked for with SceneManager.LoadScene is built at the start of the next frame.
 // A frame is 1/60 s of real time, run as fast as the machine goes.
 using System;
 using System.Collections;
@@ -62,6 +62,8 @@ namespace UnityEngine
             foreach (var mb in behaviours.Where(b => b && b.gameObject.activeInHierarchy).ToList()) mb.RunInvocations();
             RunCoroutines(c => !c.waitFixed && !c.waitEndOfFrame);
             foreach (var mb in Live()) if (mb.started) mb.Message("LateUpdate", null);
+            GUI.drawn.Clear();
+            foreach (var mb in Live()) if (mb.started) mb.Message("OnGUI", null);
             RunCoroutines(c => c.waitEndOfFrame);
             foreach (var (obj, at) in pendingDestroy.Where(p => p.at <= Time.time).ToList())
             {

@@ -1,0 +1,427 @@
+// Builds the menu scene "Menu" as the Unity scene held it: the game profile with its data, the account,
+// the network manager, the menu manager with its header and spinner, the main menu, the game-mode hub
+// with its tiles, one object per menu and popup (named after its class), the Dialog prefab, and the
+// inspector references and button wiring between them. Also tells what the screen shows.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class MenuScene
+{
+    static readonly Type[] menuTypes =
+    {
+        typeof(MenuGameMode), typeof(MenuQuickGame), typeof(MenuGameSettings), typeof(MenuPrepareMatch), typeof(MenuMatchResult),
+        typeof(MenuSeasonSelect), typeof(MenuSeasonTeamSelect), typeof(MenuOnlineTeamSelect), typeof(MenuOnlineMatch),
+        typeof(MenuOnlineChallenges), typeof(MenuShop), typeof(MenuTeamEditor), typeof(MenuPlayerEditor), typeof(MenuPlayerProfile),
+        typeof(MenuPlayerProfilePopup), typeof(MenuLoginZendator), typeof(MenuOptions), typeof(MenuHallOfFame),
+        typeof(MenuRewardPopup), typeof(MenuOutOfCoinsPopup), typeof(MenuNotificationPopup), typeof(MenuChallengeRequest),
+    };
+
+    // Menu fields whose name does not say the menu's class.
+    static readonly Dictionary<string, string> menuAliases = new Dictionary<string, string>
+    {
+        { "menuMain", "menuMain" }, { "menuGameModeSelect", "MenuGameMode" }, { "menuItems", "MenuShop" },
+        { "MenuSeasonSelect.menuSeason", "MenuGameSettings" }, { "menuSeason", "MenuSeasonSelect" },
+    };
+
+    // The hub's tiles: header, the menu each opens, whether it is locked offline, the sliding texts.
+    static readonly (Type type, string header, Type opens, bool lockIfOffline, string online, string offline)[] tiles =
+    {
+        (typeof(MenuButtonQuickGame), "QUICK GAME", typeof(MenuQuickGame), false, "PLAY A FRIENDLY MATCH", "PLAY A FRIENDLY MATCH"),
+        (typeof(MenuButtonTutorial), "TUTORIAL", null, false, "LEARN TO PLAY", "LEARN TO PLAY"),
+        (typeof(MenuButtonSeasons), "SEASONS", typeof(MenuSeasonSelect), true, "PLAY A SEASON", "ONLY ONLINE"),
+        (typeof(MenuButtonLeagues), "LEAGUES", typeof(MenuSeasonSelect), true, "WIN THE LEAGUE", "ONLY ONLINE"),
+        (typeof(MenuButtonWorldCup), "WORLD CUP", typeof(MenuSeasonSelect), true, "WIN THE CUP", "ONLY ONLINE"),
+        (typeof(MenuButtonOnline), "ONLINE BATTLE", typeof(MenuOnlineTeamSelect), true, "PLAY AGAINST OTHERS", "ONLY ONLINE"),
+        (typeof(MenuButtonDailyGame), "DAILY EVENTS", typeof(MenuOnlineChallenges), true, "NEW EVENTS EVERY DAY", "ONLY ONLINE"),
+        (typeof(MenuButtonShop), "SHOP", typeof(MenuShop), true, "GET NEW STUFF", "ONLY ONLINE"),
+        (typeof(MenuButtonFreeCoins), "FREE COINS", null, true, "WATCH A VIDEO", "ONLY ONLINE"),
+        (typeof(MenuButtonTeamEditor), "TEAM MANAGER", typeof(MenuTeamEditor), true, "EDIT YOUR TEAMS", "ONLY ONLINE"),
+        (typeof(MenuButtonHallOfFame), "HALL OF FAME", typeof(MenuHallOfFame), false, "YOUR TROPHIES", "YOUR TROPHIES"),
+        (typeof(MenuButtonRanking), "PROFILE", typeof(MenuPlayerProfile), true, "RANK AND XP", "ONLY ONLINE"),
+    };
+
+    static readonly string[] handlers = { "Back", "Home", "Next", "Prev", "Edit", "TeamManager", "Video", "GetPass", "Help" };
+
+    public static void Register()
+    {
+        SceneManager.builders["Menu"] = Build;
+    }
+
+    public static void Build()
+    {
+        // The game's singletons stay across scenes: built once, found again when the menu comes back.
+        var profile = UnityEngine.Object.FindObjectOfType<GameProfile>(true);
+        if (profile == null)
+        {
+            profile = SceneBuilder.Add<GameProfile>("GameProfile");
+            AssetLoader.LoadGameProfile(profile);
+            UnityEngine.Object.DontDestroyOnLoad(profile.gameObject);
+            UnityEngine.Object.DontDestroyOnLoad(SceneBuilder.Add<PlayerAccount>("PlayerAccount").gameObject);
+            UnityEngine.Object.DontDestroyOnLoad(SceneBuilder.Add<NetworkManager>("NetworkManager").gameObject);
+        }
+
+        var shared = new Dictionary<Type, Component>
+        {
+            { typeof(GameProfile), profile },
+            { typeof(PlayerAccount), UnityEngine.Object.FindObjectOfType<PlayerAccount>(true) },
+            { typeof(NetworkManager), UnityEngine.Object.FindObjectOfType<NetworkManager>(true) },
+        };
+        SceneBuilder.shared = shared;
+        var menus = new Dictionary<string, GameEngineMenu>();
+        var canvas = SceneBuilder.Create("Canvas", null, typeof(RectTransform), typeof(Canvas)).transform;
+
+        var main = SceneBuilder.Add<Menu>("menuMain", canvas);
+        menus["menuMain"] = main;
+        Label(main.transform, "labelTitle", "SOCCER");
+        foreach (var type in menuTypes)
+        {
+            var menu = (GameEngineMenu)SceneBuilder.Create(type.Name, canvas, typeof(RectTransform)).AddComponent(type);
+            menus[type.Name] = menu;
+            shared[type] = menu;
+        }
+        var dialog = BuildDialog();
+        shared[typeof(Dialog)] = dialog;
+
+        // The main menu's play button opens the hub, as a tile does.
+        var play = Tile(typeof(MenuButton), "buttonPlay", main.transform, "PLAY");
+        play.menuToOpen = (Menu)menus["MenuGameMode"];
+
+        var hub = (MenuGameMode)menus["MenuGameMode"];
+        var buttons = new List<MenuButton>();
+        foreach (var tile in tiles)
+        {
+            var button = Tile(tile.type, tile.type.Name, hub.transform, null);
+            button.menuGameMode = hub;
+            button.menuToOpen = tile.opens == null ? null : (Menu)menus[tile.opens.Name];
+            button.lockIfOffline = tile.lockIfOffline;
+            button.disableIfLocked = true;
+            button.slidingTextOnline = tile.online;
+            button.slidingTextOffline = tile.offline;
+            var header = Label(button.transform, "labelHeader", tile.header);
+            tile.type.GetField("labelHeader")?.SetValue(button, header);
+            button.labelSlidingText = Label(button.transform, "labelSlidingText", "");
+            button.panelOffline = (RectTransform)Label(button.transform, "panelOffline", "OFFLINE").transform;
+            buttons.Add(button);
+        }
+        hub.menuButtons = buttons.ToArray();
+        hub.menuMain = main;
+        foreach (var button in buttons.OfType<MenuButtonDailyGame>()) button.menu = hub;
+        foreach (var button in buttons.OfType<MenuButtonLeagues>())
+        {
+            button.menu = hub;
+            button.gameMode = GameMode.League;
+            button.scrollView = SceneBuilder.Add<GameEngineSnapScrollView>("scrollView", button.transform);
+            button.scrollView.content = SceneBuilder.Create("content", button.scrollView.transform, typeof(RectTransform)).transform;
+            foreach (var division in profile.seasonDefinitions.Where(d => d.isLeague))
+            {
+                var node = SceneBuilder.Add<GameModeLeagueNode>(division.name, button.scrollView.content);
+                node.divisionDefinition = division;
+                SceneBuilder.Fill(node);
+            }
+        }
+        Tile(typeof(MenuButton), "buttonOptions", hub.transform, "OPTIONS").menuToOpen = (Menu)menus["MenuOptions"];
+
+        var header_ = SceneBuilder.Add<MenuHeader>("MenuHeader", canvas);
+        header_.labelCoins = Label(header_.transform, "labelCoins", "");
+        var spinner = SceneBuilder.Create("Spinner", canvas, typeof(RectTransform));
+        var labelSpinner = Label(spinner.transform, "labelSpinner", "");
+        spinner.SetActive(false);
+        shared[typeof(MenuHeader)] = header_;
+
+        // The manager starts after the menus and their tiles, as it came after them in the scene.
+        var manager = SceneBuilder.Add<MenuManager>("MenuManager");
+        manager.menuMain = main;
+        manager.menuGameMode = hub;
+        manager.menuTeamEditor = (MenuTeamEditor)menus["MenuTeamEditor"];
+        manager.menuRewardPopup = (MenuRewardPopup)menus["MenuRewardPopup"];
+        manager.menuItems = (MenuShop)menus["MenuShop"];
+        manager.menuHeader = header_;
+        manager.spinner = spinner;
+        manager.labelSpinner = labelSpinner;
+        manager.rewardPlayedTutorial = AssetLoader.Asset<GameEngineItemDefinition>("Reward_PlayedTutorial");
+        manager.rewardTrainingTeams = AssetLoader.Asset<GameEngineItemDefinition>("Reward_TrainingTeams");
+        shared[typeof(MenuManager)] = shared[typeof(GameEngineMenuManager)] = manager;
+        SceneBuilder.Fill(manager, shared);
+
+        BuildOptions((MenuOptions)menus["MenuOptions"]);
+        ((MenuPlayerEditor)menus["MenuPlayerEditor"]).playerNodes = PlayerNodes(menus["MenuPlayerEditor"].transform);
+        ((MenuTeamEditor)menus["MenuTeamEditor"]).playerNodes = PlayerNodes(menus["MenuTeamEditor"].transform);
+        BuildHallOfFame((MenuHallOfFame)menus["MenuHallOfFame"], profile);
+        var result = (MenuMatchResult)menus["MenuMatchResult"];
+        result.panelTeachSwipe = SceneBuilder.Create("panelTeachSwipe", result.transform, typeof(RectTransform), typeof(Animator)).AddComponent<PanelTeachSwipe>();
+        var teamEditor = (MenuTeamEditor)menus["MenuTeamEditor"];
+        teamEditor.panelChangePlayers = SceneBuilder.Add<PanelChangePlayers>("panelChangePlayers", teamEditor.transform);
+        teamEditor.panelChangePlayers.shopPanel = SceneBuilder.Add<GameEngineShopPanel>("shopPanel", teamEditor.panelChangePlayers.transform);
+        var shopScroll = SceneBuilder.Add<GameEngineSnapScrollView>("scrollView", teamEditor.panelChangePlayers.shopPanel.transform);
+        shopScroll.content = SceneBuilder.Create("content", shopScroll.transform, typeof(RectTransform)).transform;
+        teamEditor.panelChangePlayers.shopPanel.scrollView = shopScroll;
+        ((MenuOnlineTeamSelect)menus["MenuOnlineTeamSelect"]).gameModeDefinitionOnline = profile.GetGameModeDefinition(GameMode.Online);
+        var panels = new Component[] { result.panelTeachSwipe, teamEditor.panelChangePlayers, teamEditor.panelChangePlayers.shopPanel };
+        ShopScene.Build((MenuShop)menus["MenuShop"], (MenuRewardPopup)menus["MenuRewardPopup"], (MenuOutOfCoinsPopup)menus["MenuOutOfCoinsPopup"], teamEditor, PrefabHolder());
+
+        foreach (var component in buttons.Append(play).Concat(panels)) SceneBuilder.Fill(component, shared);
+
+        // Each menu's fields: menus by name, then what the inspector held; its buttons call its handlers.
+        foreach (var menu in menus.Values)
+        {
+            LinkMenus(menu, menus);
+            SceneBuilder.Fill(menu, shared);
+            WireButtons(menu);
+        }
+        SceneBuilder.shared = null;
+        NodesInScrollViews(canvas);
+
+    }
+
+    static Text Label(Transform parent, string name, string text)
+    {
+        var label = SceneBuilder.Create(name, parent, typeof(RectTransform)).AddComponent<Text>();
+        label.text = text;
+        return label;
+    }
+
+    static MenuButton Tile(Type type, string name, Transform parent, string label)
+    {
+        var go = SceneBuilder.Create(name, parent, typeof(RectTransform), typeof(Image), typeof(Button), typeof(CanvasGroup));
+        if (label != null) Label(go.transform, "label", label);
+        return (MenuButton)go.AddComponent(type);
+    }
+
+    static Button Button(Transform parent, string name, UnityEngine.Object target, string method, object argument = null)
+    {
+        var go = SceneBuilder.Create(name, parent, typeof(RectTransform), typeof(Image), typeof(Button));
+        var button = go.GetComponent<Button>();
+        if (argument == null) button.onClick.AddPersistentListener(target, method);
+        else button.onClick.AddPersistentListener(target, method, argument);
+        return button;
+    }
+
+    static Image LabelledButton(Transform parent, string name, string label, UnityEngine.Object target, string method, object argument)
+    {
+        var button = Button(parent, name, target, method, argument);
+        Label(button.transform, "label", label);
+        return button.GetComponent<Image>();
+    }
+
+    // The message popup, cloned for each use: header, text, left and right buttons, close.
+    static Dialog BuildDialog()
+    {
+        var dialog = SceneBuilder.Add<Dialog>("Dialog");
+        dialog.transform.SetParent(PrefabHolder(), false);
+        dialog.labelHeader = Label(dialog.transform, "labelHeader", "");
+        dialog.labelTitle = Label(dialog.transform, "labelTitle", "");
+        dialog.labelText = Label(dialog.transform, "labelText", "");
+        dialog.panelButtonLeft = Button(dialog.transform, "buttonLeft", dialog, "OnLeftButtonClicked").gameObject;
+        dialog.labelButtonLeft = Label(dialog.panelButtonLeft.transform, "labelButtonLeft", "OK");
+        dialog.panelButtonRight = Button(dialog.transform, "buttonRight", dialog, "OnRightButtonClicked").gameObject;
+        dialog.labelButtonRight = Label(dialog.panelButtonRight.transform, "labelButtonRight", "CANCEL");
+        Button(dialog.transform, "buttonClose", dialog, "OnCloseClicked");
+        return dialog;
+    }
+
+    static Transform PrefabHolder()
+    {
+        var holder = UnityEngine.Object.FindObjectsOfType<Transform>(true).FirstOrDefault(t => t.name == "Prefabs" && t.parent == null);
+        if (holder == null)
+        {
+            holder = new GameObject("Prefabs").transform;
+            holder.gameObject.SetActive(false);
+            UnityEngine.Object.DontDestroyOnLoad(holder.gameObject);
+        }
+        return holder;
+    }
+
+    // Quality low / medium / high and sound on / off: each button's image is lit when chosen.
+    static void BuildOptions(MenuOptions options)
+    {
+        Label(options.transform, "labelTitle", "OPTIONS");
+        options.colorActiveSettingsButton = Color.white;
+        options.colorInactiveSettingsButton = new Color(0.5f, 0.5f, 0.5f, 1f);
+        options.imageQualityLow = LabelledButton(options.transform, "buttonQualityLow", "LOW", options, "OnQualityChanged", 0);
+        options.imageQualityMedium = LabelledButton(options.transform, "buttonQualityMedium", "MEDIUM", options, "OnQualityChanged", 1);
+        options.imageQualityHigh = LabelledButton(options.transform, "buttonQualityHigh", "HIGH", options, "OnQualityChanged", 2);
+        options.imageSoundOn = LabelledButton(options.transform, "buttonSoundOn", "SOUND ON", options, "OnAudioChanged", true);
+        options.imageSoundOff = LabelledButton(options.transform, "buttonSoundOff", "SOUND OFF", options, "OnAudioChanged", false);
+    }
+
+    static PlayerNodeSmall[] PlayerNodes(Transform menu)
+    {
+        var panel = SceneBuilder.Create("panelPlayerNodes", menu, typeof(RectTransform)).transform;
+        return Enumerable.Range(1, 11).Select(i =>
+        {
+            var node = (PlayerNodeSmall)SceneBuilder.Create("playerNode" + i, panel, typeof(RectTransform), typeof(Button)).AddComponent(typeof(PlayerNodeSmall));
+            node.GetComponent<Button>().onClick.AddPersistentListener(node, "OnClicked");
+            SceneBuilder.Fill(node);
+            return node;
+        }).ToArray();
+    }
+
+    // One category per trophy filter of the data, and the two scroll views whose content holds the nodes.
+    static void BuildHallOfFame(MenuHallOfFame menu, GameProfile profile)
+    {
+        Label(menu.transform, "labelTitle", "HALL OF FAME");
+        menu.overviewDefinitionList = profile.trophyDefinitions.Select(t => t.trophyCategoryFilter).Distinct()
+            .Select(filter => new TrophyOverviewDefinition { categoryName = filter.ToUpperInvariant(), categoryFilter = filter, categoryDesc = "" }).ToList();
+        menu.scrollViewTrophyOverview = SceneBuilder.Create("scrollViewTrophyOverview", menu.transform, typeof(RectTransform), typeof(Selectable), typeof(GameEngineFocusable)).AddComponent<GameEngineSnapScrollView>();
+        menu.scrollViewTrophyOverview.content = menu.nodeTrophyOverviewPanel = SceneBuilder.Create("content", menu.scrollViewTrophyOverview.transform, typeof(RectTransform)).transform;
+        menu.trophyOverviewNodePrefab = SceneBuilder.Create("trophyCategory", PrefabHolder(), typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<TrophyOverviewNode>();
+        menu.trophyOverviewNodePrefab.GetComponent<Button>().onClick.AddPersistentListener(menu.trophyOverviewNodePrefab, "OnClicked");
+        SceneBuilder.Fill(menu.trophyOverviewNodePrefab);
+        menu.scrollView = SceneBuilder.Add<GameEngineScrollView>("scrollView", menu.transform);
+        menu.scrollView.content = menu.nodePanel = SceneBuilder.Create("content", menu.scrollView.transform, typeof(RectTransform)).transform;
+    }
+
+    // A panel that lays its nodes under `nodes` and scrolls them with `scrollView` has them in the
+    // scroll view's content, as one object.
+    static void NodesInScrollViews(Transform root)
+    {
+        foreach (var panel in root.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            var nodes = panel.GetType().GetField("nodes");
+            var view = panel.GetType().GetField("scrollView")?.GetValue(panel) as GameEngineScrollView;
+            if (nodes == null || nodes.FieldType != typeof(Transform) || view == null || view.content == null) continue;
+            if (nodes.GetValue(panel) is Transform old && old && old != view.content && old.childCount == 0) UnityEngine.Object.DestroyImmediate(old.gameObject);
+            nodes.SetValue(panel, view.content);
+        }
+    }
+
+    // Fields typed as a menu point at the menu their name tells (menuPrepareMatch → MenuPrepareMatch).
+    static void LinkMenus(GameEngineMenu menu, Dictionary<string, GameEngineMenu> menus)
+    {
+        foreach (var field in menu.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            if (!typeof(GameEngineMenu).IsAssignableFrom(field.FieldType) || field.GetValue(menu) as UnityEngine.Object) continue;
+            if (!menuAliases.TryGetValue(menu.GetType().Name + "." + field.Name, out var name) && !menuAliases.TryGetValue(field.Name, out name))
+                name = char.ToUpperInvariant(field.Name[0]) + field.Name.Substring(1);
+            if (menus.TryGetValue(name, out var target) && field.FieldType.IsInstanceOfType(target)) field.SetValue(menu, target);
+        }
+    }
+
+    // The buttons a menu holds call its handlers (buttonNext → OnNextClicked); handlers with no button
+    // field get a button of their own.
+    static void WireButtons(GameEngineMenu menu)
+    {
+        foreach (var name in handlers)
+        {
+            var method = menu.GetType().GetMethod("On" + name + "Clicked", Type.EmptyTypes);
+            if (method == null) continue;
+            var field = menu.GetType().GetField("button" + name);
+            var button = field?.GetValue(menu) as Button;
+            if (button) button.onClick.AddPersistentListener(menu, method.Name);
+            else if (field == null) button = Button(menu.transform, "button" + name, menu, method.Name);
+            if (button && !button.GetComponentInChildren<Text>(true)) Label(button.transform, "label", Regex.Replace(name, "(?<=.)([A-Z])", " $1").ToUpperInvariant());
+        }
+    }
+
+    // What the screen shows: the open menu and the popups over it with their visible labels and buttons,
+    // or the match as LevelScene.Describe tells it where it has one, or else every visible label and button.
+    public static string Describe()
+    {
+        var text = new StringBuilder();
+        var manager = GameEngineMenuManager.menuManager;
+        if (manager && manager.gameObject.activeInHierarchy)
+        {
+            foreach (var menu in manager.OpenMenus)
+            {
+                text.AppendLine((menu == manager.OpenMenus[0] ? "menu " : "popup ") + Name(menu.transform));
+                Walk(menu.transform, "  ", text);
+            }
+            if (manager.menuHeader && manager.menuHeader.gameObject.activeInHierarchy) text.AppendLine("coins " + manager.menuHeader.labelCoins.text);
+            if (manager.spinnerActive) text.AppendLine("spinner \"" + manager.labelSpinner.text + "\"");
+        }
+        else if (typeof(MenuScene).Assembly.GetType("LevelScene")?.GetMethod("Describe", Type.EmptyTypes) is MethodInfo level && SceneManager.GetActiveScene().name == "Level_Stadium1")
+            text.AppendLine((string)level.Invoke(null, null));
+        else
+        {
+            text.AppendLine("scene " + SceneManager.GetActiveScene().name);
+            foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.activeInHierarchy))
+                Walk(root, "  ", text);
+        }
+        return text.ToString().TrimEnd();
+    }
+
+    static void Walk(Transform parent, string indent, StringBuilder text)
+    {
+        foreach (var child in Visible(parent))
+        {
+            var button = child.GetComponent<Button>();
+            if (button)
+            {
+                text.Append(indent).Append('[').Append(Name(child)).Append(']');
+                foreach (var label in Labels(child)) text.Append(" \"").Append(label).Append('"');
+                if (!Interactable(button)) text.Append(" (locked)");
+                var graphic = button.targetGraphic;
+                if (graphic && graphic.color != Color.white) text.Append(" (dim)");
+                text.AppendLine();
+                continue;
+            }
+            var snap = child.GetComponent<GameEngineSnapScrollView>();
+            if (snap && snap.content) text.Append(indent).Append(Name(child)).Append(": page ").Append(snap.selectedPage + 1).Append(" of ").Append(snap.pages).AppendLine();
+            var input = child.GetComponent<InputField>();
+            if (input) text.Append(indent).Append('<').Append(child.name).Append("> \"").Append(input.text).AppendLine("\"");
+            var label_ = child.GetComponent<Text>();
+            if (label_ && label_.text != "") text.Append(indent).Append(Name(child)).Append(" \"").Append(label_.text.Replace("\n", "\n" + indent + "  ")).AppendLine("\"");
+            Walk(child, indent, text);
+        }
+    }
+
+    // The active children; of a snap scroll view's content, only the selected page.
+    static IEnumerable<Transform> Visible(Transform parent)
+    {
+        var snap = parent.parent ? parent.parent.GetComponent<GameEngineSnapScrollView>() : null;
+        if (snap && snap.content == parent) return snap.selectedTransform && snap.selectedTransform.gameObject.activeSelf ? new[] { snap.selectedTransform } : new Transform[0];
+        return parent.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToList();
+    }
+
+    static IEnumerable<string> Labels(Transform parent)
+    {
+        foreach (var child in Visible(parent))
+        {
+            var label = child.GetComponent<Text>();
+            if (label && label.text != "") yield return Line(label.text);
+            foreach (var inner in Labels(child)) yield return inner;
+        }
+    }
+
+    // An object's name as the screen shows it (a clone's without "(Clone)").
+    public static string Name(Transform t) => t.name.Replace("(Clone)", "");
+
+    // The buttons of the open menus as the screen shows them, the top popup's first.
+    public static IEnumerable<Button> VisibleButtons()
+    {
+        var manager = GameEngineMenuManager.menuManager;
+        if (manager && manager.gameObject.activeInHierarchy)
+            return Enumerable.Reverse(manager.OpenMenus).SelectMany(m => Buttons(m.transform)).ToList();
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.activeInHierarchy).SelectMany(Buttons).ToList();
+    }
+
+    static IEnumerable<Button> Buttons(Transform parent)
+    {
+        foreach (var child in Visible(parent))
+        {
+            var button = child.GetComponent<Button>();
+            if (button) yield return button;
+            else foreach (var inner in Buttons(child)) yield return inner;
+        }
+    }
+
+    static string Line(string text) => text.Replace("\n", " ");
+
+    public static bool Interactable(Selectable selectable)
+    {
+        if (!selectable.interactable) return false;
+        for (var t = selectable.transform; t != null; t = t.parent)
+        {
+            var group = t.GetComponent<CanvasGroup>();
+            if (group && !group.interactable) return false;
+        }
+        return true;
+    }
+}

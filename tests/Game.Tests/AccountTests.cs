@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The account on the backend stand-in, with the game profile loaded from src/Data as the menu scene holds them.
+public class AccountTests : SceneTest, IDisposable
+{
+    readonly string before = Environment.GetEnvironmentVariable("GAME_DATA");
+
+    public AccountTests() => Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory("account-").FullName);
+
+    public void Dispose() => Environment.SetEnvironmentVariable("GAME_DATA", before);
+
+    GameProfile profile;
+    PlayerAccount account;
+
+    // A start of the game (what an earlier one kept is gone): the scene's profile and account, logged in after the first frame.
+    void Start()
+    {
+        foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null))
+            UnityEngine.Object.DestroyImmediate(root.gameObject);
+        FrameLoop.BuildScene(() =>
+        {
+            profile = SceneBuilder.Add<GameProfile>("GameProfile");
+            AssetLoader.LoadGameProfile(profile);
+            account = SceneBuilder.Add<PlayerAccount>("PlayerAccount");
+        });
+        Assert.True(FrameLoop.RunUntil(account.IsUserLoggedIn, 1));
+    }
+
+    [Fact]
+    public void FreshStartLogsInAsGuestWithStartingBalances()
+    {
+        Start();
+        Assert.True(account.IsGuest());
+        Assert.Equal(1000, account.userProfile.coins);
+        Assert.Equal(5, account.userProfile.energy);
+        Assert.Equal(10, account.GetVirtualCurrencyBalance("CA"));
+        Assert.Equal(1, account.userProfile.rank);
+        Assert.Equal("ROOKIE", profile.rankDefinition.GetRankInfo(account.userProfile.xp).league.name);
+    }
+
+    [Fact]
+    public void LoginRestoresSavedTeamEditAndStorage()
+    {
+        Start();
+        var ger = TeamManager.Instance.GetTeamByUniqueId("GER");
+        ger.nameTeam = "DIE MANNSCHAFT";
+        ger.players[9].playerName = "MUELLER";
+        ger.players[9].no = 13;
+        TeamManager.Instance.SaveTeam(ger);
+        GameEngineStorage.Instance.plist.setInt("QuickGame.Difficulty", 3);
+        GameEngineStorage.Instance.Save();
+
+        Start();
+        ger = TeamManager.Instance.GetTeamByUniqueId("GER");
+        Assert.Equal("DIE MANNSCHAFT", ger.nameTeam);
+        Assert.Equal("GER", ger.nameShort);
+        Assert.Equal("MUELLER", ger.players[9].playerName);
+        Assert.Equal(13, ger.players[9].no);
+        Assert.Equal(1, ger.players[0].no);
+        Assert.Equal("Stickman GER", ger.players[8].playerName);
+        profile.LoadGameOptionsForGameMode(profile.GetGameModeDefinition(GameMode.QuickGame));
+        Assert.Equal(3, profile.gameSettingDifficultyLevel);
+    }
+
+    [Fact]
+    public void WatchedVideoUnlocksTeamAcrossLogins()
+    {
+        Start();
+        var esp = TeamManager.Instance.GetTeamByUniqueId("ESP");
+        Assert.False(TeamManager.Instance.IsTeamLocked(TeamManager.Instance.GetTeamByUniqueId("GER")));
+        Assert.True(TeamManager.Instance.IsTeamLocked(esp));
+        Assert.Equal("1 LEFT", TeamManager.Instance.GetUnlockString(esp));
+        TeamManager.Instance.WatchedVideo(esp);
+        Start();
+        Assert.False(TeamManager.Instance.IsTeamLocked(TeamManager.Instance.GetTeamByUniqueId("ESP")));
+    }
+
+    [Fact]
+    public void QuickGameAndDivisionPrizeAndXP()
+    {
+        Start();
+        var ger = TeamManager.Instance.GetTeamByUniqueId("GER");
+        var bra = TeamManager.Instance.GetTeamByUniqueId("BRA");
+        var quickGame = profile.GetGameModeDefinition(GameMode.QuickGame);
+        // Equal teams (81 : 81) give the factor 1.25 at normal difficulty: 100 * 1.25 rounded down to 10, 20 * 1.25 to 5.
+        Assert.Equal(120, profile.GetPrize(quickGame, null, null, ger, bra, 1));
+        Assert.Equal(25, profile.GetXP(quickGame, null, null, ger, bra, 1));
+        // League A's base 500 / 100 XP, team rating 81 of 40..90 gives 0.885, hard 1.5: 663.75 to 650, 132.75 to 130.
+        var league = profile.GetGameModeDefinition(GameMode.League);
+        var league1 = profile.GetDivisionByID("League1");
+        Assert.Equal(650, profile.GetPrize(league, null, league1, ger, null, 2));
+        Assert.Equal(130, profile.GetXP(league, null, league1, ger, null, 2));
+    }
+
+    [Fact]
+    public void WinUnlocksMatchTrophiesButNotOtherDivisions()
+    {
+        Start();
+        profile.selectedGameModeDefinition = profile.GetGameModeDefinition(GameMode.QuickGame);
+        profile.selectedTeam1 = TeamManager.Instance.GetTeamByUniqueId("GER");
+        profile.selectedTeam2 = TeamManager.Instance.GetTeamByUniqueId("BRA");
+        var winGame = profile.trophyDefinitions.Find(t => t.itemID == "Trophy_WinGame");
+        var league = profile.trophyDefinitions.Find(t => t.itemID == "Trophy_WinLeague1");
+        Assert.Equal(profile.GetDivisionByID("League1"), league.division);
+
+        profile.matchResults.score[1] = 0;
+        profile.matchResults.score[2] = 1;
+        Assert.False(profile.IsTrophyUnlockable(winGame, 1));
+        profile.matchResults.score[1] = 2;
+        Assert.True(profile.IsTrophyUnlockable(winGame, 1));
+        Assert.False(profile.IsTrophyUnlockable(league, 1));
+
+        bool started = false, finished = false;
+        account.StartMatch(0, () => started = true, null, null, null);
+        profile.trophySortingDirty = false;
+        account.FinishMatch(120, () => finished = true);
+        Assert.True(started && finished && profile.trophySortingDirty);
+    }
+
+    [Fact]
+    public void PurchaseWithTooFewCoinsIsRefused()
+    {
+        Start();
+        var striker = profile.characterDefinitions.Find(c => c.itemID == "Character_Striker");
+        GameEnginePlayerAccountError refused = null;
+        account.PurchaseItem(striker, "CN", null, error => refused = error);
+        Assert.NotNull(refused);
+        Assert.Equal(1000, account.userProfile.coins);
+        Assert.False(striker.unlocked);
+    }
+
+    [Fact]
+    public void VideoRewardGrantsFreeCoins()
+    {
+        Start();
+        var reward = account.GetReward(account.GetVideoReward().Reward);
+        account.GrantItem(reward);
+        Assert.Equal(1100, account.userProfile.coins);
+        Assert.False(account.HasNoAds() || account.HasNoAdsTeams() || profile.HasNoAdsPackage());
+    }
+}

@@ -1,0 +1,289 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using PlayFab;
+using PlayFab.ClientModels;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// Daily events, the profile and notifications, on the menu scene the host builds, logged in as a fresh guest.
+public class EventTests : SceneTest
+{
+    readonly string dataFolder = Path.Combine(Path.GetTempPath(), "event-tests-" + Guid.NewGuid().ToString("N"));
+
+    public EventTests()
+    {
+        Directory.CreateDirectory(dataFolder);
+        Environment.SetEnvironmentVariable("GAME_DATA", dataFolder);
+        foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null).ToList())
+            UnityEngine.Object.DestroyImmediate(root.gameObject);
+    }
+
+    static MenuManager Start()
+    {
+        FrameLoop.BuildScene(() =>
+        {
+            MenuScene.Build();
+            CompleteEventMenus();
+        });
+        FrameLoop.Step();
+        Assert.True(PlayerAccount.Instance.IsUserLoggedIn());
+        return (MenuManager)GameEngineMenuManager.menuManager;
+    }
+
+    // What the inspector held for the daily events beyond the scene's generic filling: logos load through a
+    // sprite resource, a collection tab is an image button, an event card has its time and difficulty icons,
+    // the prize table its content, a leaderboard row is a button, and the settings' difficulties and
+    // times are buttons, the fee and prize labels fade.
+    static void CompleteEventMenus()
+    {
+        var settings = UnityEngine.Object.FindObjectOfType<MenuGameSettings>(true);
+        var prepare = UnityEngine.Object.FindObjectOfType<MenuPrepareMatch>(true);
+        SpriteResource(settings.imageTeamLogoLeft);
+        SpriteResource(settings.imageTeamLogoRight);
+        foreach (var price in new[] { settings.panelFeePrizeInfo, prepare.panelFeePrizeInfo }.SelectMany(p => new[] { p.panelFeeInfo.labelPrice, p.panelPrizeInfo.labelPrice }))
+            if (!price.GetComponent<CanvasGroup>()) price.gameObject.AddComponent<CanvasGroup>();
+        var options = settings.panelOptions;
+        foreach (var image in new[] { options.imageEasy, options.imageMedium, options.imageHard, options.imagePro,
+            options.imageMatchTime2, options.imageMatchTime4, options.imageMatchTime6, options.imageMatchTime8, options.imageMatchTime16 })
+            if (!image.GetComponent<Button>()) image.gameObject.AddComponent<Button>();
+        var ticker = UnityEngine.Object.FindObjectOfType<MenuButtonDailyGame>(true);
+        SpriteResource(ticker.prefabDailyGame.imageTeamHomeLogo);
+        SpriteResource(ticker.prefabDailyGame.imageTeamAwayLogo);
+        var menu = UnityEngine.Object.FindObjectOfType<MenuOnlineChallenges>(true);
+        if (!menu.prefabEventCollectionButton.GetComponent<Image>()) menu.prefabEventCollectionButton.gameObject.AddComponent<Image>();
+        ClickCalls(menu.prefabEventCollectionButton, "OnClicked");
+        var node = menu.prefabEventNode;
+        SpriteResource(node.imageTeamHomeLogo);
+        SpriteResource(node.imageTeamAwayLogo);
+        if (node.spriteTime.Length == 0) node.spriteTime = Enumerable.Range(0, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
+        if (node.spriteDifficulty.Length == 0) node.spriteDifficulty = node.spriteTime;
+        var table = menu.panelEventInfo.scrollRectTable;
+        if (!table.content) table.content = (RectTransform)SceneBuilder.Create("content", table.transform, typeof(RectTransform)).transform;
+        ClickCalls(menu.prefabLeaderboardEntry, "OnClicked");
+    }
+
+    static void SpriteResource(Image image)
+    {
+        if (!image.GetComponent<GameEngineSpriteResource>()) image.gameObject.AddComponent<GameEngineSpriteResource>();
+    }
+
+    static void ClickCalls(Component component, string method)
+    {
+        if (component.GetComponent<Button>()) return;
+        component.gameObject.AddComponent<Button>().onClick.AddPersistentListener(component, method);
+    }
+
+    static T Menu<T>() where T : GameEngineMenu => UnityEngine.Object.FindObjectOfType<T>(true);
+
+    static void Click(string name) => GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+
+    static MenuOnlineChallenges OpenDailyEvents()
+    {
+        Click("buttonPlay");
+        Click("MenuButtonDailyGame");
+        return Menu<MenuOnlineChallenges>();
+    }
+
+    // Another player of the backend, on an event's leaderboard with the given score.
+    static string Rival(string leaderboard, int score)
+    {
+        string id = null;
+        PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = "rival", CreateAccount = true }, r => id = r.PlayFabId, null);
+        PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = "RIVAL" }, null, null);
+        PlayFabClientAPI.UpdatePlayerStatistics(new UpdatePlayerStatisticsRequest { Statistics = new List<StatisticUpdate> { new StatisticUpdate { StatisticName = leaderboard, Value = score } } }, null, null);
+        return id;
+    }
+
+    [Fact]
+    public void TheHubTickerShowsTheEventsAndScrolls()
+    {
+        Start();
+        Click("buttonPlay");
+
+        var ticker = UnityEngine.Object.FindObjectOfType<MenuButtonDailyGame>();
+        Assert.Equal(3, ticker.scrollView.content.childCount);
+        Assert.Equal("GERMANY", ticker.scrollView.content.GetChild(0).GetComponent<PanelDailyGame>().labelTeamHomeName.text);
+        Assert.Equal("+50 XP", ticker.scrollView.content.GetChild(0).GetComponent<PanelDailyGame>().labelXP.text);
+        Assert.True(ticker.panelTicker.gameObject.activeSelf);
+        FrameLoop.Run(3.5f);
+        Assert.Equal(1, ticker.scrollView.selectedPage);
+    }
+
+    [Fact]
+    public void DailyEventsShowTheCollectionsTheirEventsAndPrizes()
+    {
+        Start();
+        var menu = OpenDailyEvents();
+
+        Assert.Same(menu, GameEngineMenuManager.menuManager.CurrentMenu);
+        var daily = GameObject.Find("Daily").GetComponent<EventCollectionButton>();
+        var weekly = GameObject.Find("Weekly").GetComponent<EventCollectionButton>();
+        Assert.Equal("DAILY CHALLENGES", daily.labelEventName.text);
+        Assert.True(daily.IsSelected());
+        Assert.True(weekly.IsLocked());
+        Assert.Equal("RANK 5", weekly.labelLockedRank.text);
+
+        Assert.Equal(2, menu.scrollViewEvents.pages);
+        Assert.Equal("GERMANY", menu.selectedEventNode.labelTeamHomeName.text);
+        Assert.Equal("BRAZIL", menu.selectedEventNode.labelTeamAwayName.text);
+        menu.selectedEventNode.OnNextEventClicked();
+        Assert.Equal("+80 XP", menu.selectedEventNode.labelXP.text);
+
+        menu.selectedEventNode.OnEventStatsClicked();
+        var prizes = menu.panelEventInfo.scrollRectTable.content.GetComponentsInChildren<EventPrizeMoney>();
+        Assert.Equal(new[] { "1", "2", "3" }, prizes.Select(p => p.labelRank.text));
+        Assert.All(prizes, p => Assert.Equal("WAITING...", p.labelName.text));
+
+        Click("Weekly");
+        Assert.True(menu.panelEventCollectionInfo.gameObject.activeSelf);
+        Assert.Equal("The week's hardest match.", menu.panelEventCollectionInfo.labelCollectionInfo.text);
+    }
+
+    [Fact]
+    public void PlayingAnEventSelectsItChargesTheFeeAndStartsTheMatch()
+    {
+        var manager = Start();
+        var menu = OpenDailyEvents();
+        var profile = GameEngineSingleton<GameProfile>.Instance;
+        SceneManager.builders.TryAdd("Level_Stadium1", () => { });
+
+        menu.OnNextClicked();
+
+        Assert.Same(Menu<MenuGameSettings>(), manager.CurrentMenu);
+        Assert.Equal("Daily_GER_BRA", profile.selectedEventConfiguration.uniqueKey);
+        Assert.Equal(GameMode.Event, profile.selectedGameModeDefinition.gameMode);
+        Assert.Equal("GERMANY", profile.selectedTeam1.nameTeam);
+        Assert.Equal("100", Menu<MenuGameSettings>().panelFeePrizeInfo.panelFeeInfo.labelPrice.text);
+        Assert.Equal("300", Menu<MenuGameSettings>().panelFeePrizeInfo.panelPrizeInfo.labelPrice.text);
+
+        Menu<MenuGameSettings>().OnNextClicked();
+        var header = manager.menuHeader;
+        Assert.True(FrameLoop.RunUntil(() => header.labelCoins.text == 900.ToString("N0"), 10));
+        Assert.Contains(GameEngineSingleton<GameEngineAnalytics>.Instance.events, e => e.StartsWith("Currency:CN:-100:Game"));
+        Assert.True(FrameLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Level_Stadium1", 10));
+        Assert.Equal("Daily_GER_BRA", profile.selectedEventConfiguration.uniqueKey);
+    }
+
+    [Fact]
+    public void AFeeAboveTheBalanceOpensTheOutOfCoinsPopup()
+    {
+        var manager = Start();
+        var menu = OpenDailyEvents();
+        menu.selectedEventNode.eventConfiguration.Fee = 5000;
+
+        menu.OnNextClicked();
+
+        Assert.Same(Menu<MenuOutOfCoinsPopup>(), manager.CurrentMenu);
+        Assert.Null(GameEngineSingleton<GameProfile>.Instance.selectedEventConfiguration);
+    }
+
+    [Fact]
+    public void AnEventCardShowsThePrizeOfThePlayersRank()
+    {
+        Start();
+        PlayFabClientAPI.UpdatePlayerStatistics(new UpdatePlayerStatisticsRequest { Statistics = new List<StatisticUpdate> { new StatisticUpdate { StatisticName = "Daily_GER_BRA", Value = 2 } } }, null, null);
+        var menu = OpenDailyEvents();
+
+        var node = menu.selectedEventNode;
+        Assert.Equal("#1", node.labelEventRank.text);
+        Assert.Equal("1,000 CN", node.labelEventPrize.label.text);
+        Assert.Equal("1", menu.scrollViewLeaderboard.content.GetChild(0).GetComponent<LeaderboardEntry>().labelRank.text);
+    }
+
+    [Fact]
+    public void TheProfileShowsRankAndXP()
+    {
+        Start();
+        PlayFabClientAPI.UpdatePlayerStatistics(new UpdatePlayerStatisticsRequest { Statistics = new List<StatisticUpdate> { new StatisticUpdate { StatisticName = "XP", Value = 300 } } }, null, null);
+        Click("buttonPlay");
+        Click("MenuButtonRanking");
+
+        var panel = Menu<MenuPlayerProfile>().panelProfile;
+        Assert.Equal("300 XP", panel.labelXP.text);
+        Assert.Equal("3", panel.rankStatus.labelRank.text);
+        Assert.Equal(PlayerAccount.Instance.userProfile.userDisplayName, panel.labelName.text);
+        Assert.True(Menu<MenuPlayerProfile>().buttonLinkZendatorID.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void LogOutLogsInAgainAsTheDevicesGuest()
+    {
+        var manager = Start();
+        string id = PlayerAccount.Instance.userProfile.userPlayerAccountID;
+        Click("buttonPlay");
+        Click("MenuButtonRanking");
+
+        Menu<MenuPlayerProfile>().OnUnlinkZendatorID();
+
+        Assert.True(PlayerAccount.Instance.IsUserLoggedIn());
+        Assert.True(PlayerAccount.Instance.IsGuest());
+        Assert.Equal(id, PlayerAccount.Instance.userProfile.userPlayerAccountID);
+        Assert.False(manager.spinnerActive);
+        Assert.Equal(PlayerAccount.Instance.userProfile.userDisplayName, Menu<MenuPlayerProfile>().panelProfile.labelName.text);
+    }
+
+    [Fact]
+    public void SigningInOrLinkingFacebookIsRefusedAndKeepsTheGuest()
+    {
+        var manager = Start();
+        Click("buttonPlay");
+        Click("MenuButtonRanking");
+        var login = Menu<MenuLoginZendator>();
+
+        Menu<MenuPlayerProfile>().OnLinkZendatorID();
+        login.OnLoginClicked();
+        Assert.Equal("LOGIN FAILED: SIGN-IN NOT AVAILABLE", login.labelStatus.text);
+        login.OnBackClicked();
+        Assert.Same(Menu<MenuPlayerProfile>(), manager.CurrentMenu);
+
+        Menu<MenuPlayerProfile>().OnLinkToFacebook();
+        Assert.Equal("LOGIN FAILED: FACEBOOK NOT AVAILABLE", login.labelStatus.text);
+        Assert.True(PlayerAccount.Instance.IsGuest());
+    }
+
+    [Fact]
+    public void AnotherPlayersProfileFromALeaderboardAddsAFriend()
+    {
+        string rival = Rival("Daily_GER_BRA", 3);
+        var manager = Start();
+        var menu = OpenDailyEvents();
+
+        Click("entry1");
+        var popup = Menu<MenuPlayerProfilePopup>();
+        Assert.Same(popup, manager.CurrentMenu);
+        Assert.Equal("RIVAL", popup.panelProfile.labelName.text);
+        Assert.Equal("ADD AS FRIEND", popup.labelAddFriends.text);
+
+        popup.buttonAddAsFriend.onClick.Invoke();
+
+        Assert.Equal("NOW FRIENDS", popup.labelAddFriends.text);
+        Assert.False(popup.buttonAddAsFriend.interactable);
+        Assert.NotNull(GameEngineSingleton<NetworkManager>.Instance.GetChatFriend(rival));
+    }
+
+    [Fact]
+    public void ANotificationShowsOnAMenuThatAllowsIt()
+    {
+        var manager = Start();
+        FrameLoop.Step();
+        Assert.Equal("menuMain", manager.CurrentMenu.name);
+
+        Click("buttonPlay");
+        Click("MenuButtonHallOfFame");
+        FrameLoop.Step();
+
+        var popup = Menu<MenuNotificationPopup>();
+        Assert.Same(popup, manager.CurrentMenu);
+        var news = popup.scrollView.content.GetComponentInChildren<NewsEntry>();
+        Assert.Equal("NEWS - WELCOME", news.labelTitle.text);
+        Assert.True(news.imageNew.gameObject.activeSelf);
+
+        popup.OnBackClicked();
+        FrameLoop.Step();
+        Assert.Same(Menu<MenuHallOfFame>(), manager.CurrentMenu);
+    }
+}

@@ -1,0 +1,209 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The match scene as the host builds it, started from the menu scene the way MenuManager.StartGame does.
+public class MatchTests : SceneTest
+{
+    static GameProfile Profile => GameEngineSingleton<GameProfile>.Instance;
+    static GameEngineInput Input => GameEngineSingleton<GameEngineInput>.Instance;
+
+    // A short quick game (the shortest match time of the settings) that the AI plays for both sides
+    // when demo is set; the intro is run through.
+    static Game StartMatch(GameMode mode = GameMode.QuickGame, bool demo = true, int players = 1)
+    {
+        Program.Start();
+        var pp = Profile;
+        pp.selectedGameModeDefinition = pp.GetGameModeDefinition(mode);
+        pp.selectedTeam1 = pp.selectedTeam2 = null;
+        pp.demo = demo;
+        pp.isDebugBuild = false;
+        pp.gameSettingMatchTime = 0;
+        pp.selectedNumberOfPlayers = players;
+        SceneManager.LoadScene(LevelScene.Name);
+        FrameLoop.Step();
+        var game = Global.global.game;
+        Assert.True(FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0, 30));
+        return game;
+    }
+
+    static void Click(string name) => GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+
+    static bool IsOpen(string menu) => Object.FindObjectsOfType<GameEngineMenu>(true).Any(m => m.name == menu && m.IsOpen);
+
+    [Fact]
+    public void QuickGamePlaysToItsEndAndTheResultMenuShowsTheScore()
+    {
+        var game = StartMatch();
+        Assert.Equal("GER", Find<Text>("LabelTeamLeft").text);
+        int periods = 0;
+        Assert.True(FrameLoop.RunUntil(() =>
+        {
+            if (SceneManager.GetActiveScene().name != LevelScene.Name) return true;
+            periods = Mathf.Max(periods, game.period);
+            return false;
+        }, 900));
+        FrameLoop.Step();
+        var result = Profile.matchResults;
+        Assert.True(periods >= 2);
+        Assert.True(IsOpen("MenuMatchResult"));
+        Assert.Equal(result.score[1] + ":" + result.score[2], GameObject.Find("MenuMatchResult").GetComponent<MenuMatchResult>().labelScore.text);
+        Assert.True(result.passes[1] + result.passes[2] > 0);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void PauseHoldsTheClockResumeRunsItAndQuitGoesBackToTheHub()
+    {
+        var game = StartMatch();
+        Click("ButtonPause");
+        float time = game.time;
+        FrameLoop.Run(1);
+        Assert.Equal(time, game.time);
+        Assert.False(game.hud.isGameControlAllowed);
+        Click("ButtonResume");
+        FrameLoop.Run(1);
+        Assert.True(game.time > time);
+        Click("ButtonPause");
+        Click("ButtonQuit");
+        FrameLoop.Step();
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.True(IsOpen("MenuGameMode"));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheTutorialShowsItsHintsInTurnAndGoesBackToTheMenuItCameFrom()
+    {
+        Program.Start();
+        Profile.demo = false;
+        ((MenuManager)GameEngineMenuManager.menuManager).StartTutorial("MenuGameMode");
+        FrameLoop.Step();
+        var game = Global.global.game;
+        var tutorial = game.tutorial;
+        Assert.True(FrameLoop.RunUntil(() => tutorial.gameObject.activeSelf, 60));
+        Assert.Equal(0, tutorial.hint);
+        Assert.Contains("MOVE", LevelScene.Describe());
+        Input.SetAxis("Move Horizontal", 0, 1f);
+        FrameLoop.Run(0.2f);
+        Input.SetAxis("Move Horizontal", 0, 0f);
+        Assert.Equal(1, tutorial.hint);
+        Assert.True(GameEngineSingleton<GameEngineStorage>.Instance.plist.getBool("OfflineModeTutorialStarted", false));
+        Click("ButtonPause");
+        Click("ButtonQuit");
+        FrameLoop.Step();
+        Assert.True(IsOpen("MenuGameMode"));
+    }
+
+    [Fact]
+    public void TwoControllersGiveEachTeamAPlayerWhoSteersHisStick()
+    {
+        Input.SetConnectedControllersCount(2);
+        try
+        {
+            var game = StartMatch(demo: false, players: 2);
+            Assert.Equal(2, Profile.players);
+            Assert.Equal(Game.Team.Team2, game.stick[game.hasCtrl[1]].team);
+            Assert.Equal(Game.Team.Team1, game.stick[game.hasCtrl[0]].team);
+            FrameLoop.RunUntil(() => game.kickoff == 0 && game.hasCtrl[1] >= 0, 10);
+            var stick = game.stick[game.hasCtrl[1]];
+            float z = stick.pos3d.z;
+            Input.SetAxis("Move Vertical", 1, 1f);
+            FrameLoop.Run(1);
+            Input.SetAxis("Move Vertical", 1, 0f);
+            Assert.True(stick.pos3d.z > z + 2f);
+            Assert.Contains("player 2 (BRA) steers", LevelScene.Describe());
+        }
+        finally { Input.SetConnectedControllersCount(0); }
+    }
+
+    [Fact]
+    public void TheStadiumTakesTheHomeTeamsLawnAndColours()
+    {
+        StartMatch();
+        var tiles = GameObject.Find("Lawn").GetComponentsInChildren<MeshRenderer>();
+        Assert.Contains(tiles, t => t.sharedMaterial.name == "Lawn1");
+        Assert.Contains(tiles, t => t.sharedMaterial.name == "Lawn2");
+        var home = Profile.homeMatch ? Profile.selectedTeam1 : Profile.selectedTeam2;
+        Assert.All(Object.FindObjectsOfType<SpectatorsFlagColor>(true), flag => Assert.Equal(home.teamColor, flag.GetComponent<MeshRenderer>().sharedMaterial.color));
+        var corner = GameObject.Find("CornerFlag0").transform;
+        float angle = corner.localEulerAngles.z;
+        FrameLoop.Run(0.5f);
+        Assert.NotEqual(angle, corner.localEulerAngles.z);
+    }
+
+    [Fact]
+    public void DebugBuildShowsTheOverlayAndItsFoulButtonLeadsToACardAndAFreeKick()
+    {
+        Program.Start();
+        Profile.isDebugBuild = true;
+        try
+        {
+            Profile.selectedGameModeDefinition = Profile.GetGameModeDefinition(GameMode.QuickGame);
+            Profile.demo = true;
+            SceneManager.LoadScene(LevelScene.Name);
+            FrameLoop.Step();
+            var game = Global.global.game;
+            FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0 && game.kickoff == 0 && game.hadBall >= 0, 60);
+            Assert.Contains(GUI.drawn, label => label.Contains("fps") && label.Contains("hasball"));
+            Assert.Contains("[Foul]", GUI.drawn);
+            GUILayout.press = "Foul";
+            FrameLoop.Step();
+            int fouler = game.foulStick;
+            Assert.NotEqual(0, game.foul);
+            Assert.True(FrameLoop.RunUntil(() => game.hud.panelOverlay.Visible() && game.hud.panelOverlay.labelTextMain.text.EndsWith("CARD"), 20));
+            Assert.Equal(1, game.stick[fouler].stat_cards);
+            Assert.True(FrameLoop.RunUntil(() => game.freekick != 0 || game.penalty != 0, 20));
+        }
+        finally { Profile.isDebugBuild = false; }
+    }
+
+    [Fact]
+    public void AShotIntoTheGoalScoresAndABallOverTheTouchLineIsThrownBackIn()
+    {
+        var game = StartMatch();
+        FrameLoop.RunUntil(() => game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 20);
+        var ball = game.ball;
+        int goals = Profile.matchResults.score[1] + Profile.matchResults.score[2];
+        game.hasBall = game.getBall = -1;
+        ball.Reset(48f, 1f, 0f);
+        ball.ShotTo(54f, 3.5f, 3f, false, false);
+        Assert.True(FrameLoop.RunUntil(() => game.goal != 0, 1));
+        Assert.Equal(goals + 1, Profile.matchResults.score[1] + Profile.matchResults.score[2]);
+        Assert.True(FrameLoop.RunUntil(() => game.kickoff != 0, 40));
+
+        FrameLoop.RunUntil(() => game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 20);
+        game.hasBall = game.getBall = -1;
+        ball.Reset(0f, 0f, 28f);
+        ball.PassTo(0f, 40f, 1f, false, true);
+        Assert.True(FrameLoop.RunUntil(() => game.out_ == 20 || game.out_ == 21, 1));
+        Assert.EndsWith("THROW-IN", game.hud.panelOverlay.labelTextMain.text);
+        Assert.True(FrameLoop.RunUntil(() => game.throwin != 0, 5));
+        Assert.True(FrameLoop.RunUntil(() => game.throwin == 0 && Mathf.Abs(ball.z) < 30f, 15));
+    }
+
+    [Fact]
+    public void APassRollsToItsTargetAndALoftedOneLandsThere()
+    {
+        var game = StartMatch();
+        var ball = game.ball;
+        // With the match held, as during a replay, only the ball moves.
+        Game.playbackModeActive = true;
+        try
+        {
+            ball.Reset(0f, 0f, 0f);
+            ball.PassTo(20f, 10f, 1f, false, true);
+            Assert.True(FrameLoop.RunUntil(() => Vector3.Distance(ball.transform.position, new Vector3(20f, 0f, 10f)) < 0.5f, 3));
+            Assert.True(ball.speed > 5f);
+            ball.Reset(0f, 0f, 0f);
+            ball.PassTo(-30f, 0f, 1f, true, true);
+            FrameLoop.Step();
+            Assert.True(ball.y > 0f);
+            Assert.True(FrameLoop.RunUntil(() => ball.bounce, 3));
+            Assert.InRange(ball.x, -31.5f, -28.5f);
+        }
+        finally { Game.playbackModeActive = false; }
+    }
+}

@@ -1,0 +1,144 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Shop, free coins and the team editor, driven by the host's commands on the menu scene, logged in as a
+// new guest in a data folder of its own.
+public class ShopTests : SceneTest, IDisposable
+{
+    readonly string data = Directory.CreateTempSubdirectory("shop-").FullName;
+
+    public ShopTests()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA", data);
+        Start();
+    }
+
+    // A start of the game: the menu scene as the host builds it, with a new account and profile.
+    static void Start()
+    {
+        foreach (var kept in new Component[] { UnityEngine.Object.FindObjectOfType<GameProfile>(true), UnityEngine.Object.FindObjectOfType<PlayerAccount>(true), UnityEngine.Object.FindObjectOfType<NetworkManager>(true) })
+            if (kept) UnityEngine.Object.DestroyImmediate(kept.gameObject);
+        Program.Start();
+        Assert.True(PlayerAccount.Instance.IsUserLoggedIn());
+        Run("click buttonPlay");
+    }
+
+    // The open menus are closed, so that none stays subscribed to the account's events.
+    public void Dispose() => Manager.ShowMenu(Manager.menuMain);
+
+    static void Run(string command) => Assert.Null(Program.Run(command.Split(' ')));
+    static MenuManager Manager => (MenuManager)GameEngineMenuManager.menuManager;
+    static MenuTeamEditor Editor => Manager.menuTeamEditor;
+    static int Balance(string currency) => PlayerAccount.Instance.GetVirtualCurrencyBalance(currency);
+    static int Owned(string itemID) => Items.Instance.GetItemDefinitionByID(itemID).instancesCount;
+    static string[] CharactersOnSale() => Editor.panelChangePlayers.shopPanel.scrollView.content.Cast<Transform>().Select(t => t.name).ToArray();
+
+    [Fact]
+    public void BuyingWithCoinsChangesBalanceAndInventoryAndTooFewOpensOutOfCoins()
+    {
+        Run("click MenuButtonShop");
+        Run("click categoryEnergy");
+        Run("click BuyEnergy_1");
+        Assert.Equal((500, 10, 1), (Balance("CN"), Balance("EN"), Owned("Energy_1")));
+        Assert.True(Manager.menuRewardPopup.IsOpen);
+        Assert.Equal("5 ENERGY", Manager.menuRewardPopup.labelItemName.text);
+
+        Run("click buttonCollect");
+        Run("click categoryPlayers");
+        Run("click BuyCharacterPack_1");
+        Assert.True(Editor.menuOutOfCoinsPopup.IsOpen);
+        Assert.Equal("20 CA", Editor.menuOutOfCoinsPopup.labelAmount.label.text);
+        Assert.Equal((10, 0), (Balance("CA"), Owned("CharacterPack_1")));
+        Run("click buttonGetMore");
+        Assert.Equal("INSUFFICIENT CASH", Manager.menuItems.labelHeaderSmall.text);
+    }
+
+    [Fact]
+    public void RealMoneyItemStaysUnpaid()
+    {
+        Run("click MenuButtonShop");
+        Run("click categoryCoins");
+        Run("click BuyCoins_1");
+        Assert.Equal((1000, 0), (Balance("CN"), Owned("Coins_1")));
+        Assert.False(Manager.menuRewardPopup.IsOpen);
+    }
+
+    [Fact]
+    public void FreeCoinsVideoGrantsTheReward()
+    {
+        Run("click MenuButtonFreeCoins");
+        Assert.Equal(1100, Balance("CN"));
+    }
+
+    [Fact]
+    public void BoughtCharacterDeployedShowsInTheTeam()
+    {
+        Run("click MenuButtonTeamEditor");
+        Run("click buttonBuyPlayer");
+        Assert.Equal((0, 1), (Balance("CN"), Owned("Character_Keeper")));
+        Assert.True(Editor.buttonDeployPlayer.interactable);
+
+        Run("click buttonDeployPlayer");
+        Assert.Equal("SUPER KEEPER", Editor.selectedTeam.teamDefinition.players[0].playerName);
+        Assert.Equal("SUPER KEEPER", Editor.playerNodes[0].labelPlayerName.text);
+        Assert.False(Editor.buttonDeployPlayer.interactable);
+    }
+
+    [Fact]
+    public void RenamedTeamKeepsItsNameAfterRestart()
+    {
+        Run("click MenuButtonTeamEditor");
+        Run("click buttonEditTeam");
+        string id = Editor.selectedTeam.teamDefinition.uniqueID;
+        Run("type inputTeamName STICK UNITED");
+
+        Start();
+        Assert.Equal("STICK UNITED", TeamManager.Instance.GetTeamByUniqueId(id).nameTeam);
+    }
+
+    [Fact]
+    public void LeagueKitFromAFileRenamesLeagueAndTeamsAndLoadsTheLogo()
+    {
+        File.WriteAllText(Path.Combine(data, "logo.png"), "PNG");
+        string kit = Path.Combine(data, "kit.json");
+        File.WriteAllText(kit, "{\"LeagueName\": \"STICK LEAGUE\", \"LeagueLogoURL\": \"" + Path.Combine(data, "logo.png")
+            + "\", \"Teams\": {\"BRA\": {\"TeamName\": \"SAMBA STARS\"}}}");
+        Run("click MenuButtonTeamEditor");
+        Run("click buttonEditLeague");
+        Run("click buttonLeagueKit");
+        Run("type inputURL " + kit);
+        Run("click buttonDownload");
+        Assert.True(FrameLoop.RunUntil(() => !Editor.panelDownload.gameObject.activeSelf, 1));
+
+        var league = Editor.panelEditLeagues.divisionDefinition;
+        Assert.Equal("STICK LEAGUE", league.seasonName);
+        Assert.Equal("SAMBA STARS", TeamManager.Instance.GetTeamByUniqueId("BRA").nameTeam);
+        Assert.True(File.Exists(Path.Combine(data, "DivisionLogoPath_" + league.seasonID + ".png")));
+    }
+
+    // Rules the jobs rest on.
+
+    [Fact]
+    public void GetPlayersOffersTheCharactersOfTheSlot()
+    {
+        Run("click MenuButtonTeamEditor");
+        Assert.Equal(new[] { "Character_Keeper" }, CharactersOnSale());
+        Run("click playerNode5");
+        Assert.Equal(new[] { "Character_Midfielder" }, CharactersOnSale());
+        Run("click playerNode10");
+        Assert.Equal(new[] { "Character_Striker" }, CharactersOnSale());
+    }
+
+    [Fact]
+    public void CategoryBadgeShowsWhenTheCashBuysOneOfItsItems()
+    {
+        Run("click MenuButtonShop");
+        var badge = Manager.menuItems.shopCategoryOverview.shopCategoryNodes.First(n => n.name == "categoryPlayers").panelItemsAvailable.gameObject;
+        Assert.False(badge.activeSelf);
+        PlayerAccount.Instance.GrantItem(Items.Instance.GetItemDefinitionByID("Cash_1"));
+        Assert.True(badge.activeSelf);
+    }
+}
