@@ -104,7 +104,9 @@ public static class LevelScene
         stick.control = SceneBuilder.Create("Control", stickman.transform, typeof(SpriteRenderer)).transform;
         stick.arrow = SceneBuilder.Create("Arrow", stickman.transform, typeof(SpriteRenderer)).transform;
 
-        var ball = SceneBuilder.Add<Ball>("Ball");
+        // The ball under a parent of its own (the online sync's playback mirrors it by the parent's scale) and with its rigidbody.
+        var ball = SceneBuilder.Add<Ball>("Ball", SceneBuilder.Create("BallParent").transform);
+        ball.gameObject.AddComponent<Rigidbody>();
         SceneBuilder.Create("BallMesh", ball.transform, typeof(MeshRenderer));
         ball.shadow1 = SceneBuilder.Create("BallShadow", null, typeof(SpriteRenderer)).transform;
         SceneBuilder.Add<Recorder>("Recorder");
@@ -283,6 +285,9 @@ public static class LevelScene
         return label;
     }
 
+    // An online player's time left (kept in frames of 1/60 s) as M:SS.
+    static string Clock(float frames) => ((int)(frames / 60) / 60) + ":" + ((int)(frames / 60) % 60).ToString("00");
+
     // What the match screen shows: the top bar, the open panels and overlays, the tutorial's hint,
     // the players that the joypads steer, the ball and the state of play.
     public static string Describe()
@@ -297,6 +302,12 @@ public static class LevelScene
             : game.penalty != 0 ? "penalty" : game.freekick != 0 ? "free kick" : game.corner != 0 ? "corner" : game.throwin != 0 ? "throw-in" : game.goalkick != 0 ? "goal kick"
             : game.foul != 0 ? "foul" : game.out_ != 0 ? "ball out" : "play";
         text.AppendLine("state: " + state);
+        var network = game.networkManager;
+        if (game.isOnline && network != null && network.localPlayer != null && network.opponentPlayer != null)
+            text.AppendLine("online: " + (network.localPlayer.hasTurn && network.opponentPlayer.hasTurn ? "both" : network.localPlayer.hasTurn ? "your turn" : "opponent's turn")
+                + ", time left " + Clock(network.localPlayer.timer) + ", opponent " + Clock(network.opponentPlayer.timer)
+                + (network.localPlayer.hasFinished ? ", you have finished" : "") + (network.opponentPlayer.hasFinished ? ", opponent has finished" : "")
+                + (game.gameSynchronizer.isMatchRunning ? "" : ", waiting for the opponent to start"));
         if (hud.panelOverlay.Visible()) text.AppendLine("overlay: " + hud.panelOverlay.labelTextMain.text);
         if (hud.panelPause.activeSelf) text.AppendLine("pause panel: RESUME, QUIT");
         if (hud.menuRecord.gameObject.activeSelf) text.AppendLine("replay" + (hud.menuRecord.panelControls.activeSelf ? " menu: PLAY, CLOSE" : ""));

@@ -63,8 +63,12 @@ public static class MenuScene
             profile = SceneBuilder.Add<GameProfile>("GameProfile");
             AssetLoader.LoadGameProfile(profile);
             UnityEngine.Object.DontDestroyOnLoad(profile.gameObject);
-            UnityEngine.Object.DontDestroyOnLoad(SceneBuilder.Add<PlayerAccount>("PlayerAccount").gameObject);
-            UnityEngine.Object.DontDestroyOnLoad(SceneBuilder.Add<NetworkManager>("NetworkManager").gameObject);
+            var account = SceneBuilder.Add<PlayerAccount>("PlayerAccount");
+            account.userDefaultProfilePicture = Picture("userDefaultProfilePicture");
+            UnityEngine.Object.DontDestroyOnLoad(account.gameObject);
+            var network = SceneBuilder.Add<NetworkManager>("NetworkManager");
+            network.rankDefinition = profile.rankDefinition;
+            UnityEngine.Object.DontDestroyOnLoad(network.gameObject);
         }
 
         var shared = new Dictionary<Type, Component>
@@ -175,9 +179,110 @@ public static class MenuScene
             SceneBuilder.Fill(menu, shared);
             WireButtons(menu);
         }
+        CompleteMenus(menus);
         SceneBuilder.shared = null;
         NodesInScrollViews(canvas);
 
+    }
+
+    // What the inspector held beyond the generic filling. The team-select menus' selections are set by
+    // their code when they open: the scene holds none. The settings' difficulties and times are buttons
+    // that call the options panel and are lit when chosen; the fee and prize labels fade. Team logos load
+    // through a sprite resource; a daily-events collection tab is an image button, an event card has its
+    // time and difficulty icons, the prize table its content, a leaderboard row is a button. The season
+    // menu switches its three info panels; the video count sits in its video panel. The online player
+    // cards have their searching pictures.
+    static void CompleteMenus(Dictionary<string, GameEngineMenu> menus)
+    {
+        Unset(menus["MenuQuickGame"], "selectedLeagueHome", "selectedLeagueAway", "selectedTeamHome", "selectedTeamAway");
+        Unset(menus["MenuOnlineTeamSelect"], "selectedLeagueHome", "selectedTeamHome");
+
+        foreach (var teamNode in menus.Values.SelectMany(m => m.GetComponentsInChildren<PanelTeamLeagueSelectTeam>(true)).Select(p => p.prefabPanelTeamLeagueSelectTeamNode)
+            .Concat(menus.Values.SelectMany(m => m.GetComponentsInChildren<PanelTeamLeagueSelectTeamNode>(true))).Where(n => n).Distinct())
+            TeamNode(teamNode);
+
+        var settings = (MenuGameSettings)menus["MenuGameSettings"];
+        var prepare = (MenuPrepareMatch)menus["MenuPrepareMatch"];
+        SpriteResource(settings.imageTeamLogoLeft);
+        SpriteResource(settings.imageTeamLogoRight);
+        foreach (var price in new[] { settings.panelFeePrizeInfo, prepare.panelFeePrizeInfo }.SelectMany(p => new[] { p.panelFeeInfo.labelPrice, p.panelPrizeInfo.labelPrice }))
+            if (!price.GetComponent<CanvasGroup>()) price.gameObject.AddComponent<CanvasGroup>();
+        var options = settings.panelOptions;
+        options.colorActiveSettingsButton = Color.white;
+        options.colorInactiveSettingsButton = new Color(0.5f, 0.5f, 0.5f, 1f);
+        var difficulties = new[] { (options.imageEasy, "EASY"), (options.imageMedium, "MEDIUM"), (options.imageHard, "HARD"), (options.imagePro, "PRO") };
+        var times = new[] { (options.imageMatchTime2, "2 MIN"), (options.imageMatchTime4, "4 MIN"), (options.imageMatchTime6, "6 MIN"), (options.imageMatchTime8, "8 MIN"), (options.imageMatchTime16, "16 MIN") };
+        foreach (var (image, i) in difficulties.Select((d, i) => (d, i))) OptionButton(image.Item1, image.Item2, options, "OnDifficultyChanged", i);
+        foreach (var (image, i) in times.Select((t, i) => (t, i))) OptionButton(image.Item1, image.Item2, options, "OnMatchTimeChanged", i);
+
+        var ticker = menus["MenuGameMode"].GetComponentInChildren<MenuButtonDailyGame>(true);
+        SpriteResource(ticker.prefabDailyGame.imageTeamHomeLogo);
+        SpriteResource(ticker.prefabDailyGame.imageTeamAwayLogo);
+        var events = (MenuOnlineChallenges)menus["MenuOnlineChallenges"];
+        if (!events.prefabEventCollectionButton.GetComponent<Image>()) events.prefabEventCollectionButton.gameObject.AddComponent<Image>();
+        ClickCalls(events.prefabEventCollectionButton, "OnClicked");
+        var node = events.prefabEventNode;
+        SpriteResource(node.imageTeamHomeLogo);
+        SpriteResource(node.imageTeamAwayLogo);
+        if (node.spriteTime.Length == 0) node.spriteTime = Enumerable.Range(0, 4).Select(i => Picture("spriteTime" + i)).ToArray();
+        if (node.spriteDifficulty.Length == 0) node.spriteDifficulty = node.spriteTime;
+        var table = events.panelEventInfo.scrollRectTable;
+        if (!table.content) table.content = (RectTransform)SceneBuilder.Create("content", table.transform, typeof(RectTransform)).transform;
+        ClickCalls(events.prefabLeaderboardEntry, "OnClicked");
+
+        var seasons = (MenuSeasonSelect)menus["MenuSeasonSelect"];
+        seasons.panelSeasonInfos = new[] { seasons.panelSeasonStart, seasons.panelSeasonNextRound, (Component)seasons.panelSeasonComplete }.Select(p => (RectTransform)p.transform).ToArray();
+        seasons.panelSeasonStart.labelVideo.transform.SetParent(seasons.panelSeasonStart.panelVideo, false);
+
+        foreach (var player in menus.Values.SelectMany(m => m.GetComponentsInChildren<PanelPlayerNode>(true)))
+            if (player.searchPics.Length == 0) player.searchPics = new[] { Picture("searchPic") };
+    }
+
+    // A team card: a locked team's unlock panel holds its videos-left text and the video and pass buttons.
+    static void TeamNode(PanelTeamLeagueSelectTeamNode node)
+    {
+        if (node.buttonVideo.transform.parent == node.panelUnlock.transform) return;
+        foreach (var part in new Component[] { node.labelVideoInfo, node.buttonVideo, node.buttonPass }) part.transform.SetParent(node.panelUnlock.transform, false);
+        node.buttonVideo.onClick.AddPersistentListener(node, "OnVideoClicked");
+        Label(node.buttonVideo.transform, "label", "WATCH VIDEO");
+        node.buttonPass.onClick.AddPersistentListener(node, "OnGetPassClicked");
+        Label(node.buttonPass.transform, "label", "GET PASS");
+    }
+
+    static Sprite Picture(string name)
+    {
+        var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        sprite.name = name;
+        return sprite;
+    }
+
+    // A field the generic filling gave an object that the scene leaves empty.
+    static void Unset(Component owner, params string[] fields)
+    {
+        foreach (var field in fields.Select(f => owner.GetType().GetField(f)))
+        {
+            if (field.GetValue(owner) is Component c && c) UnityEngine.Object.DestroyImmediate(c.gameObject);
+            field.SetValue(owner, null);
+        }
+    }
+
+    static void OptionButton(Image image, string label, UnityEngine.Object target, string method, int argument)
+    {
+        var button = image.GetComponent<Button>();
+        if (!button) button = image.gameObject.AddComponent<Button>();
+        button.onClick.AddPersistentListener(target, method, argument);
+        if (!image.GetComponentInChildren<Text>(true)) Label(image.transform, "label", label);
+    }
+
+    static void SpriteResource(Image image)
+    {
+        if (!image.GetComponent<GameEngineSpriteResource>()) image.gameObject.AddComponent<GameEngineSpriteResource>();
+    }
+
+    static void ClickCalls(Component component, string method)
+    {
+        if (component.GetComponent<Button>()) return;
+        component.gameObject.AddComponent<Button>().onClick.AddPersistentListener(component, method);
     }
 
     static Text Label(Transform parent, string name, string text)
@@ -355,7 +460,10 @@ public static class MenuScene
             if (button)
             {
                 text.Append(indent).Append('[').Append(Name(child)).Append(']');
-                foreach (var label in Labels(child)) text.Append(" \"").Append(label).Append('"');
+                var labels = Labels(child).ToList();
+                foreach (var label in labels) text.Append(" \"").Append(label).Append('"');
+                var picture = labels.Count == 0 ? child.GetComponentsInChildren<Image>().FirstOrDefault(i => i.sprite && !string.IsNullOrEmpty(i.sprite.name)) : null;
+                if (picture) text.Append(" <").Append(picture.sprite.name).Append('>');
                 if (!Interactable(button)) text.Append(" (locked)");
                 var graphic = button.targetGraphic;
                 if (graphic && graphic.color != Color.white) text.Append(" (dim)");
@@ -363,7 +471,7 @@ public static class MenuScene
                 continue;
             }
             var snap = child.GetComponent<GameEngineSnapScrollView>();
-            if (snap && snap.content) text.Append(indent).Append(Name(child)).Append(": page ").Append(snap.selectedPage + 1).Append(" of ").Append(snap.pages).AppendLine();
+            if (snap && snap.content) text.Append(indent).Append(ViewName(snap)).Append(": page ").Append(snap.selectedPage + 1).Append(" of ").Append(snap.pages).AppendLine();
             var input = child.GetComponent<InputField>();
             if (input) text.Append(indent).Append('<').Append(child.name).Append("> \"").Append(input.text).AppendLine("\"");
             var label_ = child.GetComponent<Text>();
@@ -388,6 +496,32 @@ public static class MenuScene
             if (label && label.text != "") yield return Line(label.text);
             foreach (var inner in Labels(child)) yield return inner;
         }
+    }
+
+    // A snap scroll view's name as the screen shows it and `select` takes it: its own where no other view of
+    // its menu has it, else led by the objects that hold it, which are named after the fields that hold
+    // them (panelTeamLeagueSelectLeagueHome.panelTeamSelect).
+    public static string ViewName(GameEngineSnapScrollView view)
+    {
+        var menu = view.transform;
+        while (menu.parent != null && !menu.GetComponent<GameEngineMenu>()) menu = menu.parent;
+        var others = menu.GetComponentsInChildren<GameEngineSnapScrollView>(true).Where(v => v != view).Select(v => Holders(v, menu)).ToList();
+        var holders = Holders(view, menu);
+        if (holders.Count == 1 || !others.Any(o => o.Last() == view.name)) return Name(view.transform);
+        for (int n = 1; n < holders.Count; n++)
+        {
+            var name = holders.Skip(holders.Count - 1 - n).Take(n).ToList();
+            if (!others.Any(o => o.Count > n && o.Skip(o.Count - 1 - n).Take(n).SequenceEqual(name))) return string.Join(".", name);
+        }
+        return Name(view.transform);
+    }
+
+    // The names from below the menu down to the view.
+    static List<string> Holders(GameEngineSnapScrollView view, Transform menu)
+    {
+        var names = new List<string>();
+        for (var t = view.transform; t != null && t != menu; t = t.parent) names.Insert(0, Name(t));
+        return names;
     }
 
     // An object's name as the screen shows it (a clone's without "(Clone)").

@@ -1,5 +1,5 @@
 // The start: builds the menu scene, runs the frame loop and takes typed commands, one per line:
-// screen, click X, select X N, type X TEXT, wait S, press B S, stick X Y, controllers N, quit.
+// screen, click X, select X N, type X TEXT, wait S, press B S, stick X Y, controllers N, gui X, quit.
 // `--data DIR` sets the data folder (GAME_DATA); `--offline` leaves the machine without network (the
 // backend cannot be reached); `AutoPlay` stays on the command line for the game to read.
 using System;
@@ -57,7 +57,7 @@ public static class Program
                 case "wait": FrameLoop.Run(Number(words[1])); return null;
                 case "click": return Click(words[1], words.Skip(2).ToArray());
                 case "select":
-                    var view = Find<GameEngineSnapScrollView>(words[1]);
+                    var view = OpenViews().FirstOrDefault(v => MenuScene.ViewName(v) == words[1]) ?? Find<GameEngineSnapScrollView>(words[1]);
                     if (view == null) return "no scroll view " + words[1];
                     view.ScrollTo(int.Parse(words[2]) - 1, false);
                     FrameLoop.Step();
@@ -71,6 +71,14 @@ public static class Program
                 case "stick":
                     input.SetAxis("Move Horizontal", 0, Number(words[1]));
                     input.SetAxis("Move Vertical", 0, Number(words[2]));
+                    FrameLoop.Step();
+                    return null;
+                case "gui":
+                    // The debug overlay's button whose text is X or starts with "X (" (a switch shows its state).
+                    string text = string.Join(" ", words.Skip(1));
+                    var pressed = GUI.drawn.Where(d => d.StartsWith("[")).Select(d => d.Substring(1, d.Length - 2)).FirstOrDefault(d => d == text || d.StartsWith(text + " ("));
+                    if (pressed == null) return "no gui button " + text;
+                    GUILayout.press = pressed;
                     FrameLoop.Step();
                     return null;
                 case "controllers": input.SetConnectedControllersCount(int.Parse(words[1])); FrameLoop.Step(); return null;
@@ -91,11 +99,14 @@ public static class Program
 
     static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
 
-    // Presses the active button named X (in the top menu first), or calls the public handler Type.Method
+    // Presses the active button named X (in the top menu first) or the button on the shown page of the
+    // snap scroll view named X (a league logo of a league strip), or calls the public handler Type.Method
     // with the given arguments on the scene's component of that type, then runs a frame.
     static string Click(string name, string[] args)
     {
         var button = MenuScene.VisibleButtons().FirstOrDefault(b => MenuScene.Name(b.transform) == name);
+        var view = button ? null : OpenViews().FirstOrDefault(v => MenuScene.ViewName(v) == name);
+        if (view) button = view.selectedTransform?.GetComponentInChildren<Button>();
         if (button != null)
         {
             if (!MenuScene.Interactable(button)) return name + " is locked";
@@ -128,6 +139,14 @@ public static class Program
             if (snap && snap.content == t.parent && snap.selectedTransform != t) return false;
         }
         return true;
+    }
+
+    // The active snap scroll views of the open menus, from the top down.
+    static System.Collections.Generic.IEnumerable<GameEngineSnapScrollView> OpenViews()
+    {
+        var manager = GameEngineMenuManager.menuManager;
+        if (!manager || !manager.gameObject.activeInHierarchy) return Enumerable.Empty<GameEngineSnapScrollView>();
+        return Enumerable.Reverse(manager.OpenMenus).SelectMany(m => m.GetComponentsInChildren<GameEngineSnapScrollView>()).ToList();
     }
 
     // The active component named so, in the open menus from the top down, else anywhere in the scene.

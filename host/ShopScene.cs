@@ -106,6 +106,10 @@ public static class ShopScene
         editor.buttonDeployPlayer = Button(change.transform, "buttonDeployPlayer", editor, "OnChangePlayerClicked", "DEPLOY");
         var touch = SceneBuilder.Create("panelTeachTouch", editor.buttonDeployPlayer.transform, typeof(RectTransform), typeof(Animator)).AddComponent<PanelTeachTouch>();
         touch.images = new[] { Image(touch.transform, "imageFinger") };
+        // The teaching fingers wait until the editor gives them a delay.
+        swipe.delay = touch.delay = -1f;
+        SceneBuilder.Fill(swipe);
+        SceneBuilder.Fill(touch);
         editor.panelPlayerNodes = editor.playerNodes[0].transform.parent;
         editor.playerNode1 = (RectTransform)editor.playerNodes[0].transform;
         foreach (var node in editor.playerNodes)

@@ -89,9 +89,15 @@ public class HUD : MonoBehaviour
         UpdateGameControlBlocking();
     }
 
-    // Leaves the match from the pause panel without a result.
+    // Leaves the match from the pause panel without a result; online, the player gives up.
     public void OnQuitClicked()
     {
+        if (Global.global.game.isOnline)
+        {
+            OnResumeClicked();
+            Global.global.gameSynchronizer.LeaveGame(0f, true);
+            return;
+        }
         GameProfile pp = GameEngineSingleton<GameProfile>.Instance;
         if (pp.selectedGameModeDefinition.gameMode != GameMode.Tutorial)
         {

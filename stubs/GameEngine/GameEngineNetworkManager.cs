@@ -143,7 +143,8 @@ public class GameEngineNetworkManager<T> : GameEngineSingleton<T>, IChatClientLi
         players.Clear();
         foreach (var photonPlayer in PhotonNetwork.playerList) AddPlayer(photonPlayer);
         Notify(l => l.OnNetworkRoomJoined());
-        foreach (var player in players.ToList()) OnNetworkPlayerJoined(player);
+        // The local player first: a listener that sees both players takes the one it is told of as the opponent.
+        foreach (var player in players.OrderBy(p => p == localPlayer ? 0 : 1).ToList()) OnNetworkPlayerJoined(player);
     }
 
     void OnLeftRoom() => chatClient?.SetOnlineStatus(2);

@@ -40,6 +40,12 @@ public class PhotonClient
     public Action<string, object> onCallback = (method, parameter) => FrameLoop.Broadcast(method, parameter);
     public Action<int, string, object[], PhotonPlayer> onRpc = PhotonView.Deliver;
 
+    // An RPC for a view that is not in the scene yet waits for it while in the room (the copies do not run
+    // their frames in step: the other copy's match scene can be built and send its first RPCs before this
+    // one's is); later RPCs for that view wait behind it.
+    public Func<int, bool> hasView = PhotonView.Exists;
+    readonly List<(int view, string method, object[] args, PhotonPlayer from)> held = new List<(int, string, object[], PhotonPlayer)>();
+
     public PhotonClient()
     {
         player = new PhotonPlayer(true, -1) { client = this };
@@ -133,6 +139,7 @@ public class PhotonClient
         if (room == null) return;
         room = null;
         player.ID = -1;
+        held.Clear();
         if (notify) Callback("OnLeftRoom");
     }
 
@@ -140,8 +147,16 @@ public class PhotonClient
     public void Service()
     {
         if (!isMessageQueueRunning) return;
-        while (incoming.TryDequeue(out var item))
+        foreach (var rpc in held.ToList())
+            if (hasView(rpc.view)) { held.Remove(rpc); onRpc(rpc.view, rpc.method, rpc.args, rpc.from); }
+        // A player's leaving or a dropped connection is told a frame after what came before it: the copies do
+        // not run their frames in step, and the game must see the opponent's last RPCs (its final score) first.
+        for (int handled = 0; incoming.TryPeek(out var item); handled++)
+        {
+            if (handled > 0 && (string)item.message["op"] is "playerLeft" or "closed") break;
+            incoming.TryDequeue(out item);
             if (item.from == connection) Handle(item.message);
+        }
         var due = pending.ToList();
         pending.Clear();
         foreach (var action in due) action();
@@ -216,7 +231,11 @@ public class PhotonClient
                 var args = m["args"].AsArray().Select(PhotonCodec.Decode).ToArray();
                 int view = (int)m["view"];
                 string method = (string)m["method"];
-                pending.Add(() => onRpc(view, method, args, from));
+                pending.Add(() =>
+                {
+                    if (held.Any(h => h.view == view) || !hasView(view)) held.Add((view, method, args, from));
+                    else onRpc(view, method, args, from);
+                });
                 break;
         }
     }

@@ -30,6 +30,8 @@ public class PhotonView : MonoBehaviour
         Invoke(methodName, parameters, PhotonNetwork.player);
     }
 
+    public static bool Exists(int viewId) => FindObjectsOfType<PhotonView>().Any(view => view.viewID == viewId);
+
     // Runs an RPC that came from the server on the live views of that id.
     public static void Deliver(int viewId, string methodName, object[] parameters, PhotonPlayer sender)
     {

@@ -18,63 +18,14 @@ public class EventTests : SceneTest
     {
         Directory.CreateDirectory(dataFolder);
         Environment.SetEnvironmentVariable("GAME_DATA", dataFolder);
-        foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null).ToList())
-            UnityEngine.Object.DestroyImmediate(root.gameObject);
     }
 
     static MenuManager Start()
     {
-        FrameLoop.BuildScene(() =>
-        {
-            MenuScene.Build();
-            CompleteEventMenus();
-        });
+        FrameLoop.BuildScene(MenuScene.Build);
         FrameLoop.Step();
         Assert.True(PlayerAccount.Instance.IsUserLoggedIn());
         return (MenuManager)GameEngineMenuManager.menuManager;
-    }
-
-    // What the inspector held for the daily events beyond the scene's generic filling: logos load through a
-    // sprite resource, a collection tab is an image button, an event card has its time and difficulty icons,
-    // the prize table its content, a leaderboard row is a button, and the settings' difficulties and
-    // times are buttons, the fee and prize labels fade.
-    static void CompleteEventMenus()
-    {
-        var settings = UnityEngine.Object.FindObjectOfType<MenuGameSettings>(true);
-        var prepare = UnityEngine.Object.FindObjectOfType<MenuPrepareMatch>(true);
-        SpriteResource(settings.imageTeamLogoLeft);
-        SpriteResource(settings.imageTeamLogoRight);
-        foreach (var price in new[] { settings.panelFeePrizeInfo, prepare.panelFeePrizeInfo }.SelectMany(p => new[] { p.panelFeeInfo.labelPrice, p.panelPrizeInfo.labelPrice }))
-            if (!price.GetComponent<CanvasGroup>()) price.gameObject.AddComponent<CanvasGroup>();
-        var options = settings.panelOptions;
-        foreach (var image in new[] { options.imageEasy, options.imageMedium, options.imageHard, options.imagePro,
-            options.imageMatchTime2, options.imageMatchTime4, options.imageMatchTime6, options.imageMatchTime8, options.imageMatchTime16 })
-            if (!image.GetComponent<Button>()) image.gameObject.AddComponent<Button>();
-        var ticker = UnityEngine.Object.FindObjectOfType<MenuButtonDailyGame>(true);
-        SpriteResource(ticker.prefabDailyGame.imageTeamHomeLogo);
-        SpriteResource(ticker.prefabDailyGame.imageTeamAwayLogo);
-        var menu = UnityEngine.Object.FindObjectOfType<MenuOnlineChallenges>(true);
-        if (!menu.prefabEventCollectionButton.GetComponent<Image>()) menu.prefabEventCollectionButton.gameObject.AddComponent<Image>();
-        ClickCalls(menu.prefabEventCollectionButton, "OnClicked");
-        var node = menu.prefabEventNode;
-        SpriteResource(node.imageTeamHomeLogo);
-        SpriteResource(node.imageTeamAwayLogo);
-        if (node.spriteTime.Length == 0) node.spriteTime = Enumerable.Range(0, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
-        if (node.spriteDifficulty.Length == 0) node.spriteDifficulty = node.spriteTime;
-        var table = menu.panelEventInfo.scrollRectTable;
-        if (!table.content) table.content = (RectTransform)SceneBuilder.Create("content", table.transform, typeof(RectTransform)).transform;
-        ClickCalls(menu.prefabLeaderboardEntry, "OnClicked");
-    }
-
-    static void SpriteResource(Image image)
-    {
-        if (!image.GetComponent<GameEngineSpriteResource>()) image.gameObject.AddComponent<GameEngineSpriteResource>();
-    }
-
-    static void ClickCalls(Component component, string method)
-    {
-        if (component.GetComponent<Button>()) return;
-        component.gameObject.AddComponent<Button>().onClick.AddPersistentListener(component, method);
     }
 
     static T Menu<T>() where T : GameEngineMenu => UnityEngine.Object.FindObjectOfType<T>(true);

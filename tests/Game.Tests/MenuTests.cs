@@ -13,11 +13,17 @@ public static class MenuHost
 
     public static void Start(bool offline = false)
     {
-        foreach (var kept in new Component[] { UnityEngine.Object.FindObjectOfType<GameProfile>(true), UnityEngine.Object.FindObjectOfType<PlayerAccount>(true), UnityEngine.Object.FindObjectOfType<NetworkManager>(true), UnityEngine.Object.FindObjectOfType<Autoplay>(true) })
-            if (kept) UnityEngine.Object.DestroyImmediate(kept.gameObject);
+        Forget();
         Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory("menu-").FullName);
         PlayFab.PlayFabClientAPI.offline = offline;
         Program.Start();
+    }
+
+    // Drops the objects kept across scenes (the account with its login among them).
+    public static void Forget()
+    {
+        foreach (var kept in new Component[] { UnityEngine.Object.FindObjectOfType<GameProfile>(true), UnityEngine.Object.FindObjectOfType<PlayerAccount>(true), UnityEngine.Object.FindObjectOfType<NetworkManager>(true), UnityEngine.Object.FindObjectOfType<Autoplay>(true) })
+            if (kept) UnityEngine.Object.DestroyImmediate(kept.gameObject);
     }
 
     // Presses the button of the screen named so, as the host's click does.
@@ -32,12 +38,11 @@ public class MenuTests : SceneTest, IDisposable
 {
     static MenuManager Manager => MenuHost.Manager;
 
-    // The network comes back and the bot stops for the tests that follow.
+    // The network comes back, and the bot and the account (logged out when offline) go, for the tests that follow.
     public void Dispose()
     {
         PlayFab.PlayFabClientAPI.offline = false;
-        var autoplay = UnityEngine.Object.FindObjectOfType<Autoplay>(true);
-        if (autoplay) UnityEngine.Object.DestroyImmediate(autoplay.gameObject);
+        MenuHost.Forget();
     }
 
     [Fact]
@@ -61,7 +66,7 @@ public class MenuTests : SceneTest, IDisposable
         {
             Manager.ShowMenu(Manager.menuGameMode);
             Assert.True(tile.isEnabled);
-            Program.Run(new[] { "click", tile.name }); // as the host does: a menu's own failure is reported, not the tile's
+            Assert.Null(Program.Run(new[] { "click", tile.name })); // as the host does: nothing to report, no exception
             Assert.Same(tile.menuToOpen, Manager.OpenMenus[0]);
         }
     }
@@ -148,4 +153,55 @@ public class MenuTests : SceneTest, IDisposable
         Assert.Contains("MenuGameMode", seen);
         Assert.True(seen.Count >= 3, string.Join(", ", seen));
     }
+
+    static string Run(string line) => Program.Run(line.Split(' '));
+
+    [Fact]
+    public void QuickGameSetUpFromTheHostChoosesTeamsUnlocksOneAndStartsTheMatch()
+    {
+        MenuHost.Start();
+        Run("click buttonPlay");
+        Run("click MenuButtonQuickGame");
+        Assert.Contains("panelTeamLeagueSelectLeagueHome.panelTeamSelect: page 1 of 4\n  labelTeamName \"ARGENTINA\"", MenuScene.Describe());
+        Assert.True(MenuScene.Interactable(Menu<MenuQuickGame>().buttonNext));
+        Assert.Null(Run("select panelTeamLeagueSelectLeagueAway.panelLeagueSelect 2"));
+        Run("click panelTeamLeagueSelectLeagueAway.panelLeagueSelect");
+        Run("select panelTeamLeagueSelectLeagueAway.panelTeamSelect 3");
+        Assert.Contains("labelTeamNameSmall \"NETHERLANDS\"\n  labelVideoInfo \"1 LEFT\"", MenuScene.Describe());
+        Assert.Equal("buttonNext is locked", Run("click buttonNext"));
+        Run("click buttonVideo");
+        Assert.Null(Run("click buttonNext"));
+        Assert.Null(Run("click imageHard"));
+        Assert.Equal(2, GameEngineSingleton<GameProfile>.Instance.gameSettingDifficultyLevel);
+        Run("click buttonNext");
+        Assert.Same(Menu<MenuPrepareMatch>(), Manager.CurrentMenu);
+        Run("wait 2");
+        Assert.StartsWith("MATCH ARG 0 : 0 NED", MenuScene.Describe());
+        Quit();
+    }
+
+    // The match is left through the HUD (after its intro), which lets go of the game's input and ads events.
+    static void Quit()
+    {
+        Assert.True(FrameLoop.RunUntil(() => Global.global.game.intro == 0, 30));
+        Assert.Null(Run("click ButtonPause"));
+        Assert.Null(Run("click ButtonQuit"));
+        Assert.Contains("menu MenuGameMode", MenuScene.Describe());
+    }
+
+    [Fact]
+    public void GuiPressesTheDebugOverlaysButton()
+    {
+        MenuHost.Start();
+        GameEngineSingleton<GameProfile>.Instance.isDebugBuild = true;
+        foreach (var button in new[] { "buttonPlay", "MenuButtonQuickGame", "buttonNext", "buttonNext" }) Run("click " + button);
+        Run("wait 2");
+        Assert.Contains("[Demo ( )]", MenuScene.Describe());
+        Assert.Null(Run("gui Demo"));
+        Assert.True(GameEngineSingleton<GameProfile>.Instance.demo);
+        Assert.Equal("no gui button Nothing", Run("gui Nothing"));
+        Quit();
+    }
+
+    static T Menu<T>() where T : GameEngineMenu => UnityEngine.Object.FindObjectOfType<T>(true);
 }

@@ -31,6 +31,7 @@ public class OnlineTests : SceneTest, IDisposable
         {
             client.onCallback = (method, _) => callbacks.Add(method);
             client.onRpc = (view, method, args, sender) => rpcs.Add((method, args));
+            client.hasView = _ => true;
         }
 
         public void Service() => client.Service();
@@ -131,6 +132,8 @@ public class OnlineTests : SceneTest, IDisposable
         FindOpponent(1);
         Assert.True(Until(() => { opponent.Service(); return network.opponentPlayer != null; }, 5));
         Assert.Equal("RIVAL", network.opponentPlayer.name);
+        // The opponent card and the result menu's right-hand player: the rival, not the local player told of after it.
+        Assert.Equal("RIVAL", GameProfile.Instance.matchResults.remotePlayerName);
         Assert.Equal("BRA", GameProfile.Instance.selectedTeam2.uniqueID);
         Assert.False(PhotonNetwork.isMasterClient);
         Assert.True(Until(() => { opponent.Service(); return opponent.callbacks.Contains("OnPhotonPlayerConnected"); }, 2));
@@ -159,10 +162,6 @@ public class OnlineTests : SceneTest, IDisposable
         opponent.Rpc("OnPlayerReady", PhotonTargets.AllBuffered);
         opponent.Rpc("OnStartMatch", PhotonTargets.AllBuffered);
         var synchronizer = UnityEngine.Object.FindObjectOfType<GameSynchronizer>();
-        // What the match scene holds for the playback: the ball under a parent that mirrors it, its rigidbody.
-        var ball = Global.global.game.ball;
-        if (ball.transform.parent == null) ball.transform.SetParent(new GameObject("BallParent").transform, true);
-        if (!ball.GetComponent<Rigidbody>()) ball.gameObject.AddComponent<Rigidbody>();
         Assert.True(Until(() => synchronizer.isMatchRunning, 5));
         return synchronizer;
     }

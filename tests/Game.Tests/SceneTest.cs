@@ -3,12 +3,14 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts on an empty scene at normal speed.
+// Each test starts on an empty scene at normal speed: what an earlier test kept across scenes is gone too.
 public abstract class SceneTest
 {
     protected SceneTest()
     {
-        FrameLoop.UnloadScene();
+        foreach (var game in UnityEngine.Object.FindObjectsOfType<Game>(true)) game.RemoveDelegates();
+        foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true))
+            if (root && root.parent == null) UnityEngine.Object.DestroyImmediate(root.gameObject);
         Time.timeScale = 1f;
         Debug.enabled = false;
     }

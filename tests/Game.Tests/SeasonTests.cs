@@ -16,12 +16,6 @@ public class SeasonTests : SceneTest
     // The hub's tile of a mode opens its season menu.
     static MenuSeasonSelect Open(string tile)
     {
-        // What MenuGameSettings reads and the menu scene does not give yet: buttons on the option images,
-        // canvas groups on the fee and prize labels.
-        foreach (var image in UnityEngine.Object.FindObjectsOfType<PanelOptions>(true).SelectMany(p => p.GetComponentsInChildren<Image>(true)))
-            if (!image.GetComponent<Button>()) image.gameObject.AddComponent<Button>();
-        foreach (var label in UnityEngine.Object.FindObjectsOfType<PanelFeePrizeInfo>(true).SelectMany(p => p.GetComponentsInChildren<Text>(true)))
-            if (!label.GetComponent<CanvasGroup>()) label.gameObject.AddComponent<CanvasGroup>();
         MenuHost.Click("buttonPlay");
         MenuHost.Click(tile);
         Assert.True(Menu<MenuSeasonSelect>().IsOpen);
