@@ -3,7 +3,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts on an empty scene at normal speed: what an earlier test kept across scenes is gone too.
+// Each test starts on an empty scene at normal speed, with the same random numbers: what an earlier
+// test kept across scenes is gone too.
 public abstract class SceneTest
 {
     protected SceneTest()
@@ -12,6 +13,7 @@ public abstract class SceneTest
         foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true))
             if (root && root.parent == null) UnityEngine.Object.DestroyImmediate(root.gameObject);
         Time.timeScale = 1f;
+        UnityEngine.Random.InitState(1);
         Debug.enabled = false;
     }
 
