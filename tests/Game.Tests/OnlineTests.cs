@@ -204,6 +204,16 @@ public class OnlineTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void QuittingFromThePauseMenuGivesUp()
+    {
+        StartMatch();
+        Click("click", "ButtonPause");
+        Click("click", "ButtonQuit");
+        Assert.True(Until(() => opponent.Has("OnLeaveGame"), 5));
+        Assert.Equal(MultiplayerResult.Reason.GiveUpLocal, GameProfile.Instance.multiplayerResult.reason);
+    }
+
+    [Fact]
     public void DisconnectsGiveTheirResults()
     {
         // The other copy drops: the relay tells of it and the game wins by its give-up.
