@@ -83,7 +83,7 @@ public static class MenuScene
 
         var main = SceneBuilder.Add<Menu>("menuMain", canvas);
         menus["menuMain"] = main;
-        Label(main.transform, "labelTitle", "SOCCER");
+        SceneBuilder.Label(main.transform, "labelTitle", "SOCCER");
         foreach (var type in menuTypes)
         {
             var menu = (GameEngineMenu)SceneBuilder.Create(type.Name, canvas, typeof(RectTransform)).AddComponent(type);
@@ -108,10 +108,10 @@ public static class MenuScene
             button.disableIfLocked = true;
             button.slidingTextOnline = tile.online;
             button.slidingTextOffline = tile.offline;
-            var header = Label(button.transform, "labelHeader", tile.header);
+            var header = SceneBuilder.Label(button.transform, "labelHeader", tile.header);
             tile.type.GetField("labelHeader")?.SetValue(button, header);
-            button.labelSlidingText = Label(button.transform, "labelSlidingText", "");
-            button.panelOffline = (RectTransform)Label(button.transform, "panelOffline", "OFFLINE").transform;
+            button.labelSlidingText = SceneBuilder.Label(button.transform, "labelSlidingText", "");
+            button.panelOffline = (RectTransform)SceneBuilder.Label(button.transform, "panelOffline", "OFFLINE").transform;
             buttons.Add(button);
         }
         hub.menuButtons = buttons.ToArray();
@@ -133,9 +133,9 @@ public static class MenuScene
         Tile(typeof(MenuButton), "buttonOptions", hub.transform, "OPTIONS").menuToOpen = (Menu)menus["MenuOptions"];
 
         var header_ = SceneBuilder.Add<MenuHeader>("MenuHeader", canvas);
-        header_.labelCoins = Label(header_.transform, "labelCoins", "");
+        header_.labelCoins = SceneBuilder.Label(header_.transform, "labelCoins", "");
         var spinner = SceneBuilder.Create("Spinner", canvas, typeof(RectTransform));
-        var labelSpinner = Label(spinner.transform, "labelSpinner", "");
+        var labelSpinner = SceneBuilder.Label(spinner.transform, "labelSpinner", "");
         spinner.SetActive(false);
         shared[typeof(MenuHeader)] = header_;
 
@@ -168,7 +168,7 @@ public static class MenuScene
         teamEditor.panelChangePlayers.shopPanel.scrollView = shopScroll;
         ((MenuOnlineTeamSelect)menus["MenuOnlineTeamSelect"]).gameModeDefinitionOnline = profile.GetGameModeDefinition(GameMode.Online);
         var panels = new Component[] { result.panelTeachSwipe, teamEditor.panelChangePlayers, teamEditor.panelChangePlayers.shopPanel };
-        ShopScene.Build((MenuShop)menus["MenuShop"], (MenuRewardPopup)menus["MenuRewardPopup"], (MenuOutOfCoinsPopup)menus["MenuOutOfCoinsPopup"], teamEditor, PrefabHolder());
+        ShopScene.Build((MenuShop)menus["MenuShop"], (MenuRewardPopup)menus["MenuRewardPopup"], (MenuOutOfCoinsPopup)menus["MenuOutOfCoinsPopup"], teamEditor, SceneBuilder.Prefabs());
 
         foreach (var component in buttons.Append(play).Concat(panels)) SceneBuilder.Fill(component, shared);
 
@@ -244,9 +244,9 @@ public static class MenuScene
         if (node.buttonVideo.transform.parent == node.panelUnlock.transform) return;
         foreach (var part in new Component[] { node.labelVideoInfo, node.buttonVideo, node.buttonPass }) part.transform.SetParent(node.panelUnlock.transform, false);
         node.buttonVideo.onClick.AddPersistentListener(node, "OnVideoClicked");
-        Label(node.buttonVideo.transform, "label", "WATCH VIDEO");
+        SceneBuilder.Label(node.buttonVideo.transform, "label", "WATCH VIDEO");
         node.buttonPass.onClick.AddPersistentListener(node, "OnGetPassClicked");
-        Label(node.buttonPass.transform, "label", "GET PASS");
+        SceneBuilder.Label(node.buttonPass.transform, "label", "GET PASS");
     }
 
     static Sprite Picture(string name)
@@ -271,7 +271,7 @@ public static class MenuScene
         var button = image.GetComponent<Button>();
         if (!button) button = image.gameObject.AddComponent<Button>();
         button.onClick.AddPersistentListener(target, method, argument);
-        if (!image.GetComponentInChildren<Text>(true)) Label(image.transform, "label", label);
+        if (!image.GetComponentInChildren<Text>(true)) SceneBuilder.Label(image.transform, "label", label);
     }
 
     static void SpriteResource(Image image)
@@ -285,17 +285,10 @@ public static class MenuScene
         component.gameObject.AddComponent<Button>().onClick.AddPersistentListener(component, method);
     }
 
-    static Text Label(Transform parent, string name, string text)
-    {
-        var label = SceneBuilder.Create(name, parent, typeof(RectTransform)).AddComponent<Text>();
-        label.text = text;
-        return label;
-    }
-
     static MenuButton Tile(Type type, string name, Transform parent, string label)
     {
         var go = SceneBuilder.Create(name, parent, typeof(RectTransform), typeof(Image), typeof(Button), typeof(CanvasGroup));
-        if (label != null) Label(go.transform, "label", label);
+        if (label != null) SceneBuilder.Label(go.transform, "label", label);
         return (MenuButton)go.AddComponent(type);
     }
 
@@ -311,7 +304,7 @@ public static class MenuScene
     static Image LabelledButton(Transform parent, string name, string label, UnityEngine.Object target, string method, object argument)
     {
         var button = Button(parent, name, target, method, argument);
-        Label(button.transform, "label", label);
+        SceneBuilder.Label(button.transform, "label", label);
         return button.GetComponent<Image>();
     }
 
@@ -319,34 +312,22 @@ public static class MenuScene
     static Dialog BuildDialog()
     {
         var dialog = SceneBuilder.Add<Dialog>("Dialog");
-        dialog.transform.SetParent(PrefabHolder(), false);
-        dialog.labelHeader = Label(dialog.transform, "labelHeader", "");
-        dialog.labelTitle = Label(dialog.transform, "labelTitle", "");
-        dialog.labelText = Label(dialog.transform, "labelText", "");
+        dialog.transform.SetParent(SceneBuilder.Prefabs(), false);
+        dialog.labelHeader = SceneBuilder.Label(dialog.transform, "labelHeader", "");
+        dialog.labelTitle = SceneBuilder.Label(dialog.transform, "labelTitle", "");
+        dialog.labelText = SceneBuilder.Label(dialog.transform, "labelText", "");
         dialog.panelButtonLeft = Button(dialog.transform, "buttonLeft", dialog, "OnLeftButtonClicked").gameObject;
-        dialog.labelButtonLeft = Label(dialog.panelButtonLeft.transform, "labelButtonLeft", "OK");
+        dialog.labelButtonLeft = SceneBuilder.Label(dialog.panelButtonLeft.transform, "labelButtonLeft", "OK");
         dialog.panelButtonRight = Button(dialog.transform, "buttonRight", dialog, "OnRightButtonClicked").gameObject;
-        dialog.labelButtonRight = Label(dialog.panelButtonRight.transform, "labelButtonRight", "CANCEL");
+        dialog.labelButtonRight = SceneBuilder.Label(dialog.panelButtonRight.transform, "labelButtonRight", "CANCEL");
         Button(dialog.transform, "buttonClose", dialog, "OnCloseClicked");
         return dialog;
-    }
-
-    static Transform PrefabHolder()
-    {
-        var holder = UnityEngine.Object.FindObjectsOfType<Transform>(true).FirstOrDefault(t => t.name == "Prefabs" && t.parent == null);
-        if (holder == null)
-        {
-            holder = new GameObject("Prefabs").transform;
-            holder.gameObject.SetActive(false);
-            UnityEngine.Object.DontDestroyOnLoad(holder.gameObject);
-        }
-        return holder;
     }
 
     // Quality low / medium / high and sound on / off: each button's image is lit when chosen.
     static void BuildOptions(MenuOptions options)
     {
-        Label(options.transform, "labelTitle", "OPTIONS");
+        SceneBuilder.Label(options.transform, "labelTitle", "OPTIONS");
         options.colorActiveSettingsButton = Color.white;
         options.colorInactiveSettingsButton = new Color(0.5f, 0.5f, 0.5f, 1f);
         options.imageQualityLow = LabelledButton(options.transform, "buttonQualityLow", "LOW", options, "OnQualityChanged", 0);
@@ -371,12 +352,12 @@ public static class MenuScene
     // One category per trophy filter of the data, and the two scroll views whose content holds the nodes.
     static void BuildHallOfFame(MenuHallOfFame menu, GameProfile profile)
     {
-        Label(menu.transform, "labelTitle", "HALL OF FAME");
+        SceneBuilder.Label(menu.transform, "labelTitle", "HALL OF FAME");
         menu.overviewDefinitionList = profile.trophyDefinitions.Select(t => t.trophyCategoryFilter).Distinct()
             .Select(filter => new TrophyOverviewDefinition { categoryName = filter.ToUpperInvariant(), categoryFilter = filter, categoryDesc = "" }).ToList();
         menu.scrollViewTrophyOverview = SceneBuilder.Create("scrollViewTrophyOverview", menu.transform, typeof(RectTransform), typeof(Selectable), typeof(GameEngineFocusable)).AddComponent<GameEngineSnapScrollView>();
         menu.scrollViewTrophyOverview.content = menu.nodeTrophyOverviewPanel = SceneBuilder.Create("content", menu.scrollViewTrophyOverview.transform, typeof(RectTransform)).transform;
-        menu.trophyOverviewNodePrefab = SceneBuilder.Create("trophyCategory", PrefabHolder(), typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<TrophyOverviewNode>();
+        menu.trophyOverviewNodePrefab = SceneBuilder.Create("trophyCategory", SceneBuilder.Prefabs(), typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<TrophyOverviewNode>();
         menu.trophyOverviewNodePrefab.GetComponent<Button>().onClick.AddPersistentListener(menu.trophyOverviewNodePrefab, "OnClicked");
         SceneBuilder.Fill(menu.trophyOverviewNodePrefab);
         menu.scrollView = SceneBuilder.Add<GameEngineScrollView>("scrollView", menu.transform);
@@ -421,7 +402,7 @@ public static class MenuScene
             var button = field?.GetValue(menu) as Button;
             if (button) button.onClick.AddPersistentListener(menu, method.Name);
             else if (field == null) button = Button(menu.transform, "button" + name, menu, method.Name);
-            if (button && !button.GetComponentInChildren<Text>(true)) Label(button.transform, "label", Regex.Replace(name, "(?<=.)([A-Z])", " $1").ToUpperInvariant());
+            if (button && !button.GetComponentInChildren<Text>(true)) SceneBuilder.Label(button.transform, "label", Regex.Replace(name, "(?<=.)([A-Z])", " $1").ToUpperInvariant());
         }
     }
 

@@ -79,7 +79,7 @@ public static class SceneBuilder
     }
 
     // Templates that Instantiate clones: kept under an inactive holder, so they never run themselves.
-    static Transform Prefabs()
+    public static Transform Prefabs()
     {
         var holder = GameObject.FindObjectsOfType<Transform>(true).FirstOrDefault(t => t.name == "Prefabs" && t.parent == null);
         if (holder == null)
@@ -89,6 +89,14 @@ public static class SceneBuilder
             UnityEngine.Object.DontDestroyOnLoad(holder.gameObject);
         }
         return holder;
+    }
+
+    // A UI label with its text.
+    public static Text Label(Transform parent, string name, string text)
+    {
+        var label = Create(name, parent, typeof(RectTransform)).AddComponent<Text>();
+        label.text = text;
+        return label;
     }
 
     static Material Blank(string name) => new Material(Shader.Find("Standard")) { name = name };

@@ -11,12 +11,12 @@ public static class ShopScene
     public static void Build(MenuShop shop, MenuRewardPopup reward, MenuOutOfCoinsPopup outOfCoins, MenuTeamEditor editor, Transform prefabs)
     {
         var attribute = SceneBuilder.Add<PanelAttributeCharacter>("prefabAttribute", prefabs);
-        attribute.label = Label(attribute.transform, "label", "");
-        attribute.labelValue = Label(attribute.transform, "labelValue", "");
+        attribute.label = SceneBuilder.Label(attribute.transform, "label", "");
+        attribute.labelValue = SceneBuilder.Label(attribute.transform, "labelValue", "");
 
         // The shop: one button per category over the item panel; each category names its item classes.
-        shop.labelHeader = Label(shop.transform, "labelHeader", "");
-        shop.labelHeaderSmall = Label(shop.transform, "labelHeaderSmall", "");
+        shop.labelHeader = SceneBuilder.Label(shop.transform, "labelHeader", "");
+        shop.labelHeaderSmall = SceneBuilder.Label(shop.transform, "labelHeaderSmall", "");
         shop.showPanelItems = ShopPanel<GameEngineShopItem>(shop.transform, "panelItems", SceneBuilder.Add<GameEngineScrollView>("scrollView", shop.transform), attribute, prefabs);
         shop.shopCategoryOverview = SceneBuilder.Add<ShopCategoryOverview>("shopCategoryOverview", shop.transform);
         shop.shopCategoryOverview.shopCategoryNodes = new[]
@@ -28,26 +28,26 @@ public static class ShopScene
         }.Select(c =>
         {
             var node = SceneBuilder.Create(c.Item1, shop.shopCategoryOverview.transform, typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<ShopCategoryNode>();
-            Label(node.transform, "label", c.Item2);
+            SceneBuilder.Label(node.transform, "label", c.Item2);
             node.storeID = c.Item3.Split(',')[0];
             node.categories = c.Item3;
             node.headerText = c.Item2;
             node.headerTextSmall = c.Item4;
             node.shopPanel = shop.showPanelItems;
-            node.panelItemsAvailable = (RectTransform)Label(node.transform, "panelItemsAvailable", "AVAILABLE").transform;
+            node.panelItemsAvailable = (RectTransform)SceneBuilder.Label(node.transform, "panelItemsAvailable", "AVAILABLE").transform;
             return node;
         }).ToArray();
 
         reward.buttonDefault = Button(reward.transform, "buttonCollect", null, null).gameObject.AddComponent<RewardButton>();
         reward.buttonDefault.GetComponent<Button>().onClick.AddPersistentListener(reward.buttonDefault, "OnClicked");
-        reward.buttonDefault.label = Label(reward.buttonDefault.transform, "label", "COLLECT");
+        reward.buttonDefault.label = SceneBuilder.Label(reward.buttonDefault.transform, "label", "COLLECT");
         outOfCoins.labelAmount = SceneBuilder.Add<GameEnginePlayerAccountCurrencyLabelRepresentation>("labelAmount", outOfCoins.transform);
-        outOfCoins.labelAmount.label = Label(outOfCoins.labelAmount.transform, "label", "");
-        Label(Button(outOfCoins.transform, "buttonGetMore", outOfCoins, "OnGetMoreClicked").transform, "label", "GET MORE");
-        Label(Button(outOfCoins.transform, "buttonClose", outOfCoins, "OnCloseClicked").transform, "label", "CLOSE");
+        outOfCoins.labelAmount.label = SceneBuilder.Label(outOfCoins.labelAmount.transform, "label", "");
+        SceneBuilder.Label(Button(outOfCoins.transform, "buttonGetMore", outOfCoins, "OnGetMoreClicked").transform, "label", "GET MORE");
+        SceneBuilder.Label(Button(outOfCoins.transform, "buttonClose", outOfCoins, "OnCloseClicked").transform, "label", "CLOSE");
 
         // The team editor's tabs and buttons.
-        editor.labelHeader = Label(editor.transform, "labelHeader", "");
+        editor.labelHeader = SceneBuilder.Label(editor.transform, "labelHeader", "");
         editor.buttonEditLeague = Button(editor.transform, "buttonEditLeague", editor, "OnEditLeagueClicked", "LEAGUE");
         editor.buttonEditTeam = Button(editor.transform, "buttonEditTeam", editor, "OnEditTeamClicked", "TEAM");
         editor.buttonEditPlayer = Button(editor.transform, "buttonEditPlayer", editor, "OnEditPlayersClicked", "PLAYERS");
@@ -91,12 +91,12 @@ public static class ShopScene
 
         // Get players: the characters for the chosen slot, bought with the buy button and put in with deploy.
         var change = editor.panelChangePlayers ? editor.panelChangePlayers : editor.panelChangePlayers = SceneBuilder.Add<PanelChangePlayers>("panelChangePlayers", editor.transform);
-        change.labelPlayerName = Label(change.transform, "labelPlayerName", "");
+        change.labelPlayerName = SceneBuilder.Label(change.transform, "labelPlayerName", "");
         var characters = change.shopPanel ? change.shopPanel.snapScrollView : SnapScrollView(change.transform, "characters");
         if (!characters.GetComponent<GameEngineFocusable>()) characters.gameObject.AddComponent<Selectable>().gameObject.AddComponent<GameEngineFocusable>();
         change.shopPanel = ShopPanel<ShopItemCharacter>(change.transform, "shopPanel", characters, attribute, prefabs, change.shopPanel);
         var character = (ShopItemCharacter)change.shopPanel.prefabShopItem;
-        character.labelOwnCount = Label(character.transform, "labelOwnCount", "");
+        character.labelOwnCount = SceneBuilder.Label(character.transform, "labelOwnCount", "");
         character.buttonArea = Button(character.transform, "buttonArea", null, null);
         character.buttonArea.gameObject.AddComponent<GameEngineFocusable>();
         SceneBuilder.Fill(character);
@@ -120,12 +120,12 @@ public static class ShopScene
 
         // The download panel: the typed address, download and close.
         var download = editor.panelDownload = SceneBuilder.Add<PanelDownload>("panelDownload", editor.transform);
-        download.labelHeader = Label(download.transform, "labelHeader", "");
-        download.labelText = Label(download.transform, "labelText", "");
+        download.labelHeader = SceneBuilder.Label(download.transform, "labelHeader", "");
+        download.labelText = SceneBuilder.Label(download.transform, "labelText", "");
         download.inputURL = Input(download.transform, "inputURL", null, null);
         download.buttonAction = Button(download.transform, "buttonDownload", editor, "OnDownloadImage", "DOWNLOAD");
         Button(download.transform, "buttonDownloadClose", editor, "OnDownloadClose", "CLOSE");
-        download.panelDownloading = (RectTransform)Label(download.transform, "panelDownloading", "DOWNLOADING...").transform;
+        download.panelDownloading = (RectTransform)SceneBuilder.Label(download.transform, "panelDownloading", "DOWNLOADING...").transform;
     }
 
     static GameEngineShopPanel ShopPanel<T>(Transform parent, string name, GameEngineScrollView scrollView, PanelAttributeCharacter attribute, Transform prefabs,
@@ -136,8 +136,8 @@ public static class ShopScene
         if (scrollView.content == null) scrollView.content = SceneBuilder.Create("content", scrollView.transform, typeof(RectTransform)).transform;
         panel.scrollView = scrollView;
         var item = SceneBuilder.Add<T>("prefabShopItem", prefabs);
-        item.labelName = Label(item.transform, "labelName", "");
-        item.labelPrice = Label(item.transform, "labelPrice", "");
+        item.labelName = SceneBuilder.Label(item.transform, "labelName", "");
+        item.labelPrice = SceneBuilder.Label(item.transform, "labelPrice", "");
         item.imageItem = Image(item.transform, "imageItem");
         item.buttonPurchase = Button(item.transform, "buttonPurchase", item, "OnPurchaseClicked", "BUY");
         item.panelAttributes = (RectTransform)SceneBuilder.Create("panelAttributes", item.transform, typeof(RectTransform)).transform;
@@ -164,13 +164,6 @@ public static class ShopScene
         return panel;
     }
 
-    static Text Label(Transform parent, string name, string text)
-    {
-        var label = SceneBuilder.Create(name, parent, typeof(RectTransform)).AddComponent<Text>();
-        label.text = text;
-        return label;
-    }
-
     static Image Image(Transform parent, string name) =>
         SceneBuilder.Create(name, parent, typeof(RectTransform), typeof(Image), typeof(GameEngineSpriteResource)).GetComponent<Image>();
 
@@ -178,7 +171,7 @@ public static class ShopScene
     {
         var button = SceneBuilder.Create(name, parent, typeof(RectTransform), typeof(Image), typeof(Button), typeof(GameEngineFocusable)).GetComponent<Button>();
         if (target != null) button.onClick.AddPersistentListener(target, method);
-        if (label != null) Label(button.transform, "label", label);
+        if (label != null) SceneBuilder.Label(button.transform, "label", label);
         return button;
     }
 

@@ -1,5 +1,5 @@
 /*
- * Keeps the pose its transform had at Start (rotation as Euler degrees) and can put it back.
+ * Keeps the pose its transform had at Start (rotation as Euler degrees).
  */
 using UnityEngine;
 
@@ -12,11 +12,5 @@ public class SaveTransformOnStart : MonoBehaviour
     {
         position = transform.position;
         rotation = transform.eulerAngles;
-    }
-
-    public void Restore()
-    {
-        transform.position = position;
-        transform.eulerAngles = rotation;
     }
 }
