@@ -47,7 +47,23 @@ public static class MenuScene
         (typeof(MenuButtonRanking), "PROFILE", typeof(MenuPlayerProfile), true, "RANK AND XP", "ONLY ONLINE"),
     };
 
-    static readonly string[] handlers = { "Back", "Home", "Next", "Prev", "Edit", "TeamManager", "Video", "GetPass", "Help" };
+    static readonly string[] handlers = { "Back", "Home", "Next", "Prev", "Edit", "TeamManager", "Video", "GetPass", "Help", "Login" };
+
+    // Buttons whose handler is not named after them, as the scene wired them: the owner's button field,
+    // the owner's handler and the button's label.
+    static readonly (Type type, string button, string handler, string label)[] wired =
+    {
+        (typeof(MenuQuickGame), "button2Players", "On2PlayerButtonClicked", "2 PLAYERS"),
+        (typeof(MenuGameSettings), "buttonPrev", "OnBackClicked", "PREV"),
+        (typeof(MenuGameSettings), "buttonTeamManager", "OnEditClicked", "TEAM MANAGER"),
+        (typeof(MenuPrepareMatch), "buttonPrev", "OnBackClicked", "PREV"),
+        (typeof(MenuSeasonSelect), "buttonPrev", "OnBackClicked", "PREV"),
+        (typeof(PanelOptions), "buttonEnergyReload", "OnReloadEnergy", "RELOAD"),
+        (typeof(PanelEventNode), "buttonInfo", "OnEventStatsClicked", "INFO"),
+        (typeof(MenuPlayerProfile), "buttonLinkZendatorID", "OnLinkZendatorID", "LOGIN"),
+        (typeof(MenuPlayerProfile), "buttonLinkToFacebook", "OnLinkToFacebook", "LINK FACEBOOK"),
+        (typeof(MenuPlayerProfile), "buttonUnlinkZendatorID", "OnUnlinkZendatorID", "LOG OUT"),
+    };
 
     public static void Register()
     {
@@ -180,6 +196,17 @@ public static class MenuScene
             WireButtons(menu);
         }
         CompleteMenus(menus);
+        var owners = canvas.GetComponentsInChildren<MonoBehaviour>(true).Concat(SceneBuilder.Prefabs().GetComponentsInChildren<MonoBehaviour>(true)).ToList();
+        foreach (var (type, field, handler, label) in wired)
+            foreach (var owner in owners.Where(type.IsInstanceOfType))
+            {
+                var button = (Button)type.GetField(field).GetValue(owner);
+                button.onClick.AddPersistentListener(owner, handler);
+                if (!button.GetComponentInChildren<Text>(true)) SceneBuilder.Label(button.transform, "label", label);
+            }
+        // A card's own button has no handler: the scene does not show it.
+        foreach (var node in owners.Where(o => o is PanelTeamLeagueSelectTeamNode || o is PanelSeasonSelectSeasonNode || o is PanelSeasonSelectTeamNode || o is PanelEditTeamNode))
+            ((Button)node.GetType().GetField("button").GetValue(node)).gameObject.SetActive(false);
         SceneBuilder.shared = null;
         NodesInScrollViews(canvas);
 
@@ -196,6 +223,8 @@ public static class MenuScene
     {
         Unset(menus["MenuQuickGame"], "selectedLeagueHome", "selectedLeagueAway", "selectedTeamHome", "selectedTeamAway");
         Unset(menus["MenuOnlineTeamSelect"], "selectedLeagueHome", "selectedTeamHome");
+        Unset(menus["MenuSeasonSelect"], "selectedDivision");
+        Unset(menus["MenuSeasonTeamSelect"], "selectedTeam");
 
         foreach (var teamNode in menus.Values.SelectMany(m => m.GetComponentsInChildren<PanelTeamLeagueSelectTeam>(true)).Select(p => p.prefabPanelTeamLeagueSelectTeamNode)
             .Concat(menus.Values.SelectMany(m => m.GetComponentsInChildren<PanelTeamLeagueSelectTeamNode>(true))).Where(n => n).Distinct())
@@ -207,13 +236,17 @@ public static class MenuScene
         SpriteResource(settings.imageTeamLogoRight);
         foreach (var price in new[] { settings.panelFeePrizeInfo, prepare.panelFeePrizeInfo }.SelectMany(p => new[] { p.panelFeeInfo.labelPrice, p.panelPrizeInfo.labelPrice }))
             if (!price.GetComponent<CanvasGroup>()) price.gameObject.AddComponent<CanvasGroup>();
-        var options = settings.panelOptions;
-        options.colorActiveSettingsButton = Color.white;
-        options.colorInactiveSettingsButton = new Color(0.5f, 0.5f, 0.5f, 1f);
-        var difficulties = new[] { (options.imageEasy, "EASY"), (options.imageMedium, "MEDIUM"), (options.imageHard, "HARD"), (options.imagePro, "PRO") };
-        var times = new[] { (options.imageMatchTime2, "2 MIN"), (options.imageMatchTime4, "4 MIN"), (options.imageMatchTime6, "6 MIN"), (options.imageMatchTime8, "8 MIN"), (options.imageMatchTime16, "16 MIN") };
-        foreach (var (image, i) in difficulties.Select((d, i) => (d, i))) OptionButton(image.Item1, image.Item2, options, "OnDifficultyChanged", i);
-        foreach (var (image, i) in times.Select((t, i) => (t, i))) OptionButton(image.Item1, image.Item2, options, "OnMatchTimeChanged", i);
+        foreach (var options in new[] { settings.panelOptions, ((MenuSeasonTeamSelect)menus["MenuSeasonTeamSelect"]).panelOptions })
+        {
+            options.colorActiveSettingsButton = Color.white;
+            options.colorInactiveSettingsButton = new Color(0.5f, 0.5f, 0.5f, 1f);
+            var difficulties = new[] { (options.imageEasy, "EASY"), (options.imageMedium, "MEDIUM"), (options.imageHard, "HARD"), (options.imagePro, "PRO") };
+            var times = new[] { (options.imageMatchTime2, "2 MIN"), (options.imageMatchTime4, "4 MIN"), (options.imageMatchTime6, "6 MIN"), (options.imageMatchTime8, "8 MIN"), (options.imageMatchTime16, "16 MIN") };
+            foreach (var (image, i) in difficulties.Select((d, i) => (d, i))) OptionButton(image.Item1, image.Item2, options, "OnDifficultyChanged", i, options.panelDifficulty);
+            foreach (var (image, i) in times.Select((t, i) => (t, i))) OptionButton(image.Item1, image.Item2, options, "OnMatchTimeChanged", i, options.panelMatchTime);
+            foreach (var part in new Component[] { options.imageEnergy1, options.imageEnergy2, options.imageEnergy3, options.imageEnergy4, options.imageEnergy5, options.buttonEnergyReload, options.labelEnergyUntil })
+                part.transform.SetParent(options.panelEnergy, false);
+        }
 
         var ticker = menus["MenuGameMode"].GetComponentInChildren<MenuButtonDailyGame>(true);
         SpriteResource(ticker.prefabDailyGame.imageTeamHomeLogo);
@@ -229,10 +262,23 @@ public static class MenuScene
         var table = events.panelEventInfo.scrollRectTable;
         if (!table.content) table.content = (RectTransform)SceneBuilder.Create("content", table.transform, typeof(RectTransform)).transform;
         ClickCalls(events.prefabLeaderboardEntry, "OnClicked");
+        node.buttonEventNode.onClick.AddPersistentListener(events, "OnNextClicked");
+        foreach (var info in new Component[] { events.panelEventInfo, events.panelEventCollectionInfo })
+            SceneBuilder.Label(Button(info.transform, "buttonClose", events, "OnCloseInfoClicked").transform, "label", "CLOSE");
+        var bet = ((MenuOnlineMatch)menus["MenuOnlineMatch"]).panelBet;
+        bet.inputBet.onEndEdit.AddPersistentListener(bet, "OnBetEdited");
+        var popup = (MenuPlayerProfilePopup)menus["MenuPlayerProfilePopup"];
+        popup.labelAddFriends.transform.SetParent(popup.buttonAddAsFriend.transform, false);
+        var result = (MenuMatchResult)menus["MenuMatchResult"];
+        if (result.panelContent != result.scrollView.content) UnityEngine.Object.DestroyImmediate(result.panelContent.gameObject);
+        result.panelContent = (RectTransform)result.scrollView.content;
+        var hallOfFame = (MenuHallOfFame)menus["MenuHallOfFame"];
+        SceneBuilder.Label(hallOfFame.prefabTrophyNode.panelLocked, "labelLocked", "LOCKED");
 
         var seasons = (MenuSeasonSelect)menus["MenuSeasonSelect"];
         seasons.panelSeasonInfos = new[] { seasons.panelSeasonStart, seasons.panelSeasonNextRound, (Component)seasons.panelSeasonComplete }.Select(p => (RectTransform)p.transform).ToArray();
-        seasons.panelSeasonStart.labelVideo.transform.SetParent(seasons.panelSeasonStart.panelVideo, false);
+        foreach (var part in new[] { seasons.panelSeasonStart.labelVideo.transform, seasons.transform.Find("buttonVideo"), seasons.transform.Find("buttonGetPass") })
+            part.SetParent(seasons.panelSeasonStart.panelVideo, false);
 
         foreach (var player in menus.Values.SelectMany(m => m.GetComponentsInChildren<PanelPlayerNode>(true)))
             if (player.searchPics.Length == 0) player.searchPics = new[] { Picture("searchPic") };
@@ -266,8 +312,9 @@ public static class MenuScene
         }
     }
 
-    static void OptionButton(Image image, string label, UnityEngine.Object target, string method, int argument)
+    static void OptionButton(Image image, string label, UnityEngine.Object target, string method, int argument, Transform panel)
     {
+        image.transform.SetParent(panel, false);
         var button = image.GetComponent<Button>();
         if (!button) button = image.gameObject.AddComponent<Button>();
         button.onClick.AddPersistentListener(target, method, argument);
@@ -508,12 +555,17 @@ public static class MenuScene
     // An object's name as the screen shows it (a clone's without "(Clone)").
     public static string Name(Transform t) => t.name.Replace("(Clone)", "");
 
-    // The buttons of the open menus as the screen shows them, the top popup's first.
+    // The open menus that can be pressed, from the top down: the popups while one is open (it covers the
+    // menu under it), else the menu.
+    public static IEnumerable<GameEngineMenu> Pressable(GameEngineMenuManager manager) =>
+        Enumerable.Reverse(manager.OpenMenus).Take(Math.Max(1, manager.OpenMenus.Count - 1)).ToList();
+
+    // The buttons of the open menus that can be pressed, as the screen shows them, the top popup's first.
     public static IEnumerable<Button> VisibleButtons()
     {
         var manager = GameEngineMenuManager.menuManager;
         if (manager && manager.gameObject.activeInHierarchy)
-            return Enumerable.Reverse(manager.OpenMenus).SelectMany(m => Buttons(m.transform)).ToList();
+            return Pressable(manager).SelectMany(m => Buttons(m.transform)).ToList();
         return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.activeInHierarchy).SelectMany(Buttons).ToList();
     }
 

@@ -1,5 +1,5 @@
 // The start: builds the menu scene, runs the frame loop and takes typed commands, one per line:
-// screen, click X, select X N, type X TEXT, wait S, press B S, stick X Y, controllers N, gui X, quit.
+// screen, click X, select X N, type X TEXT, wait S, press B S [P], stick X Y [P], controllers N, gui X, quit.
 // `--data DIR` sets the data folder (GAME_DATA); `--offline` leaves the machine without network (the
 // backend cannot be reached); `AutoPlay` stays on the command line for the game to read.
 using System;
@@ -63,14 +63,16 @@ public static class Program
                     FrameLoop.Step();
                     return null;
                 case "press":
-                    input.SetButton(words[1], 0, true);
+                    int pressing = words.Length > 3 ? Player(words[3]) : 0;
+                    input.SetButton(words[1], pressing, true);
                     FrameLoop.Run(words.Length > 2 ? Number(words[2]) : FrameLoop.frameTime);
-                    input.SetButton(words[1], 0, false);
+                    input.SetButton(words[1], pressing, false);
                     FrameLoop.Step();
                     return null;
                 case "stick":
-                    input.SetAxis("Move Horizontal", 0, Number(words[1]));
-                    input.SetAxis("Move Vertical", 0, Number(words[2]));
+                    int steering = words.Length > 3 ? Player(words[3]) : 0;
+                    input.SetAxis("Move Horizontal", steering, Number(words[1]));
+                    input.SetAxis("Move Vertical", steering, Number(words[2]));
                     FrameLoop.Step();
                     return null;
                 case "gui":
@@ -98,6 +100,9 @@ public static class Program
     }
 
     static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
+
+    // The joypad of player P (1 or 2).
+    static int Player(string word) => word == "1" || word == "2" ? int.Parse(word) - 1 : throw new FormatException();
 
     // Presses the active button named X (in the top menu first) or the button on the shown page of the
     // snap scroll view named X (a league logo of a league strip), or calls the public handler Type.Method
@@ -146,19 +151,15 @@ public static class Program
     {
         var manager = GameEngineMenuManager.menuManager;
         if (!manager || !manager.gameObject.activeInHierarchy) return Enumerable.Empty<GameEngineSnapScrollView>();
-        return Enumerable.Reverse(manager.OpenMenus).SelectMany(m => m.GetComponentsInChildren<GameEngineSnapScrollView>()).ToList();
+        return MenuScene.Pressable(manager).SelectMany(m => m.GetComponentsInChildren<GameEngineSnapScrollView>()).ToList();
     }
 
-    // The active component named so, in the open menus from the top down, else anywhere in the scene.
+    // The active component named so, in the open menus that can be pressed from the top down, else anywhere in the scene.
     static T Find<T>(string name) where T : Component
     {
         var manager = GameEngineMenuManager.menuManager;
         if (manager && manager.gameObject.activeInHierarchy)
-            foreach (var menu in Enumerable.Reverse(manager.OpenMenus))
-            {
-                var found = menu.GetComponentsInChildren<T>().FirstOrDefault(c => MenuScene.Name(c.transform) == name);
-                if (found) return found;
-            }
+            return MenuScene.Pressable(manager).SelectMany(m => m.GetComponentsInChildren<T>()).FirstOrDefault(c => MenuScene.Name(c.transform) == name);
         return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name && c.gameObject.activeInHierarchy);
     }
 }

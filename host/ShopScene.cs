@@ -24,7 +24,7 @@ public static class ShopScene
             ("categoryPlayers", "PLAYERS", "CharacterPack", "PLAYER PACKS"),
             ("categoryCoins", "COINS", "Coins", "MORE COINS"),
             ("categoryCash", "CASH", "Cash", "MORE CASH"),
-            ("categoryEnergy", "ENERGY", "Energy,Pass", Defs.kEnergyNamePlural.ToUpper() + " AND PASSES"),
+            ("categoryEnergy", "ENERGY", "Pass,Energy", Defs.kEnergyNamePlural.ToUpper() + " AND PASSES"),
         }.Select(c =>
         {
             var node = SceneBuilder.Create(c.Item1, shop.shopCategoryOverview.transform, typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<ShopCategoryNode>();
@@ -97,12 +97,10 @@ public static class ShopScene
         change.shopPanel = ShopPanel<ShopItemCharacter>(change.transform, "shopPanel", characters, attribute, prefabs, change.shopPanel);
         var character = (ShopItemCharacter)change.shopPanel.prefabShopItem;
         character.labelOwnCount = SceneBuilder.Label(character.transform, "labelOwnCount", "");
-        character.buttonArea = Button(character.transform, "buttonArea", null, null);
-        character.buttonArea.gameObject.AddComponent<GameEngineFocusable>();
+        character.buttonArea = Button(character.transform, "buttonArea", editor, "OnChangePlayerNodeClicked");
         SceneBuilder.Fill(character);
         var swipe = SceneBuilder.Create("panelTeachSwipe", change.transform, typeof(RectTransform), typeof(Animator)).AddComponent<PanelTeachSwipe>();
         swipe.imageFinger = Image(swipe.transform, "imageFinger");
-        Button(change.transform, "buttonBuyPlayer", editor, "OnChangePlayerNodeClicked", "BUY");
         editor.buttonDeployPlayer = Button(change.transform, "buttonDeployPlayer", editor, "OnChangePlayerClicked", "DEPLOY");
         var touch = SceneBuilder.Create("panelTeachTouch", editor.buttonDeployPlayer.transform, typeof(RectTransform), typeof(Animator)).AddComponent<PanelTeachTouch>();
         touch.images = new[] { Image(touch.transform, "imageFinger") };

@@ -18,7 +18,8 @@ public class PanelBet : MonoBehaviour
         int value;
         if (int.TryParse(inputBet.text, out value) && value > 0)
         {
-            bet = value;
+            PlayerAccountTitleDataOnlineBattles onlineBattles = GameEngineSingleton<PlayerAccount>.Instance.titleData.OnlineBattles;
+            bet = Mathf.Clamp(value, onlineBattles.MinEditBet, onlineBattles.MaxEditBet);
         }
         inputBet.text = string.Empty + bet;
     }

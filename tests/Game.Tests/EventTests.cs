@@ -81,17 +81,21 @@ public class EventTests : SceneTest
         Assert.Equal(2, menu.scrollViewEvents.pages);
         Assert.Equal("GERMANY", menu.selectedEventNode.labelTeamHomeName.text);
         Assert.Equal("BRAZIL", menu.selectedEventNode.labelTeamAwayName.text);
-        menu.selectedEventNode.OnNextEventClicked();
+        Assert.Null(Program.Run(new[] { "select", "scrollViewEvents", "2" }));
         Assert.Equal("+80 XP", menu.selectedEventNode.labelXP.text);
 
-        menu.selectedEventNode.OnEventStatsClicked();
+        MenuHost.Click("buttonInfo");
         var prizes = menu.panelEventInfo.scrollRectTable.content.GetComponentsInChildren<EventPrizeMoney>();
         Assert.Equal(new[] { "1", "2", "3" }, prizes.Select(p => p.labelRank.text));
         Assert.All(prizes, p => Assert.Equal("WAITING...", p.labelName.text));
+        MenuHost.Click("buttonClose");
+        Assert.False(menu.panelEventInfo.gameObject.activeSelf);
 
         Click("Weekly");
         Assert.True(menu.panelEventCollectionInfo.gameObject.activeSelf);
         Assert.Equal("The week's hardest match.", menu.panelEventCollectionInfo.labelCollectionInfo.text);
+        MenuHost.Click("buttonClose");
+        Assert.False(menu.panelEventCollectionInfo.gameObject.activeSelf);
     }
 
     [Fact]
@@ -102,7 +106,7 @@ public class EventTests : SceneTest
         var profile = GameEngineSingleton<GameProfile>.Instance;
         SceneManager.builders.TryAdd("Level_Stadium1", () => { });
 
-        menu.OnNextClicked();
+        MenuHost.Click("buttonEventNode");
 
         Assert.Same(Menu<MenuGameSettings>(), manager.CurrentMenu);
         Assert.Equal("Daily_GER_BRA", profile.selectedEventConfiguration.uniqueKey);
@@ -126,10 +130,11 @@ public class EventTests : SceneTest
         var menu = OpenDailyEvents();
         menu.selectedEventNode.eventConfiguration.Fee = 5000;
 
-        menu.OnNextClicked();
+        MenuHost.Click("buttonNext");
 
         Assert.Same(Menu<MenuOutOfCoinsPopup>(), manager.CurrentMenu);
         Assert.Null(GameEngineSingleton<GameProfile>.Instance.selectedEventConfiguration);
+        Assert.Equal("no button buttonNext", Program.Run(new[] { "click", "buttonNext" })); // the popup covers the menu
     }
 
     [Fact]
@@ -185,10 +190,10 @@ public class EventTests : SceneTest
         Click("MenuButtonRanking");
         var login = Menu<MenuLoginZendator>();
 
-        Menu<MenuPlayerProfile>().OnLinkZendatorID();
-        login.OnLoginClicked();
+        MenuHost.Click("buttonLinkZendatorID");
+        MenuHost.Click("buttonLogin");
         Assert.Equal("LOGIN FAILED: SIGN-IN NOT AVAILABLE", login.labelStatus.text);
-        login.OnBackClicked();
+        MenuHost.Click("buttonBack");
         Assert.Same(Menu<MenuPlayerProfile>(), manager.CurrentMenu);
 
         Menu<MenuPlayerProfile>().OnLinkToFacebook();
@@ -214,6 +219,9 @@ public class EventTests : SceneTest
         Assert.Equal("NOW FRIENDS", popup.labelAddFriends.text);
         Assert.False(popup.buttonAddAsFriend.interactable);
         Assert.NotNull(GameEngineSingleton<NetworkManager>.Instance.GetChatFriend(rival));
+        popup.playerID = PlayerAccount.Instance.userProfile.userPlayerAccountID;
+        popup.UpdateProfile();
+        Assert.DoesNotContain("NOW FRIENDS", MenuScene.Describe()); // the label hides with its button
     }
 
     [Fact]

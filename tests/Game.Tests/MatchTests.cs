@@ -49,7 +49,9 @@ public class MatchTests : SceneTest
         var result = Profile.matchResults;
         Assert.True(periods >= 2);
         Assert.True(IsOpen("MenuMatchResult"));
-        Assert.Equal(result.score[1] + ":" + result.score[2], GameObject.Find("MenuMatchResult").GetComponent<MenuMatchResult>().labelScore.text);
+        var menu = GameObject.Find("MenuMatchResult").GetComponent<MenuMatchResult>();
+        Assert.Equal(result.score[1] + ":" + result.score[2], menu.labelScore.text);
+        Assert.InRange(menu.scrollView.pages, 1, 2); // the top players' cards
         Assert.True(result.passes[1] + result.passes[2] > 0);
         Assert.Equal(1f, Time.timeScale);
     }
@@ -100,19 +102,22 @@ public class MatchTests : SceneTest
     [Fact]
     public void TwoControllersGiveEachTeamAPlayerWhoSteersHisStick()
     {
+        MenuHost.Start();
         Input.SetConnectedControllersCount(2);
         try
         {
-            var game = StartMatch(demo: false, players: 2);
+            foreach (var command in new[] { "click buttonPlay", "click MenuButtonQuickGame", "click button2Players", "click buttonNext", "click buttonNext", "wait 2" })
+                Assert.Null(Program.Run(command.Split(' ')));
+            var game = Global.global.game;
             Assert.Equal(2, Profile.players);
             Assert.Equal(Game.Team.Team2, game.stick[game.hasCtrl[1]].team);
             Assert.Equal(Game.Team.Team1, game.stick[game.hasCtrl[0]].team);
-            FrameLoop.RunUntil(() => game.kickoff == 0 && game.hasCtrl[1] >= 0, 10);
+            FrameLoop.RunUntil(() => game.intro == 0 && game.kickoff == 0 && game.hasCtrl[1] >= 0, 30);
             var stick = game.stick[game.hasCtrl[1]];
             float z = stick.pos3d.z;
-            Input.SetAxis("Move Vertical", 1, 1f);
+            Program.Run("stick 0 1 2".Split(' '));
             FrameLoop.Run(1);
-            Input.SetAxis("Move Vertical", 1, 0f);
+            Program.Run("stick 0 0 2".Split(' '));
             Assert.True(stick.pos3d.z > z + 2f);
             Assert.Contains("player 2 (BRA) steers", LevelScene.Describe());
         }

@@ -135,12 +135,14 @@ public class MenuTests : SceneTest, IDisposable
         var categories = trophies.Select(t => t.trophyCategoryFilter).Distinct().ToList();
         MenuHost.Click("buttonPlay");
         MenuHost.Click("MenuButtonHallOfFame");
+        MenuHost.Click("buttonBack"); // the news popup over it
         var menu = (MenuHallOfFame)Manager.OpenMenus[0];
         Assert.Equal(categories.Select(c => "0 / " + trophies.Count(t => t.trophyCategoryFilter == c)),
             menu.nodeTrophyOverviewPanel.Cast<Transform>().Select(n => n.GetComponent<TrophyOverviewNode>().labelState.text));
         menu.scrollViewTrophyOverview.ScrollTo(1, false);
         MenuHost.Click("trophyCategory");
         Assert.Equal(trophies.Count(t => t.trophyCategoryFilter == categories[1]), menu.nodePanel.childCount);
+        Assert.Contains("labelLocked \"LOCKED\"", MenuScene.Describe());
     }
 
     [Fact]
@@ -178,6 +180,19 @@ public class MenuTests : SceneTest, IDisposable
         Run("wait 2");
         Assert.StartsWith("MATCH ARG 0 : 0 NED", MenuScene.Describe());
         Quit();
+    }
+
+    [Fact]
+    public void TheTypedBetIsTakenWithinTheTitleDatasBounds()
+    {
+        MenuHost.Start();
+        foreach (var button in new[] { "buttonPlay", "MenuButtonOnline", "buttonNext" }) Run("click " + button);
+        var panel = Menu<MenuOnlineMatch>().panelBet;
+        Run("type inputBet 500");
+        Assert.Equal(500, panel.bet);
+        Run("type inputBet 5");
+        Assert.Equal(50, panel.bet);
+        Assert.Equal("50", panel.inputBet.text);
     }
 
     // The match is left through the HUD (after its intro), which lets go of the game's input and ads events.

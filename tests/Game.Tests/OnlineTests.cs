@@ -121,7 +121,7 @@ public class OnlineTests : SceneTest, IDisposable
         GameEngineMenuManager.menuManager.ShowMenu(UnityEngine.Object.FindObjectOfType<MenuOnlineMatch>(true));
         FrameLoop.Step();
         opponent.Host(LocalRank + rankOffset, "BRA");
-        Click("click", "MenuOnlineMatch.OnNextClicked");
+        Click("click", "buttonNext");
     }
 
     int LocalRank => GameProfile.Instance.rankDefinition.xpToRank(PlayerAccount.Instance.userProfile.xp);

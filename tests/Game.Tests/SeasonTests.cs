@@ -37,7 +37,8 @@ public class SeasonTests : SceneTest
         var teamSelect = Menu<MenuSeasonTeamSelect>();
         Assert.True(teamSelect.IsOpen);
         teamSelect.panelSeasonSelectTeam.scrollView.ScrollTo(Profile.selectedDivisionDefinition.TeamsSortedName.FindIndex(t => t.uniqueID == team), false);
-        teamSelect.panelOptions.OnDifficultyChanged(difficulty);
+        MenuHost.Click(new[] { "imageEasy", "imageMedium", "imageHard", "imagePro" }[difficulty]);
+        Assert.DoesNotContain("buttonEnergyReload", MenuScene.Describe());
         MenuHost.Click("buttonNext");
         Assert.True(select.IsOpen);
         return select;
@@ -67,6 +68,7 @@ public class SeasonTests : SceneTest
         Assert.Equal("SELECT LEAGUE", select.labelHeader.text);
         Assert.True(select.panelSeasonStart.gameObject.activeSelf);
         Assert.True(select.buttonNext.interactable);
+        Assert.DoesNotContain("buttonVideo", MenuScene.Describe());
 
         Start(select, "GER", 2);
         var league = Profile.GetDivisionByID("League1");

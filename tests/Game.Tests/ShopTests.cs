@@ -30,6 +30,8 @@ public class ShopTests : SceneTest, IDisposable
     public void Dispose() => Manager.ShowMenu(Manager.menuMain);
 
     static void Run(string command) => Assert.Null(Program.Run(command.Split(' ')));
+    // The shop, with the news popup over it closed.
+    static void OpenShop() { Run("click MenuButtonShop"); Run("click buttonBack"); }
     static MenuManager Manager => (MenuManager)GameEngineMenuManager.menuManager;
     static MenuTeamEditor Editor => Manager.menuTeamEditor;
     static int Balance(string currency) => PlayerAccount.Instance.GetVirtualCurrencyBalance(currency);
@@ -39,7 +41,7 @@ public class ShopTests : SceneTest, IDisposable
     [Fact]
     public void BuyingWithCoinsChangesBalanceAndInventoryAndTooFewOpensOutOfCoins()
     {
-        Run("click MenuButtonShop");
+        OpenShop();
         Run("click categoryEnergy");
         Run("click BuyEnergy_1");
         Assert.Equal((500, 10, 1), (Balance("CN"), Balance("EN"), Owned("Energy_1")));
@@ -57,9 +59,17 @@ public class ShopTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void ACategoryIsMarkedAvailableWhenTheCashBuysOneOfItsItems()
+    {
+        PlayerAccount.Instance.catalogItems.Single(i => i.ItemId == "NoAdsTeams").VirtualCurrencyPrices["CA"] = 10;
+        OpenShop();
+        Assert.Contains("[categoryEnergy] \"ENERGY\" \"AVAILABLE\"", MenuScene.Describe());
+    }
+
+    [Fact]
     public void RealMoneyItemStaysUnpaid()
     {
-        Run("click MenuButtonShop");
+        OpenShop();
         Run("click categoryCoins");
         Run("click BuyCoins_1");
         Assert.Equal((1000, 0), (Balance("CN"), Owned("Coins_1")));
@@ -77,7 +87,7 @@ public class ShopTests : SceneTest, IDisposable
     public void BoughtCharacterDeployedShowsInTheTeam()
     {
         Run("click MenuButtonTeamEditor");
-        Run("click buttonBuyPlayer");
+        Run("click buttonArea");
         Assert.Equal((0, 1), (Balance("CN"), Owned("Character_Keeper")));
         Assert.True(Editor.buttonDeployPlayer.interactable);
 
@@ -135,7 +145,7 @@ public class ShopTests : SceneTest, IDisposable
     [Fact]
     public void CategoryBadgeShowsWhenTheCashBuysOneOfItsItems()
     {
-        Run("click MenuButtonShop");
+        OpenShop();
         var badge = Manager.menuItems.shopCategoryOverview.shopCategoryNodes.First(n => n.name == "categoryPlayers").panelItemsAvailable.gameObject;
         Assert.False(badge.activeSelf);
         PlayerAccount.Instance.GrantItem(Items.Instance.GetItemDefinitionByID("Cash_1"));
