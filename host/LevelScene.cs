@@ -87,7 +87,7 @@ public static class LevelScene
     public static void Build()
     {
         Profile();
-        SceneBuilder.shared = new Dictionary<System.Type, Component>();
+        SceneBuilder.shared = new Dictionary<System.Type, Component> { { typeof(NetworkManager), GameEngineSingleton<NetworkManager>.Instance } };
         var global = SceneBuilder.Add<Global>("Global");
         var game = SceneBuilder.Create("Game", null, typeof(AudioListener)).AddComponent<Game>();
         global.game = game;

@@ -76,18 +76,12 @@ public class DivisionDefinition : ScriptableObject {
     public void LoadCustomLogo(string path) {
         customLogo = null;
         if (File.Exists(path)) {
-            Texture2D texture = LoadTexture(path);
+            Texture2D texture = TeamDefinition.LoadTexture(path);
             customLogo = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         }
     }
 
     public void LoadCustomBall(string path) {
-        customBallTexture = File.Exists(path) ? LoadTexture(path) : null;
-    }
-
-    private static Texture2D LoadTexture(string path) {
-        Texture2D texture = new Texture2D(2, 2);
-        texture.name = Path.GetFileNameWithoutExtension(path);
-        return texture;
+        customBallTexture = File.Exists(path) ? TeamDefinition.LoadTexture(path) : null;
     }
 }

@@ -141,8 +141,9 @@ public class TeamDefinition : ScriptableObject {
         material.mainTexture = File.Exists(path) ? LoadTexture(path) : dressTexturesDefault[material];
     }
 
-    private static Texture2D LoadTexture(string path) {
+    public static Texture2D LoadTexture(string path) {
         Texture2D texture = new Texture2D(2, 2);
+        texture.LoadImage(File.ReadAllBytes(path));
         texture.name = Path.GetFileNameWithoutExtension(path);
         return texture;
     }

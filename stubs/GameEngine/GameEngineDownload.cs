@@ -1,6 +1,6 @@
 // Stand-in for the maker's framework: downloads. It reads the typed address, a file path or an http
 // address, and answers in the next frame (which waits for it, as frames run faster than real time);
-// a failure gives null.
+// a failure, or an image download of bytes that are no image, gives null.
 using System;
 using System.Collections;
 using System.IO;
@@ -20,7 +20,8 @@ public class GameEngineDownload : GameEngineSingleton<GameEngineDownload>
 
     public void DownloadImage(string url, Action<Texture2D> onDone, bool noCache)
     {
-        StartCoroutine(Fetch(url, bytes => onDone(bytes == null ? null : new Texture2D(1, 1))));
+        var texture = new Texture2D(1, 1);
+        StartCoroutine(Fetch(url, bytes => onDone(bytes != null && texture.LoadImage(bytes) ? texture : null)));
     }
 
     IEnumerator Fetch(string url, Action<byte[]> onDone)

@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop, Time and coroutines: Awake / OnEnable when created active,
 // Start before the first Update, then Update, FixedUpdate, LateUpdate, coroutines, invokes and OnGUI
-// each frame; a scene asked for with SceneManager.LoadScene is built at the start of the next frame.
+// each frame (what Destroy was asked for is gone before OnGUI); a scene asked for with
+// SceneManager.LoadScene is built at the start of the next frame.
 // A frame is 1/60 s of real time, run as fast as the machine goes.
 using System;
 using System.Collections;
@@ -62,14 +63,14 @@ namespace UnityEngine
             foreach (var mb in behaviours.Where(b => b && b.gameObject.activeInHierarchy).ToList()) mb.RunInvocations();
             RunCoroutines(c => !c.waitFixed && !c.waitEndOfFrame);
             foreach (var mb in Live()) if (mb.started) mb.Message("LateUpdate", null);
-            GUI.drawn.Clear();
-            foreach (var mb in Live()) if (mb.started) mb.Message("OnGUI", null);
-            RunCoroutines(c => c.waitEndOfFrame);
             foreach (var (obj, at) in pendingDestroy.Where(p => p.at <= Time.time).ToList())
             {
                 pendingDestroy.Remove((obj, at));
                 DestroyNow(obj);
             }
+            GUI.drawn.Clear();
+            foreach (var mb in Live()) if (mb.started) mb.Message("OnGUI", null);
+            RunCoroutines(c => c.waitEndOfFrame);
             behaviours.RemoveAll(b => !b);
             tickers.RemoveAll(t => !t);
             objects.RemoveAll(g => !g);

@@ -114,11 +114,20 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
+        byte[] image = new byte[0];
+
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
-        public byte[] EncodeToPNG() => new byte[0];
+        // The image's bytes are kept as given, not decoded; bytes that are no PNG or JPG image are refused.
+        public bool LoadImage(byte[] data)
+        {
+            bool isImage = data.Length > 2 && (data[0] == 0x89 && data[1] == 'P' || data[0] == 0xFF && data[1] == 0xD8);
+            if (isImage) image = data;
+            return isImage;
+        }
+        public byte[] EncodeToPNG() => image;
         public static Texture2D whiteTexture => new Texture2D(1, 1);
         public static Texture2D blackTexture => new Texture2D(1, 1);
     }

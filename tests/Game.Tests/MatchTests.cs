@@ -81,6 +81,7 @@ public class MatchTests : SceneTest
         Profile.demo = false;
         ((MenuManager)GameEngineMenuManager.menuManager).StartTutorial("MenuGameMode");
         FrameLoop.Step();
+        Assert.DoesNotContain("debug:", LevelScene.Describe());     // a release build: no debug overlay, not even at first
         var game = Global.global.game;
         var tutorial = game.tutorial;
         Assert.True(FrameLoop.RunUntil(() => tutorial.gameObject.activeSelf, 60));

@@ -191,16 +191,21 @@ public class OnlineTests : SceneTest, IDisposable
         Assert.False(network.opponentPlayer.hasTurn);
     }
 
+    // Two battles one after the other in one run: the opponent gives up each.
     [Fact]
-    public void OpponentGivingUpLosesTheMatch()
+    public void OpponentGivingUpLosesTheMatchAndTheNextBattleToo()
     {
-        StartMatch();
-        opponent.Rpc("OnLeaveGame", PhotonTargets.Others);
-        Assert.True(Until(() => GameProfile.Instance.multiplayerResult != null, 5));
-        Assert.Equal(MultiplayerResult.Reason.GiveUpOpponent, GameProfile.Instance.multiplayerResult.reason);
-        Assert.True(GameProfile.Instance.multiplayerResult.win);
-        Assert.True(Until(() => GameEngineMenuManager.menuManager?.CurrentMenu is MenuMatchResult, 20));
-        Assert.Equal("YOU WON THE MATCH\nOPPONENT GAVE UP", Find<UnityEngine.UI.Text>("labelResult").text);
+        for (int battle = 1; battle <= 2; battle++)
+        {
+            opponent.rpcs.Clear();
+            StartMatch();
+            opponent.Rpc("OnLeaveGame", PhotonTargets.Others);
+            Assert.True(Until(() => GameProfile.Instance.multiplayerResult != null, 5));
+            Assert.Equal(MultiplayerResult.Reason.GiveUpOpponent, GameProfile.Instance.multiplayerResult.reason);
+            Assert.True(GameProfile.Instance.multiplayerResult.win);
+            Assert.True(Until(() => GameEngineMenuManager.menuManager?.CurrentMenu is MenuMatchResult, 20));
+            Assert.Equal("YOU WON THE MATCH\nOPPONENT GAVE UP", Find<UnityEngine.UI.Text>("labelResult").text);
+        }
     }
 
     [Fact]

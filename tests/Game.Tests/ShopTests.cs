@@ -99,13 +99,15 @@ public class ShopTests : SceneTest, IDisposable
         Assert.Equal("STICK UNITED", TeamManager.Instance.GetTeamByUniqueId(id).nameTeam);
     }
 
+    // The kit's logo is saved and loaded as downloaded; the kit file itself as a team logo is no image.
     [Fact]
     public void LeagueKitFromAFileRenamesLeagueAndTeamsAndLoadsTheLogo()
     {
-        File.WriteAllText(Path.Combine(data, "logo.png"), "PNG");
+        byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 };
+        File.WriteAllBytes(Path.Combine(data, "logo.png"), png);
         string kit = Path.Combine(data, "kit.json");
         File.WriteAllText(kit, "{\"LeagueName\": \"STICK LEAGUE\", \"LeagueLogoURL\": \"" + Path.Combine(data, "logo.png")
-            + "\", \"Teams\": {\"BRA\": {\"TeamName\": \"SAMBA STARS\"}}}");
+            + "\", \"Teams\": {\"BRA\": {\"TeamName\": \"SAMBA STARS\", \"TeamLogoURL\": \"" + kit + "\"}}}");
         Run("click MenuButtonTeamEditor");
         Run("click buttonEditLeague");
         Run("click buttonLeagueKit");
@@ -116,7 +118,9 @@ public class ShopTests : SceneTest, IDisposable
         var league = Editor.panelEditLeagues.divisionDefinition;
         Assert.Equal("STICK LEAGUE", league.seasonName);
         Assert.Equal("SAMBA STARS", TeamManager.Instance.GetTeamByUniqueId("BRA").nameTeam);
-        Assert.True(File.Exists(Path.Combine(data, "DivisionLogoPath_" + league.seasonID + ".png")));
+        Assert.Equal(png, File.ReadAllBytes(Path.Combine(data, "DivisionLogoPath_" + league.seasonID + ".png")));
+        Assert.Equal(png, league.logo.texture.EncodeToPNG());
+        Assert.False(File.Exists(Path.Combine(data, "TeamLogoPath_" + TeamManager.Instance.GetTeamByUniqueId("BRA").no + ".png")));
     }
 
     // Rules the jobs rest on.
