@@ -123,13 +123,8 @@ public static class AssetLoader
 
     static object Placeholder(string name, Type type)
     {
-        if (type == typeof(Material)) return new Material(Shader.Find("Standard")) { name = name };
-        if (type == typeof(Sprite))
-        {
-            var sprite = Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), Vector2.zero);
-            sprite.name = name;
-            return sprite;
-        }
+        if (type == typeof(Material)) return SceneBuilder.Blank(name);
+        if (type == typeof(Sprite)) return GameEngineSpriteResource.Blank(name);
         if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
         if (type == typeof(AudioClip)) return new AudioClip { name = name };
         if (type == typeof(GameObject)) return Prefab(name, null);
@@ -140,15 +135,8 @@ public static class AssetLoader
     // A prefab: an inactive template outside the scene, its own fields filled as the scene builder fills them.
     static object Prefab(string name, Type component)
     {
-        var holder = UnityEngine.Object.FindObjectsOfType<Transform>(true).FirstOrDefault(t => t.name == "Prefabs" && t.parent == null);
-        if (holder == null)
-        {
-            holder = new GameObject("Prefabs").transform;
-            holder.gameObject.SetActive(false);
-            UnityEngine.Object.DontDestroyOnLoad(holder.gameObject);
-        }
         var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(holder, false);
+        go.transform.SetParent(SceneBuilder.Prefabs(), false);
         if (component == null) return go;
         var c = component == typeof(Transform) || component == typeof(RectTransform) ? go.transform : go.AddComponent(component);
         if (component.Assembly != typeof(GameObject).Assembly) SceneBuilder.Fill(c);

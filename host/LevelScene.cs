@@ -47,20 +47,9 @@ public static class LevelScene
         return controller;
     }
 
-    // A match started with no menu scene before it (tests, a direct start) still finds its profile,
-    // a quick game and the menu manager's rewards.
+    // The menu scene's manager is gone with its scene: the match still finds the menu manager's rewards.
     static void Profile()
     {
-        var profile = Object.FindObjectOfType<GameProfile>(true);
-        if (profile == null)
-        {
-            profile = SceneBuilder.Add<GameProfile>("GameProfile");
-            AssetLoader.LoadGameProfile(profile);
-            Object.DontDestroyOnLoad(profile.gameObject);
-            Object.DontDestroyOnLoad(SceneBuilder.Add<PlayerAccount>("PlayerAccount").gameObject);
-            Object.DontDestroyOnLoad(SceneBuilder.Add<NetworkManager>("NetworkManager").gameObject);
-        }
-        if (profile.selectedGameModeDefinition == null) profile.selectedGameModeDefinition = profile.GetGameModeDefinition(GameMode.FastGame);
         if (GameEngineMenuManager.menuManager == null)
         {
             var menuManager = SceneBuilder.Create("MenuManager");
@@ -149,10 +138,10 @@ public static class LevelScene
             var stand = SceneBuilder.Create(name, stadium.transform);
             stand.transform.position = new Vector3(0, 3, name == "SpectatorsTop" ? 40 : -40);
             var flag = SceneBuilder.Create(name + "Flag", stand.transform, typeof(MeshRenderer));
-            flag.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = name + "Flag" };
+            flag.GetComponent<MeshRenderer>().sharedMaterial = SceneBuilder.Blank(name + "Flag");
             flag.AddComponent<SpectatorsFlag>();
             var flagColor = SceneBuilder.Create(name + "FlagColor", stand.transform, typeof(MeshRenderer));
-            flagColor.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = name + "FlagColor" };
+            flagColor.GetComponent<MeshRenderer>().sharedMaterial = SceneBuilder.Blank(name + "FlagColor");
             flagColor.AddComponent<SpectatorsFlagColor>();
         }
         SceneBuilder.Create("SpectatorsStart", stadium.transform).transform.position = new Vector3(0, 0, -36);
@@ -183,7 +172,7 @@ public static class LevelScene
         game.stadiumAtmospheres = new[] { new StadiumAtmosphere { clip = Clip("CrowdCheer"), priority = 100 }, new StadiumAtmosphere { clip = Clip("CrowdChant"), priority = 50 } };
         game.audioSourceGoal.clip = game.audioClipCrowdGoal;
         foreach (var renderer in Object.FindObjectsOfType<Renderer>(true))
-            if (renderer.sharedMaterial == null) renderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = renderer.name };
+            if (renderer.sharedMaterial == null) renderer.sharedMaterial = SceneBuilder.Blank(renderer.name);
     }
 
     static AudioClip Clip(string name) => new AudioClip { name = name };
@@ -200,9 +189,9 @@ public static class LevelScene
     static void BuildLawn(Transform stadium)
     {
         var lawn = SceneBuilder.Add<LawnTiles>("Lawn", stadium);
-        lawn.material1 = new Material(Shader.Find("Standard")) { name = "Lawn1" };
-        lawn.material2 = new Material(Shader.Find("Standard")) { name = "Lawn2" };
-        lawn.material3 = new Material(Shader.Find("Standard")) { name = "Lawn3" };
+        lawn.material1 = SceneBuilder.Blank("Lawn1");
+        lawn.material2 = SceneBuilder.Blank("Lawn2");
+        lawn.material3 = SceneBuilder.Blank("Lawn3");
         for (int x = 0; x < 20; x++)
             for (int z = 0; z < 12; z++)
                 SceneBuilder.Create("LawnTile", lawn.transform, typeof(MeshRenderer)).transform.position = new Vector3(-57 + 6 * x + 3, 0, -33 + 6 * z + 3);
@@ -225,31 +214,31 @@ public static class LevelScene
         hud.panelOverlay = panelOverlay;
         var record = SceneBuilder.Add<MenuRecord>("MenuRecord", canvas.transform);
         record.panelControls = SceneBuilder.Create("PanelControls", record.transform);
-        Label("ButtonPlay", record.panelControls.transform, "PLAY").gameObject.AddComponent<Button>().onClick.AddListener(record.Play);
-        Label("ButtonClose", record.panelControls.transform, "CLOSE").gameObject.AddComponent<Button>().onClick.AddListener(record.OnCloseClicked);
+        SceneBuilder.Label(record.panelControls.transform, "ButtonPlay", "PLAY").gameObject.AddComponent<Button>().onClick.AddListener(record.Play);
+        SceneBuilder.Label(record.panelControls.transform, "ButtonClose", "CLOSE").gameObject.AddComponent<Button>().onClick.AddListener(record.OnCloseClicked);
         hud.menuRecord = record;
         hud.panelEasyGameHint = SceneBuilder.Add<PanelEasyGameHint>("PanelEasyGameHint", canvas.transform);
-        Label("LabelHint", hud.panelEasyGameHint.transform, "EASY GAME? TRY A HARDER DIFFICULTY");
+        SceneBuilder.Label(hud.panelEasyGameHint.transform, "LabelHint", "EASY GAME? TRY A HARDER DIFFICULTY");
 
         hud.panelTopBar = SceneBuilder.Create("PanelTopBar", canvas.transform);
-        hud.labelTeamLeft = Label("LabelTeamLeft", hud.panelTopBar.transform);
-        hud.labelScore = Label("LabelScore", hud.panelTopBar.transform);
-        hud.labelTeamRight = Label("LabelTeamRight", hud.panelTopBar.transform);
-        hud.labelTime = Label("LabelTime", hud.panelTopBar.transform);
-        hud.buttonPause = Label("ButtonPause", hud.panelTopBar.transform, "II").gameObject;
+        hud.labelTeamLeft = SceneBuilder.Label(hud.panelTopBar.transform, "LabelTeamLeft", "");
+        hud.labelScore = SceneBuilder.Label(hud.panelTopBar.transform, "LabelScore", "");
+        hud.labelTeamRight = SceneBuilder.Label(hud.panelTopBar.transform, "LabelTeamRight", "");
+        hud.labelTime = SceneBuilder.Label(hud.panelTopBar.transform, "LabelTime", "");
+        hud.buttonPause = SceneBuilder.Label(hud.panelTopBar.transform, "ButtonPause", "II").gameObject;
         hud.buttonPause.AddComponent<Button>().onClick.AddListener(hud.OnPauseClicked);
         hud.spriteResourceTeamFlagLeft = SceneBuilder.Create("ImageTeamFlagLeft", hud.panelTopBar.transform, typeof(Image)).AddComponent<GameEngineSpriteResource>();
         hud.spriteResourceTeamFlagRight = SceneBuilder.Create("ImageTeamFlagRight", hud.panelTopBar.transform, typeof(Image)).AddComponent<GameEngineSpriteResource>();
         hud.panelPause = SceneBuilder.Create("PanelPause", canvas.transform);
         hud.panelPause.SetActive(false);
-        Label("LabelPause", hud.panelPause.transform, "PAUSE");
-        Label("ButtonResume", hud.panelPause.transform, "RESUME").gameObject.AddComponent<Button>().onClick.AddListener(hud.OnResumeClicked);
-        Label("ButtonQuit", hud.panelPause.transform, "QUIT").gameObject.AddComponent<Button>().onClick.AddListener(hud.OnQuitClicked);
+        SceneBuilder.Label(hud.panelPause.transform, "LabelPause", "PAUSE");
+        SceneBuilder.Label(hud.panelPause.transform, "ButtonResume", "RESUME").gameObject.AddComponent<Button>().onClick.AddListener(hud.OnResumeClicked);
+        SceneBuilder.Label(hud.panelPause.transform, "ButtonQuit", "QUIT").gameObject.AddComponent<Button>().onClick.AddListener(hud.OnQuitClicked);
         hud.panelPenaltyScore = SceneBuilder.Create("PanelPenaltyScore", canvas.transform);
-        hud.labelPenaltyLeft = Label("LabelPenaltyLeft", hud.panelPenaltyScore.transform);
-        hud.labelPenaltyRight = Label("LabelPenaltyRight", hud.panelPenaltyScore.transform);
+        hud.labelPenaltyLeft = SceneBuilder.Label(hud.panelPenaltyScore.transform, "LabelPenaltyLeft", "");
+        hud.labelPenaltyRight = SceneBuilder.Label(hud.panelPenaltyScore.transform, "LabelPenaltyRight", "");
         hud.zendatorTV = SceneBuilder.Create("ZendatorTV", canvas.transform);
-        Label("LabelReplay", hud.zendatorTV.transform, "REPLAY");
+        SceneBuilder.Label(hud.zendatorTV.transform, "LabelReplay", "REPLAY");
         hud.zendatorTV.SetActive(false);
 
         var tutor = tutorial = SceneBuilder.Add<Tutorial>("Tutorial", canvas.transform);
@@ -260,7 +249,7 @@ public static class LevelScene
         tutorial.hints = hints.Select((text, i) =>
         {
             var hint = SceneBuilder.Create("Hint" + i, tutor.transform, typeof(CanvasGroup)).AddComponent<TutorialText>();
-            hint.labelText = Label("Label", hint.transform, text);
+            hint.labelText = SceneBuilder.Label(hint.transform, "Label", text);
             hint.gameObject.SetActive(false);
             return hint;
         }).ToArray();
@@ -271,18 +260,11 @@ public static class LevelScene
     static Dialog DialogTemplate()
     {
         var dialog = SceneBuilder.Add<Dialog>("Dialog");
-        dialog.labelHeader = Label("labelHeader", dialog.transform);
-        dialog.labelTitle = Label("labelTitle", dialog.transform);
+        dialog.labelHeader = SceneBuilder.Label(dialog.transform, "labelHeader", "");
+        dialog.labelTitle = SceneBuilder.Label(dialog.transform, "labelTitle", "");
         dialog.gameObject.SetActive(false);
         Object.DontDestroyOnLoad(dialog.gameObject);
         return dialog;
-    }
-
-    static Text Label(string name, Transform parent, string text = "")
-    {
-        var label = SceneBuilder.Add<Text>(name, parent);
-        label.text = text;
-        return label;
     }
 
     // An online player's time left (kept in frames of 1/60 s) as M:SS.

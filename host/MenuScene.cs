@@ -80,7 +80,7 @@ public static class MenuScene
             AssetLoader.LoadGameProfile(profile);
             UnityEngine.Object.DontDestroyOnLoad(profile.gameObject);
             var account = SceneBuilder.Add<PlayerAccount>("PlayerAccount");
-            account.userDefaultProfilePicture = Picture("userDefaultProfilePicture");
+            account.userDefaultProfilePicture = GameEngineSpriteResource.Blank("userDefaultProfilePicture");
             UnityEngine.Object.DontDestroyOnLoad(account.gameObject);
             var network = SceneBuilder.Add<NetworkManager>("NetworkManager");
             network.rankDefinition = profile.rankDefinition;
@@ -137,8 +137,7 @@ public static class MenuScene
         {
             button.menu = hub;
             button.gameMode = GameMode.League;
-            button.scrollView = SceneBuilder.Add<GameEngineSnapScrollView>("scrollView", button.transform);
-            button.scrollView.content = SceneBuilder.Create("content", button.scrollView.transform, typeof(RectTransform)).transform;
+            button.scrollView = SceneBuilder.SnapScrollView(button.transform, "scrollView");
             foreach (var division in profile.seasonDefinitions.Where(d => d.isLeague))
             {
                 var node = SceneBuilder.Add<GameModeLeagueNode>(division.name, button.scrollView.content);
@@ -179,9 +178,7 @@ public static class MenuScene
         var teamEditor = (MenuTeamEditor)menus["MenuTeamEditor"];
         teamEditor.panelChangePlayers = SceneBuilder.Add<PanelChangePlayers>("panelChangePlayers", teamEditor.transform);
         teamEditor.panelChangePlayers.shopPanel = SceneBuilder.Add<GameEngineShopPanel>("shopPanel", teamEditor.panelChangePlayers.transform);
-        var shopScroll = SceneBuilder.Add<GameEngineSnapScrollView>("scrollView", teamEditor.panelChangePlayers.shopPanel.transform);
-        shopScroll.content = SceneBuilder.Create("content", shopScroll.transform, typeof(RectTransform)).transform;
-        teamEditor.panelChangePlayers.shopPanel.scrollView = shopScroll;
+        teamEditor.panelChangePlayers.shopPanel.scrollView = SceneBuilder.SnapScrollView(teamEditor.panelChangePlayers.shopPanel.transform, "scrollView");
         ((MenuOnlineTeamSelect)menus["MenuOnlineTeamSelect"]).gameModeDefinitionOnline = profile.GetGameModeDefinition(GameMode.Online);
         var panels = new Component[] { result.panelTeachSwipe, teamEditor.panelChangePlayers, teamEditor.panelChangePlayers.shopPanel };
         ShopScene.Build((MenuShop)menus["MenuShop"], (MenuRewardPopup)menus["MenuRewardPopup"], (MenuOutOfCoinsPopup)menus["MenuOutOfCoinsPopup"], teamEditor, SceneBuilder.Prefabs());
@@ -257,14 +254,14 @@ public static class MenuScene
         var node = events.prefabEventNode;
         SpriteResource(node.imageTeamHomeLogo);
         SpriteResource(node.imageTeamAwayLogo);
-        if (node.spriteTime.Length == 0) node.spriteTime = Enumerable.Range(0, 4).Select(i => Picture("spriteTime" + i)).ToArray();
+        if (node.spriteTime.Length == 0) node.spriteTime = Enumerable.Range(0, 4).Select(i => GameEngineSpriteResource.Blank("spriteTime" + i)).ToArray();
         if (node.spriteDifficulty.Length == 0) node.spriteDifficulty = node.spriteTime;
         var table = events.panelEventInfo.scrollRectTable;
         if (!table.content) table.content = (RectTransform)SceneBuilder.Create("content", table.transform, typeof(RectTransform)).transform;
         ClickCalls(events.prefabLeaderboardEntry, "OnClicked");
         node.buttonEventNode.onClick.AddPersistentListener(events, "OnNextClicked");
         foreach (var info in new Component[] { events.panelEventInfo, events.panelEventCollectionInfo })
-            SceneBuilder.Label(Button(info.transform, "buttonClose", events, "OnCloseInfoClicked").transform, "label", "CLOSE");
+            SceneBuilder.Button(info.transform, "buttonClose", events, "OnCloseInfoClicked", "CLOSE");
         var bet = ((MenuOnlineMatch)menus["MenuOnlineMatch"]).panelBet;
         bet.inputBet.onEndEdit.AddPersistentListener(bet, "OnBetEdited");
         var popup = (MenuPlayerProfilePopup)menus["MenuPlayerProfilePopup"];
@@ -281,7 +278,7 @@ public static class MenuScene
             part.SetParent(seasons.panelSeasonStart.panelVideo, false);
 
         foreach (var player in menus.Values.SelectMany(m => m.GetComponentsInChildren<PanelPlayerNode>(true)))
-            if (player.searchPics.Length == 0) player.searchPics = new[] { Picture("searchPic") };
+            if (player.searchPics.Length == 0) player.searchPics = new[] { GameEngineSpriteResource.Blank("searchPic") };
     }
 
     // A team card: a locked team's unlock panel holds its videos-left text and the video and pass buttons.
@@ -293,13 +290,6 @@ public static class MenuScene
         SceneBuilder.Label(node.buttonVideo.transform, "label", "WATCH VIDEO");
         node.buttonPass.onClick.AddPersistentListener(node, "OnGetPassClicked");
         SceneBuilder.Label(node.buttonPass.transform, "label", "GET PASS");
-    }
-
-    static Sprite Picture(string name)
-    {
-        var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-        sprite.name = name;
-        return sprite;
     }
 
     // A field the generic filling gave an object that the scene leaves empty.
@@ -339,22 +329,6 @@ public static class MenuScene
         return (MenuButton)go.AddComponent(type);
     }
 
-    static Button Button(Transform parent, string name, UnityEngine.Object target, string method, object argument = null)
-    {
-        var go = SceneBuilder.Create(name, parent, typeof(RectTransform), typeof(Image), typeof(Button));
-        var button = go.GetComponent<Button>();
-        if (argument == null) button.onClick.AddPersistentListener(target, method);
-        else button.onClick.AddPersistentListener(target, method, argument);
-        return button;
-    }
-
-    static Image LabelledButton(Transform parent, string name, string label, UnityEngine.Object target, string method, object argument)
-    {
-        var button = Button(parent, name, target, method, argument);
-        SceneBuilder.Label(button.transform, "label", label);
-        return button.GetComponent<Image>();
-    }
-
     // The message popup, cloned for each use: header, text, left and right buttons, close.
     static Dialog BuildDialog()
     {
@@ -363,11 +337,11 @@ public static class MenuScene
         dialog.labelHeader = SceneBuilder.Label(dialog.transform, "labelHeader", "");
         dialog.labelTitle = SceneBuilder.Label(dialog.transform, "labelTitle", "");
         dialog.labelText = SceneBuilder.Label(dialog.transform, "labelText", "");
-        dialog.panelButtonLeft = Button(dialog.transform, "buttonLeft", dialog, "OnLeftButtonClicked").gameObject;
+        dialog.panelButtonLeft = SceneBuilder.Button(dialog.transform, "buttonLeft", dialog, "OnLeftButtonClicked").gameObject;
         dialog.labelButtonLeft = SceneBuilder.Label(dialog.panelButtonLeft.transform, "labelButtonLeft", "OK");
-        dialog.panelButtonRight = Button(dialog.transform, "buttonRight", dialog, "OnRightButtonClicked").gameObject;
+        dialog.panelButtonRight = SceneBuilder.Button(dialog.transform, "buttonRight", dialog, "OnRightButtonClicked").gameObject;
         dialog.labelButtonRight = SceneBuilder.Label(dialog.panelButtonRight.transform, "labelButtonRight", "CANCEL");
-        Button(dialog.transform, "buttonClose", dialog, "OnCloseClicked");
+        SceneBuilder.Button(dialog.transform, "buttonClose", dialog, "OnCloseClicked");
         return dialog;
     }
 
@@ -377,11 +351,11 @@ public static class MenuScene
         SceneBuilder.Label(options.transform, "labelTitle", "OPTIONS");
         options.colorActiveSettingsButton = Color.white;
         options.colorInactiveSettingsButton = new Color(0.5f, 0.5f, 0.5f, 1f);
-        options.imageQualityLow = LabelledButton(options.transform, "buttonQualityLow", "LOW", options, "OnQualityChanged", 0);
-        options.imageQualityMedium = LabelledButton(options.transform, "buttonQualityMedium", "MEDIUM", options, "OnQualityChanged", 1);
-        options.imageQualityHigh = LabelledButton(options.transform, "buttonQualityHigh", "HIGH", options, "OnQualityChanged", 2);
-        options.imageSoundOn = LabelledButton(options.transform, "buttonSoundOn", "SOUND ON", options, "OnAudioChanged", true);
-        options.imageSoundOff = LabelledButton(options.transform, "buttonSoundOff", "SOUND OFF", options, "OnAudioChanged", false);
+        options.imageQualityLow = SceneBuilder.Button(options.transform, "buttonQualityLow", options, "OnQualityChanged", "LOW", 0).GetComponent<Image>();
+        options.imageQualityMedium = SceneBuilder.Button(options.transform, "buttonQualityMedium", options, "OnQualityChanged", "MEDIUM", 1).GetComponent<Image>();
+        options.imageQualityHigh = SceneBuilder.Button(options.transform, "buttonQualityHigh", options, "OnQualityChanged", "HIGH", 2).GetComponent<Image>();
+        options.imageSoundOn = SceneBuilder.Button(options.transform, "buttonSoundOn", options, "OnAudioChanged", "SOUND ON", true).GetComponent<Image>();
+        options.imageSoundOff = SceneBuilder.Button(options.transform, "buttonSoundOff", options, "OnAudioChanged", "SOUND OFF", false).GetComponent<Image>();
     }
 
     static PlayerNodeSmall[] PlayerNodes(Transform menu)
@@ -402,8 +376,8 @@ public static class MenuScene
         SceneBuilder.Label(menu.transform, "labelTitle", "HALL OF FAME");
         menu.overviewDefinitionList = profile.trophyDefinitions.Select(t => t.trophyCategoryFilter).Distinct()
             .Select(filter => new TrophyOverviewDefinition { categoryName = filter.ToUpperInvariant(), categoryFilter = filter, categoryDesc = "" }).ToList();
-        menu.scrollViewTrophyOverview = SceneBuilder.Create("scrollViewTrophyOverview", menu.transform, typeof(RectTransform), typeof(Selectable), typeof(GameEngineFocusable)).AddComponent<GameEngineSnapScrollView>();
-        menu.scrollViewTrophyOverview.content = menu.nodeTrophyOverviewPanel = SceneBuilder.Create("content", menu.scrollViewTrophyOverview.transform, typeof(RectTransform)).transform;
+        menu.scrollViewTrophyOverview = SceneBuilder.SnapScrollView(menu.transform, "scrollViewTrophyOverview");
+        menu.nodeTrophyOverviewPanel = menu.scrollViewTrophyOverview.content;
         menu.trophyOverviewNodePrefab = SceneBuilder.Create("trophyCategory", SceneBuilder.Prefabs(), typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<TrophyOverviewNode>();
         menu.trophyOverviewNodePrefab.GetComponent<Button>().onClick.AddPersistentListener(menu.trophyOverviewNodePrefab, "OnClicked");
         SceneBuilder.Fill(menu.trophyOverviewNodePrefab);
@@ -448,13 +422,13 @@ public static class MenuScene
             var field = menu.GetType().GetField("button" + name);
             var button = field?.GetValue(menu) as Button;
             if (button) button.onClick.AddPersistentListener(menu, method.Name);
-            else if (field == null) button = Button(menu.transform, "button" + name, menu, method.Name);
+            else if (field == null) button = SceneBuilder.Button(menu.transform, "button" + name, menu, method.Name);
             if (button && !button.GetComponentInChildren<Text>(true)) SceneBuilder.Label(button.transform, "label", Regex.Replace(name, "(?<=.)([A-Z])", " $1").ToUpperInvariant());
         }
     }
 
     // What the screen shows: the open menu and the popups over it with their visible labels and buttons,
-    // or the match as LevelScene.Describe tells it where it has one, or else every visible label and button.
+    // or the match as LevelScene.Describe tells it, or else every visible label and button.
     public static string Describe()
     {
         var text = new StringBuilder();
@@ -469,8 +443,8 @@ public static class MenuScene
             if (manager.menuHeader && manager.menuHeader.gameObject.activeInHierarchy) text.AppendLine("coins " + manager.menuHeader.labelCoins.text);
             if (manager.spinnerActive) text.AppendLine("spinner \"" + manager.labelSpinner.text + "\"");
         }
-        else if (typeof(MenuScene).Assembly.GetType("LevelScene")?.GetMethod("Describe", Type.EmptyTypes) is MethodInfo level && SceneManager.GetActiveScene().name == "Level_Stadium1")
-            text.AppendLine((string)level.Invoke(null, null));
+        else if (SceneManager.GetActiveScene().name == LevelScene.Name)
+            text.AppendLine(LevelScene.Describe());
         else
         {
             text.AppendLine("scene " + SceneManager.GetActiveScene().name);

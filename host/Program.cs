@@ -38,9 +38,8 @@ public static class Program
     // Registers the scenes and builds the menu scene with its first frames run.
     public static void Start()
     {
-        SceneManager.builders["Stadium"] = SceneBuilder.BuildStadium;
         MenuScene.Register();
-        typeof(Program).Assembly.GetType("LevelScene")?.GetMethod("Register", BindingFlags.Public | BindingFlags.Static)?.Invoke(null, null);
+        LevelScene.Register();
         SceneManager.LoadScene("Menu");
         FrameLoop.Run(0.5f);
     }
@@ -55,7 +54,7 @@ public static class Program
             {
                 case "screen": return null;
                 case "wait": FrameLoop.Run(Number(words[1])); return null;
-                case "click": return Click(words[1], words.Skip(2).ToArray());
+                case "click": return Click(words[1]);
                 case "select":
                     var view = OpenViews().FirstOrDefault(v => MenuScene.ViewName(v) == words[1]) ?? Find<GameEngineSnapScrollView>(words[1]);
                     if (view == null) return "no scroll view " + words[1];
@@ -105,32 +104,15 @@ public static class Program
     static int Player(string word) => word == "1" || word == "2" ? int.Parse(word) - 1 : throw new FormatException();
 
     // Presses the active button named X (in the top menu first) or the button on the shown page of the
-    // snap scroll view named X (a league logo of a league strip), or calls the public handler Type.Method
-    // with the given arguments on the scene's component of that type, then runs a frame.
-    static string Click(string name, string[] args)
+    // snap scroll view named X (a league logo of a league strip), then runs a frame.
+    static string Click(string name)
     {
         var button = MenuScene.VisibleButtons().FirstOrDefault(b => MenuScene.Name(b.transform) == name);
         var view = button ? null : OpenViews().FirstOrDefault(v => MenuScene.ViewName(v) == name);
         if (view) button = view.selectedTransform?.GetComponentInChildren<Button>();
-        if (button != null)
-        {
-            if (!MenuScene.Interactable(button)) return name + " is locked";
-            button.onClick.Invoke();
-        }
-        else
-        {
-            int dot = name.LastIndexOf('.');
-            var type = dot < 0 ? null : typeof(GameProfile).Assembly.GetType(name.Substring(0, dot));
-            if (type == null) return "no button " + name;
-            var target = UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>().OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
-            var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-                .FirstOrDefault(m => m.Name == name.Substring(dot + 1) && m.GetParameters().Length == args.Length);
-            if (method == null || target == null && !method.IsStatic) return "no handler " + name;
-            var values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-            var returned = method.Invoke(method.IsStatic ? null : target, values);
-            FrameLoop.Step();
-            return method.ReturnType == typeof(void) ? null : name + " = " + returned;
-        }
+        if (button == null) return "no button " + name;
+        if (!MenuScene.Interactable(button)) return name + " is locked";
+        button.onClick.Invoke();
         FrameLoop.Step();
         return null;
     }

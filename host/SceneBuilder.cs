@@ -69,7 +69,7 @@ public static class SceneBuilder
             return so;
         }
         if (type == typeof(Material)) return Blank(name);
-        if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        if (type == typeof(Sprite)) return GameEngineSpriteResource.Blank();
         if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
         if (type == typeof(AudioClip)) return new AudioClip { name = name };
         if (type.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
@@ -99,7 +99,27 @@ public static class SceneBuilder
         return label;
     }
 
-    static Material Blank(string name) => new Material(Shader.Find("Standard")) { name = name };
+    // A button (with its image and controller navigation) whose click calls the target's method, with the
+    // inspector's fixed argument where one is given, and its label.
+    public static Button Button(Transform parent, string name, UnityEngine.Object target, string method, string label = null, object argument = null)
+    {
+        var button = Create(name, parent, typeof(RectTransform), typeof(Image), typeof(Button), typeof(GameEngineFocusable)).GetComponent<Button>();
+        if (argument != null) button.onClick.AddPersistentListener(target, method, argument);
+        else if (target != null) button.onClick.AddPersistentListener(target, method);
+        if (label != null) Label(button.transform, "label", label);
+        return button;
+    }
+
+    // A snap scroll view with its content, reached by controller navigation.
+    public static GameEngineSnapScrollView SnapScrollView(Transform parent, string name)
+    {
+        var view = Create(name, parent, typeof(RectTransform), typeof(Selectable), typeof(GameEngineFocusable)).AddComponent<GameEngineSnapScrollView>();
+        view.content = Create("content", view.transform, typeof(RectTransform)).transform;
+        return view;
+    }
+
+    // A blank material (the art is not here), named as its asset would be.
+    public static Material Blank(string name) => new Material(Shader.Find("Standard")) { name = name };
 
     // The stadium's own components: spectators and their flags, flash lights, waving flags, markers,
     // turning and self-hiding objects, sprite flash and shadow, water.
@@ -143,22 +163,5 @@ public static class SceneBuilder
         arrow.AddComponent<SpriteShadow>().spriteShadow = shadow.transform;
         var water = Add<WaterLevelProperties>("Water", stadium);
         water.material = Blank("Water");
-    }
-
-    // The visible state of the scene's objects, one line each.
-    public static string Describe()
-    {
-        var lines = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy).Select(t =>
-        {
-            string line = t.name + " at " + t.position + " turned " + t.eulerAngles;
-            var sprite = t.GetComponent<SpriteRenderer>();
-            if (sprite) line += " alpha " + sprite.color.a.ToString("F2");
-            var renderer = t.GetComponent<MeshRenderer>();
-            if (renderer) line += renderer.enabled ? " showing " + renderer.sharedMaterial?.name : " hidden";
-            var text = t.GetComponent<Text>();
-            if (text && text.text != "") line += " \"" + text.text + "\"";
-            return line;
-        });
-        return string.Join("\n", lines);
     }
 }

@@ -38,47 +38,47 @@ public static class ShopScene
             return node;
         }).ToArray();
 
-        reward.buttonDefault = Button(reward.transform, "buttonCollect", null, null).gameObject.AddComponent<RewardButton>();
+        reward.buttonDefault = SceneBuilder.Button(reward.transform, "buttonCollect", null, null).gameObject.AddComponent<RewardButton>();
         reward.buttonDefault.GetComponent<Button>().onClick.AddPersistentListener(reward.buttonDefault, "OnClicked");
         reward.buttonDefault.label = SceneBuilder.Label(reward.buttonDefault.transform, "label", "COLLECT");
         outOfCoins.labelAmount = SceneBuilder.Add<GameEnginePlayerAccountCurrencyLabelRepresentation>("labelAmount", outOfCoins.transform);
         outOfCoins.labelAmount.label = SceneBuilder.Label(outOfCoins.labelAmount.transform, "label", "");
-        SceneBuilder.Label(Button(outOfCoins.transform, "buttonGetMore", outOfCoins, "OnGetMoreClicked").transform, "label", "GET MORE");
-        SceneBuilder.Label(Button(outOfCoins.transform, "buttonClose", outOfCoins, "OnCloseClicked").transform, "label", "CLOSE");
+        SceneBuilder.Button(outOfCoins.transform, "buttonGetMore", outOfCoins, "OnGetMoreClicked", "GET MORE");
+        SceneBuilder.Button(outOfCoins.transform, "buttonClose", outOfCoins, "OnCloseClicked", "CLOSE");
 
         // The team editor's tabs and buttons.
         editor.labelHeader = SceneBuilder.Label(editor.transform, "labelHeader", "");
-        editor.buttonEditLeague = Button(editor.transform, "buttonEditLeague", editor, "OnEditLeagueClicked", "LEAGUE");
-        editor.buttonEditTeam = Button(editor.transform, "buttonEditTeam", editor, "OnEditTeamClicked", "TEAM");
-        editor.buttonEditPlayer = Button(editor.transform, "buttonEditPlayer", editor, "OnEditPlayersClicked", "PLAYERS");
-        editor.buttonChangePlayer = Button(editor.transform, "buttonChangePlayer", editor, "OnChangePlayersClicked", "GET PLAYERS");
-        editor.buttonResetTeam = Button(editor.transform, "buttonResetTeam", editor, "OnResetTeamClicked", "RESET TEAM");
-        editor.buttonResetLeague = Button(editor.transform, "buttonResetLeague", editor, "OnResetLeagueClicked", "RESET LEAGUE");
-        Button(editor.transform, "buttonPlayerEditor", editor, "OnPlayerEditorClicked", "PLAYER EDITOR");
+        editor.buttonEditLeague = SceneBuilder.Button(editor.transform, "buttonEditLeague", editor, "OnEditLeagueClicked", "LEAGUE");
+        editor.buttonEditTeam = SceneBuilder.Button(editor.transform, "buttonEditTeam", editor, "OnEditTeamClicked", "TEAM");
+        editor.buttonEditPlayer = SceneBuilder.Button(editor.transform, "buttonEditPlayer", editor, "OnEditPlayersClicked", "PLAYERS");
+        editor.buttonChangePlayer = SceneBuilder.Button(editor.transform, "buttonChangePlayer", editor, "OnChangePlayersClicked", "GET PLAYERS");
+        editor.buttonResetTeam = SceneBuilder.Button(editor.transform, "buttonResetTeam", editor, "OnResetTeamClicked", "RESET TEAM");
+        editor.buttonResetLeague = SceneBuilder.Button(editor.transform, "buttonResetLeague", editor, "OnResetLeagueClicked", "RESET LEAGUE");
+        SceneBuilder.Button(editor.transform, "buttonPlayerEditor", editor, "OnPlayerEditorClicked", "PLAYER EDITOR");
 
         // Edit league: the league strip, the league's name, logo, ball and league-kit download.
         var leagues = editor.panelEditLeagues = SceneBuilder.Add<PanelEditLeagues>("panelEditLeagues", editor.transform);
         leagues.panelLeagueSelect = LeagueSelect(leagues.transform, "leaguesEditLeague", prefabs);
         leagues.imageLeagueLogo = Image(leagues.transform, "imageLeagueLogo");
         leagues.inputLeagueName = Input(leagues.transform, "inputLeagueName", leagues, "OnLeagueNameEdited");
-        leagues.buttonLogo = Button(leagues.transform, "buttonLeagueLogo", leagues, "OnLeagueLogoEditClicked", "LOGO");
-        leagues.buttonBall = Button(leagues.transform, "buttonLeagueBall", leagues, "OnLeagueBallEditClicked", "BALL");
-        leagues.buttonConfiguration = Button(leagues.transform, "buttonLeagueKit", leagues, "OnDownloadConfigurationClicked", "LEAGUE KIT");
+        leagues.buttonLogo = SceneBuilder.Button(leagues.transform, "buttonLeagueLogo", leagues, "OnLeagueLogoEditClicked", "LOGO");
+        leagues.buttonBall = SceneBuilder.Button(leagues.transform, "buttonLeagueBall", leagues, "OnLeagueBallEditClicked", "BALL");
+        leagues.buttonConfiguration = SceneBuilder.Button(leagues.transform, "buttonLeagueKit", leagues, "OnDownloadConfigurationClicked", "LEAGUE KIT");
 
         // Edit team: the league strip and the teams of the league, one card each.
         var teams = editor.panelEditTeams = SceneBuilder.Add<PanelEditTeams>("panelEditTeams", editor.transform);
         teams.panelLeagueSelect = LeagueSelect(teams.transform, "leaguesEditTeam", prefabs);
         teams.panelTeamSelect = SceneBuilder.Create("panelTeamSelect", teams.transform, typeof(RectTransform), typeof(Selectable), typeof(GameEngineFocusable)).AddComponent<PanelEditTeam>();
-        teams.panelTeamSelect.scrollView = SnapScrollView(teams.panelTeamSelect.transform, "teams");
+        teams.panelTeamSelect.scrollView = SceneBuilder.SnapScrollView(teams.panelTeamSelect.transform, "teams");
         teams.panelTeamSelect.nodes = teams.panelTeamSelect.scrollView.content;
         var teamNode = teams.panelTeamSelect.prefabPanelEditTeamNode = SceneBuilder.Add<PanelEditTeamNode>("prefabPanelEditTeamNode", prefabs);
         teamNode.imageTeamLogo = Image(teamNode.transform, "imageTeamLogo");
         teamNode.inputTeamName = Input(teamNode.transform, "inputTeamName", teamNode, "OnTeamNameEdited");
         teamNode.inputTeamAbbreviation = Input(teamNode.transform, "inputTeamShort", teamNode, "OnTeamNameShortEdited");
-        teamNode.buttonLogo = Button(teamNode.transform, "buttonTeamLogo", teamNode, "OnTeamLogoEditClicked", "LOGO");
-        teamNode.buttonTeamHome = Button(teamNode.transform, "buttonHomeKit", teamNode, "OnDownloadKitHomeClicked", "HOME KIT");
-        teamNode.buttonTeamAway = Button(teamNode.transform, "buttonAwayKit", teamNode, "OnDownloadKitAwayClicked", "AWAY KIT");
-        teamNode.button = Button(teamNode.transform, "buttonTeamCard", null, null);
+        teamNode.buttonLogo = SceneBuilder.Button(teamNode.transform, "buttonTeamLogo", teamNode, "OnTeamLogoEditClicked", "LOGO");
+        teamNode.buttonTeamHome = SceneBuilder.Button(teamNode.transform, "buttonHomeKit", teamNode, "OnDownloadKitHomeClicked", "HOME KIT");
+        teamNode.buttonTeamAway = SceneBuilder.Button(teamNode.transform, "buttonAwayKit", teamNode, "OnDownloadKitAwayClicked", "AWAY KIT");
+        teamNode.button = SceneBuilder.Button(teamNode.transform, "buttonTeamCard", null, null);
         SceneBuilder.Fill(teamNode);
         // Set by the code when the menu opens: the scene holds none (the templates stand in until then).
         editor.selectedTeam = teamNode;
@@ -92,16 +92,15 @@ public static class ShopScene
         // Get players: the characters for the chosen slot, bought with the buy button and put in with deploy.
         var change = editor.panelChangePlayers ? editor.panelChangePlayers : editor.panelChangePlayers = SceneBuilder.Add<PanelChangePlayers>("panelChangePlayers", editor.transform);
         change.labelPlayerName = SceneBuilder.Label(change.transform, "labelPlayerName", "");
-        var characters = change.shopPanel ? change.shopPanel.snapScrollView : SnapScrollView(change.transform, "characters");
-        if (!characters.GetComponent<GameEngineFocusable>()) characters.gameObject.AddComponent<Selectable>().gameObject.AddComponent<GameEngineFocusable>();
+        var characters = change.shopPanel ? change.shopPanel.snapScrollView : SceneBuilder.SnapScrollView(change.transform, "characters");
         change.shopPanel = ShopPanel<ShopItemCharacter>(change.transform, "shopPanel", characters, attribute, prefabs, change.shopPanel);
         var character = (ShopItemCharacter)change.shopPanel.prefabShopItem;
         character.labelOwnCount = SceneBuilder.Label(character.transform, "labelOwnCount", "");
-        character.buttonArea = Button(character.transform, "buttonArea", editor, "OnChangePlayerNodeClicked");
+        character.buttonArea = SceneBuilder.Button(character.transform, "buttonArea", editor, "OnChangePlayerNodeClicked");
         SceneBuilder.Fill(character);
         var swipe = SceneBuilder.Create("panelTeachSwipe", change.transform, typeof(RectTransform), typeof(Animator)).AddComponent<PanelTeachSwipe>();
         swipe.imageFinger = Image(swipe.transform, "imageFinger");
-        editor.buttonDeployPlayer = Button(change.transform, "buttonDeployPlayer", editor, "OnChangePlayerClicked", "DEPLOY");
+        editor.buttonDeployPlayer = SceneBuilder.Button(change.transform, "buttonDeployPlayer", editor, "OnChangePlayerClicked", "DEPLOY");
         var touch = SceneBuilder.Create("panelTeachTouch", editor.buttonDeployPlayer.transform, typeof(RectTransform), typeof(Animator)).AddComponent<PanelTeachTouch>();
         touch.images = new[] { Image(touch.transform, "imageFinger") };
         // The teaching fingers wait until the editor gives them a delay.
@@ -121,8 +120,8 @@ public static class ShopScene
         download.labelHeader = SceneBuilder.Label(download.transform, "labelHeader", "");
         download.labelText = SceneBuilder.Label(download.transform, "labelText", "");
         download.inputURL = Input(download.transform, "inputURL", null, null);
-        download.buttonAction = Button(download.transform, "buttonDownload", editor, "OnDownloadImage", "DOWNLOAD");
-        Button(download.transform, "buttonDownloadClose", editor, "OnDownloadClose", "CLOSE");
+        download.buttonAction = SceneBuilder.Button(download.transform, "buttonDownload", editor, "OnDownloadImage", "DOWNLOAD");
+        SceneBuilder.Button(download.transform, "buttonDownloadClose", editor, "OnDownloadClose", "CLOSE");
         download.panelDownloading = (RectTransform)SceneBuilder.Label(download.transform, "panelDownloading", "DOWNLOADING...").transform;
     }
 
@@ -137,24 +136,17 @@ public static class ShopScene
         item.labelName = SceneBuilder.Label(item.transform, "labelName", "");
         item.labelPrice = SceneBuilder.Label(item.transform, "labelPrice", "");
         item.imageItem = Image(item.transform, "imageItem");
-        item.buttonPurchase = Button(item.transform, "buttonPurchase", item, "OnPurchaseClicked", "BUY");
+        item.buttonPurchase = SceneBuilder.Button(item.transform, "buttonPurchase", item, "OnPurchaseClicked", "BUY");
         item.panelAttributes = (RectTransform)SceneBuilder.Create("panelAttributes", item.transform, typeof(RectTransform)).transform;
         item.prefabAttribute = attribute;
         panel.prefabShopItem = item;
         return panel;
     }
 
-    static GameEngineSnapScrollView SnapScrollView(Transform parent, string name)
-    {
-        var view = SceneBuilder.Create(name, parent, typeof(RectTransform), typeof(Selectable), typeof(GameEngineFocusable)).AddComponent<GameEngineSnapScrollView>();
-        view.content = SceneBuilder.Create("content", view.transform, typeof(RectTransform)).transform;
-        return view;
-    }
-
     static PanelTeamLeagueSelectLeague LeagueSelect(Transform parent, string name, Transform prefabs)
     {
         var panel = SceneBuilder.Create(name, parent, typeof(RectTransform), typeof(Selectable), typeof(GameEngineFocusable)).AddComponent<PanelTeamLeagueSelectLeague>();
-        panel.scrollView = SnapScrollView(panel.transform, "scrollView");
+        panel.scrollView = SceneBuilder.SnapScrollView(panel.transform, "scrollView");
         panel.nodes = panel.scrollView.content;
         var node = panel.prefabPanelTeamLeagueSelectLeagueNode = SceneBuilder.Add<PanelTeamLeagueSelectLeagueNode>("prefabLeagueNode", prefabs);
         node.imageLeagueLogo = Image(node.transform, "imageLeagueLogo");
@@ -164,14 +156,6 @@ public static class ShopScene
 
     static Image Image(Transform parent, string name) =>
         SceneBuilder.Create(name, parent, typeof(RectTransform), typeof(Image), typeof(GameEngineSpriteResource)).GetComponent<Image>();
-
-    static Button Button(Transform parent, string name, UnityEngine.Object target, string method, string label = null)
-    {
-        var button = SceneBuilder.Create(name, parent, typeof(RectTransform), typeof(Image), typeof(Button), typeof(GameEngineFocusable)).GetComponent<Button>();
-        if (target != null) button.onClick.AddPersistentListener(target, method);
-        if (label != null) SceneBuilder.Label(button.transform, "label", label);
-        return button;
-    }
 
     // An input field whose end of editing calls the handler, as the inspector wires it.
     static InputField Input(Transform parent, string name, UnityEngine.Object target, string method)

@@ -26,7 +26,15 @@ public class GameEngineSpriteResource : MonoBehaviour
     IEnumerator Load()
     {
         yield return null;
-        image.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        image.sprite = Blank();
         onCompleted?.Invoke();
+    }
+
+    // A blank placeholder sprite, named as its art would be.
+    public static Sprite Blank(string name = "")
+    {
+        var sprite = Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), Vector2.zero);
+        sprite.name = name;
+        return sprite;
     }
 }
