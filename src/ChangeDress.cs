@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public class ChangeDress : MonoBehaviour
@@ -17,7 +16,14 @@ public class ChangeDress : MonoBehaviour
     public void OnChangeDressClicked()
     {
         GameEngineSingleton<GameEngineAudio>.Instance.Click();
-        List<Material> dresses = teamDefinition.materialDresses.Where(dress => dress != null).ToList();
+        List<Material> dresses = new List<Material>();
+        foreach (Material dress in teamDefinition.materialDresses)
+        {
+            if (dress != null)
+            {
+                dresses.Add(dress);
+            }
+        }
         SetSelectedDress(dresses[(dresses.IndexOf(selectedDress) + 1) % dresses.Count]);
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 
+[Serializable]
+[CreateAssetMenu(fileName = "New Character Definition", menuName = "Game/Create Character Definition")]
 public class CharacterDefinition : GameEngineItemDefinition {
     public CharacterType playerType;
     public GameEngineAnimatedCharacter prefabAnimatedCharacter;

@@ -4,6 +4,8 @@ using System.IO;
 using UnityEngine;
 
 // A league, season or world cup: its teams, its rounds and knock-out phase, its logo and ball.
+[Serializable]
+[CreateAssetMenu(fileName = "New Division Definition", menuName = "Game/Create Division Definition")]
 public class DivisionDefinition : ScriptableObject {
     public string itemID;
     public int itemSortOrder;

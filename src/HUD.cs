@@ -42,7 +42,7 @@ public class HUD : MonoBehaviour
     public Transform imageSwipe;
     public Dialog prefabDialog;
 
-    public bool isGameControlAllowed { get; private set; } = true;
+    [HideInInspector] public bool isGameControlAllowed = true;
 
     public void InitInfo()
     {

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+[Serializable]
+[CreateAssetMenu(fileName = "New Rank Definition", menuName = "Game/Create Rank Definition")]
 public class RankDefinition : ScriptableObject {
     [Serializable]
     public class League {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using PlayFab.ClientModels;
 using PlayFab.Json;
 using UnityEngine;
@@ -324,7 +323,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             stats.Teams.Find(t => t.ID == stats.Knockout[2 * pair + (firstWins ? 1 : 0)]).R = stats.Knockout.Count / 2 + 1;
         }
         stats.Knockout = winners;
-        stats.KnockoutWins = winners.Select(w => 0).ToList();
+        stats.KnockoutWins = new List<int>(new int[winners.Count]);
         if (winners.Count == 1)
         {
             stats.Teams.Find(t => t.ID == winners[0]).R = 1;
@@ -382,11 +381,33 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
     // Rank by points, then goal difference, then goals scored; ties keep the division's order.
     void RankTable(DivisionStats stats)
     {
-        int rank = 1;
-        foreach (DivisionStats.TeamStats team in stats.Teams.OrderByDescending(t => t.P).ThenByDescending(t => t.GF - t.GA).ThenByDescending(t => t.GF).ToList())
+        List<DivisionStats.TeamStats> table = new List<DivisionStats.TeamStats>();
+        foreach (DivisionStats.TeamStats team in stats.Teams)
         {
-            team.R = rank++;
+            int place = table.Count;
+            while (place > 0 && IsAhead(team, table[place - 1]))
+            {
+                place--;
+            }
+            table.Insert(place, team);
         }
+        for (int i = 0; i < table.Count; i++)
+        {
+            table[i].R = i + 1;
+        }
+    }
+
+    static bool IsAhead(DivisionStats.TeamStats team, DivisionStats.TeamStats other)
+    {
+        if (team.P != other.P)
+        {
+            return team.P > other.P;
+        }
+        if (team.GF - team.GA != other.GF - other.GA)
+        {
+            return team.GF - team.GA > other.GF - other.GA;
+        }
+        return team.GF > other.GF;
     }
 
     // The top KoTeams in bracket order (1-8, 4-5, 2-7, 3-6 for eight), so the best two can meet only in the final.
@@ -395,11 +416,21 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         List<int> seeds = new List<int> { 1 };
         while (seeds.Count < division.KoTeams)
         {
-            seeds = seeds.SelectMany(seed => new int[] { seed, 2 * seeds.Count + 1 - seed }).ToList();
+            List<int> next = new List<int>();
+            foreach (int seed in seeds)
+            {
+                next.Add(seed);
+                next.Add(2 * seeds.Count + 1 - seed);
+            }
+            seeds = next;
         }
 
-        stats.Knockout = seeds.Select(seed => stats.Teams.Find(t => t.R == seed).ID).ToList();
-        stats.KnockoutWins = seeds.Select(seed => 0).ToList();
+        stats.Knockout = new List<string>();
+        foreach (int seed in seeds)
+        {
+            stats.Knockout.Add(stats.Teams.Find(t => t.R == seed).ID);
+        }
+        stats.KnockoutWins = new List<int>(new int[seeds.Count]);
     }
 
     bool PairingDecided(DivisionDefinition division, DivisionStats stats, int pair)

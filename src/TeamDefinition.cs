@@ -4,6 +4,8 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
+[Serializable]
+[CreateAssetMenu(fileName = "New Team Definition", menuName = "Game/Create Team Definition")]
 public class TeamDefinition : ScriptableObject {
     public string uniqueID;
     public int no;
