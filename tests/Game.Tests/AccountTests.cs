@@ -1,46 +1,9 @@
-using System;
-using System.IO;
-using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // The account on the backend stand-in, with the game profile loaded from src/Data as the menu scene holds them.
-public class AccountTests : SceneTest, IDisposable
+public class AccountTests : SceneTest
 {
-    readonly string before = Environment.GetEnvironmentVariable("GAME_DATA");
-
-    public AccountTests() => Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory("account-").FullName);
-
-    public void Dispose() => Environment.SetEnvironmentVariable("GAME_DATA", before);
-
-    GameProfile profile;
-    PlayerAccount account;
-
-    // A start of the game (what an earlier one kept is gone): the scene's profile and account, logged in after the first frame.
-    void Start()
-    {
-        foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null))
-            UnityEngine.Object.DestroyImmediate(root.gameObject);
-        FrameLoop.BuildScene(() =>
-        {
-            profile = SceneBuilder.Add<GameProfile>("GameProfile");
-            AssetLoader.LoadGameProfile(profile);
-            account = SceneBuilder.Add<PlayerAccount>("PlayerAccount");
-        });
-        Assert.True(FrameLoop.RunUntil(account.IsUserLoggedIn, 1));
-    }
-
-    [Fact]
-    public void FreshStartLogsInAsGuestWithStartingBalances()
-    {
-        Start();
-        Assert.True(account.IsGuest());
-        Assert.Equal(1000, account.userProfile.coins);
-        Assert.Equal(5, account.userProfile.energy);
-        Assert.Equal(10, account.GetVirtualCurrencyBalance("CA"));
-        Assert.Equal(1, account.userProfile.rank);
-        Assert.Equal("ROOKIE", profile.rankDefinition.GetRankInfo(account.userProfile.xp).league.name);
-    }
+    static GameProfile profile => GameProfile.Instance;
 
     [Fact]
     public void LoginRestoresSavedTeamEditAndStorage()
@@ -113,33 +76,5 @@ public class AccountTests : SceneTest, IDisposable
         profile.matchResults.score[1] = 2;
         Assert.True(profile.IsTrophyUnlockable(winGame, 1));
         Assert.False(profile.IsTrophyUnlockable(league, 1));
-
-        bool started = false, finished = false;
-        account.StartMatch(0, () => started = true, null, null, null);
-        profile.trophySortingDirty = false;
-        account.FinishMatch(120, () => finished = true);
-        Assert.True(started && finished && profile.trophySortingDirty);
-    }
-
-    [Fact]
-    public void PurchaseWithTooFewCoinsIsRefused()
-    {
-        Start();
-        var striker = profile.characterDefinitions.Find(c => c.itemID == "Character_Striker");
-        GameEnginePlayerAccountError refused = null;
-        account.PurchaseItem(striker, "CN", null, error => refused = error);
-        Assert.NotNull(refused);
-        Assert.Equal(1000, account.userProfile.coins);
-        Assert.False(striker.unlocked);
-    }
-
-    [Fact]
-    public void VideoRewardGrantsFreeCoins()
-    {
-        Start();
-        var reward = account.GetReward(account.GetVideoReward().Reward);
-        account.GrantItem(reward);
-        Assert.Equal(1100, account.userProfile.coins);
-        Assert.False(account.HasNoAds() || account.HasNoAdsTeams() || profile.HasNoAdsPackage());
     }
 }

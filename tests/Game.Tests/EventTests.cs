@@ -12,26 +12,6 @@ using Xunit;
 // Daily events, the profile and notifications, on the menu scene the host builds, logged in as a fresh guest.
 public class EventTests : SceneTest
 {
-    readonly string dataFolder = Path.Combine(Path.GetTempPath(), "event-tests-" + Guid.NewGuid().ToString("N"));
-
-    public EventTests()
-    {
-        Directory.CreateDirectory(dataFolder);
-        Environment.SetEnvironmentVariable("GAME_DATA", dataFolder);
-    }
-
-    static MenuManager Start()
-    {
-        FrameLoop.BuildScene(MenuScene.Build);
-        FrameLoop.Step();
-        Assert.True(PlayerAccount.Instance.IsUserLoggedIn());
-        return (MenuManager)GameEngineMenuManager.menuManager;
-    }
-
-    static T Menu<T>() where T : GameEngineMenu => UnityEngine.Object.FindObjectOfType<T>(true);
-
-    static void Click(string name) => GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
-
     static MenuOnlineChallenges OpenDailyEvents()
     {
         Click("buttonPlay");
@@ -84,55 +64,56 @@ public class EventTests : SceneTest
         Assert.Null(Program.Run(new[] { "select", "scrollViewEvents", "2" }));
         Assert.Equal("+80 XP", menu.selectedEventNode.labelXP.text);
 
-        MenuHost.Click("buttonInfo");
+        Click("buttonInfo");
         var prizes = menu.panelEventInfo.scrollRectTable.content.GetComponentsInChildren<EventPrizeMoney>();
         Assert.Equal(new[] { "1", "2", "3" }, prizes.Select(p => p.labelRank.text));
         Assert.All(prizes, p => Assert.Equal("WAITING...", p.labelName.text));
-        MenuHost.Click("buttonClose");
+        Click("buttonClose");
         Assert.False(menu.panelEventInfo.gameObject.activeSelf);
 
         Click("Weekly");
         Assert.True(menu.panelEventCollectionInfo.gameObject.activeSelf);
         Assert.Equal("The week's hardest match.", menu.panelEventCollectionInfo.labelCollectionInfo.text);
-        MenuHost.Click("buttonClose");
+        Click("buttonClose");
         Assert.False(menu.panelEventCollectionInfo.gameObject.activeSelf);
     }
 
     [Fact]
-    public void PlayingAnEventSelectsItChargesTheFeeAndStartsTheMatch()
+    public void PlayingAnEventSelectsItChargesTheFeeAndStartsItsMatch()
     {
-        var manager = Start();
-        var menu = OpenDailyEvents();
-        var profile = GameEngineSingleton<GameProfile>.Instance;
-        SceneManager.builders.TryAdd("Level_Stadium1", () => { });
+        Start();
+        OpenDailyEvents();
+        var profile = GameProfile.Instance;
 
-        MenuHost.Click("buttonEventNode");
+        Click("buttonEventNode");
 
-        Assert.Same(Menu<MenuGameSettings>(), manager.CurrentMenu);
+        Assert.Same(Menu<MenuGameSettings>(), Manager.CurrentMenu);
         Assert.Equal("Daily_GER_BRA", profile.selectedEventConfiguration.uniqueKey);
         Assert.Equal(GameMode.Event, profile.selectedGameModeDefinition.gameMode);
-        Assert.Equal("GERMANY", profile.selectedTeam1.nameTeam);
         Assert.Equal("100", Menu<MenuGameSettings>().panelFeePrizeInfo.panelFeeInfo.labelPrice.text);
         Assert.Equal("300", Menu<MenuGameSettings>().panelFeePrizeInfo.panelPrizeInfo.labelPrice.text);
 
-        Menu<MenuGameSettings>().OnNextClicked();
-        var header = manager.menuHeader;
+        Click("buttonNext");
+        var header = Manager.menuHeader;
         Assert.True(FrameLoop.RunUntil(() => header.labelCoins.text == 900.ToString("N0"), 10));
         Assert.Contains(GameEngineSingleton<GameEngineAnalytics>.Instance.events, e => e.StartsWith("Currency:CN:-100:Game"));
-        Assert.True(FrameLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Level_Stadium1", 10));
-        Assert.Equal("Daily_GER_BRA", profile.selectedEventConfiguration.uniqueKey);
+        Assert.True(FrameLoop.RunUntil(() => SceneManager.GetActiveScene().name == LevelScene.Name, 10));
+        var game = Global.global.game;
+        Assert.True(FrameLoop.RunUntil(() => game.hud.labelTeamLeft.text != "", 5));
+        Assert.Equal(profile.selectedEventConfiguration.Difficulty, (int)game.calculatedDifficultyLevel);
+        Assert.Equal(("GER", "BRA"), (game.hud.labelTeamLeft.text, game.hud.labelTeamRight.text));
     }
 
     [Fact]
     public void AFeeAboveTheBalanceOpensTheOutOfCoinsPopup()
     {
-        var manager = Start();
+        Start();
         var menu = OpenDailyEvents();
         menu.selectedEventNode.eventConfiguration.Fee = 5000;
 
-        MenuHost.Click("buttonNext");
+        Click("buttonNext");
 
-        Assert.Same(Menu<MenuOutOfCoinsPopup>(), manager.CurrentMenu);
+        Assert.Same(Menu<MenuOutOfCoinsPopup>(), Manager.CurrentMenu);
         Assert.Null(GameEngineSingleton<GameProfile>.Instance.selectedEventConfiguration);
         Assert.Equal("no button buttonNext", Program.Run(new[] { "click", "buttonNext" })); // the popup covers the menu
     }
@@ -168,7 +149,7 @@ public class EventTests : SceneTest
     [Fact]
     public void LogOutLogsInAgainAsTheDevicesGuest()
     {
-        var manager = Start();
+        Start();
         string id = PlayerAccount.Instance.userProfile.userPlayerAccountID;
         Click("buttonPlay");
         Click("MenuButtonRanking");
@@ -178,23 +159,23 @@ public class EventTests : SceneTest
         Assert.True(PlayerAccount.Instance.IsUserLoggedIn());
         Assert.True(PlayerAccount.Instance.IsGuest());
         Assert.Equal(id, PlayerAccount.Instance.userProfile.userPlayerAccountID);
-        Assert.False(manager.spinnerActive);
+        Assert.False(Manager.spinnerActive);
         Assert.Equal(PlayerAccount.Instance.userProfile.userDisplayName, Menu<MenuPlayerProfile>().panelProfile.labelName.text);
     }
 
     [Fact]
     public void SigningInOrLinkingFacebookIsRefusedAndKeepsTheGuest()
     {
-        var manager = Start();
+        Start();
         Click("buttonPlay");
         Click("MenuButtonRanking");
         var login = Menu<MenuLoginZendator>();
 
-        MenuHost.Click("buttonLinkZendatorID");
-        MenuHost.Click("buttonLogin");
+        Click("buttonLinkZendatorID");
+        Click("buttonLogin");
         Assert.Equal("LOGIN FAILED: SIGN-IN NOT AVAILABLE", login.labelStatus.text);
-        MenuHost.Click("buttonBack");
-        Assert.Same(Menu<MenuPlayerProfile>(), manager.CurrentMenu);
+        Click("buttonBack");
+        Assert.Same(Menu<MenuPlayerProfile>(), Manager.CurrentMenu);
 
         Menu<MenuPlayerProfile>().OnLinkToFacebook();
         Assert.Equal("LOGIN FAILED: FACEBOOK NOT AVAILABLE", login.labelStatus.text);
@@ -205,12 +186,12 @@ public class EventTests : SceneTest
     public void AnotherPlayersProfileFromALeaderboardAddsAFriend()
     {
         string rival = Rival("Daily_GER_BRA", 3);
-        var manager = Start();
+        Start();
         var menu = OpenDailyEvents();
 
         Click("entry1");
         var popup = Menu<MenuPlayerProfilePopup>();
-        Assert.Same(popup, manager.CurrentMenu);
+        Assert.Same(popup, Manager.CurrentMenu);
         Assert.Equal("RIVAL", popup.panelProfile.labelName.text);
         Assert.Equal("ADD AS FRIEND", popup.labelAddFriends.text);
 
@@ -227,22 +208,22 @@ public class EventTests : SceneTest
     [Fact]
     public void ANotificationShowsOnAMenuThatAllowsIt()
     {
-        var manager = Start();
+        Start();
         FrameLoop.Step();
-        Assert.Equal("menuMain", manager.CurrentMenu.name);
+        Assert.Equal("menuMain", Manager.CurrentMenu.name);
 
         Click("buttonPlay");
         Click("MenuButtonHallOfFame");
         FrameLoop.Step();
 
         var popup = Menu<MenuNotificationPopup>();
-        Assert.Same(popup, manager.CurrentMenu);
+        Assert.Same(popup, Manager.CurrentMenu);
         var news = popup.scrollView.content.GetComponentInChildren<NewsEntry>();
         Assert.Equal("NEWS - WELCOME", news.labelTitle.text);
         Assert.True(news.imageNew.gameObject.activeSelf);
 
         popup.OnBackClicked();
         FrameLoop.Step();
-        Assert.Same(Menu<MenuHallOfFame>(), manager.CurrentMenu);
+        Assert.Same(Menu<MenuHallOfFame>(), Manager.CurrentMenu);
     }
 }

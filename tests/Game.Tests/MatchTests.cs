@@ -10,26 +10,13 @@ public class MatchTests : SceneTest
     static GameProfile Profile => GameEngineSingleton<GameProfile>.Instance;
     static GameEngineInput Input => GameEngineSingleton<GameEngineInput>.Instance;
 
-    // A short quick game (the shortest match time of the settings) that the AI plays for both sides
-    // when demo is set; the intro is run through.
-    static Game StartMatch(GameMode mode = GameMode.QuickGame, bool demo = true, int players = 1)
+    // The match scene's quick game with its intro run through.
+    static Game StartMatch()
     {
-        Program.Start();
-        var pp = Profile;
-        pp.selectedGameModeDefinition = pp.GetGameModeDefinition(mode);
-        pp.selectedTeam1 = pp.selectedTeam2 = null;
-        pp.demo = demo;
-        pp.isDebugBuild = false;
-        pp.gameSettingMatchTime = 0;
-        pp.selectedNumberOfPlayers = players;
-        SceneManager.LoadScene(LevelScene.Name);
-        FrameLoop.Step();
-        var game = Global.global.game;
+        var game = MatchScene();
         Assert.True(FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0, 30));
         return game;
     }
-
-    static void Click(string name) => GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
 
     static bool IsOpen(string menu) => Object.FindObjectsOfType<GameEngineMenu>(true).Any(m => m.name == menu && m.IsOpen);
 
@@ -79,7 +66,7 @@ public class MatchTests : SceneTest
     [Fact]
     public void TheTutorialShowsItsHintsInTurnAndGoesBackToTheMenuItCameFrom()
     {
-        Program.Start();
+        Start();
         Profile.demo = false;
         ((MenuManager)GameEngineMenuManager.menuManager).StartTutorial("MenuGameMode");
         FrameLoop.Step();
@@ -103,12 +90,12 @@ public class MatchTests : SceneTest
     [Fact]
     public void TwoControllersGiveEachTeamAPlayerWhoSteersHisStick()
     {
-        MenuHost.Start();
+        Start();
         Input.SetConnectedControllersCount(2);
         try
         {
-            foreach (var command in new[] { "click buttonPlay", "click MenuButtonQuickGame", "click button2Players", "click buttonNext", "click buttonNext", "wait 2" })
-                Assert.Null(Program.Run(command.Split(' ')));
+            foreach (var button in new[] { "buttonPlay", "MenuButtonQuickGame", "button2Players", "buttonNext", "buttonNext" }) Click(button);
+            Run("wait 2");
             var game = Global.global.game;
             Assert.Equal(2, Profile.players);
             Assert.Equal(Game.Team.Team2, game.stick[game.hasCtrl[1]].team);
@@ -116,9 +103,9 @@ public class MatchTests : SceneTest
             FrameLoop.RunUntil(() => game.intro == 0 && game.kickoff == 0 && game.hasCtrl[1] >= 0, 30);
             var stick = game.stick[game.hasCtrl[1]];
             float z = stick.pos3d.z;
-            Program.Run("stick 0 1 2".Split(' '));
+            Run("stick 0 1 2");
             FrameLoop.Run(1);
-            Program.Run("stick 0 0 2".Split(' '));
+            Run("stick 0 0 2");
             Assert.True(stick.pos3d.z > z + 2f);
             Assert.Contains("player 2 (BRA) steers", LevelScene.Describe());
         }
@@ -134,36 +121,22 @@ public class MatchTests : SceneTest
         Assert.Contains(tiles, t => t.sharedMaterial.name == "Lawn2");
         var home = Profile.homeMatch ? Profile.selectedTeam1 : Profile.selectedTeam2;
         Assert.All(Object.FindObjectsOfType<SpectatorsFlagColor>(true), flag => Assert.Equal(home.teamColor, flag.GetComponent<MeshRenderer>().sharedMaterial.color));
-        var corner = GameObject.Find("CornerFlag0").transform;
-        float angle = corner.localEulerAngles.z;
-        FrameLoop.Run(0.5f);
-        Assert.NotEqual(angle, corner.localEulerAngles.z);
     }
 
     [Fact]
     public void DebugBuildShowsTheOverlayAndItsFoulButtonLeadsToACardAndAFreeKick()
     {
-        Program.Start();
-        Profile.isDebugBuild = true;
-        try
-        {
-            Profile.selectedGameModeDefinition = Profile.GetGameModeDefinition(GameMode.QuickGame);
-            Profile.demo = true;
-            SceneManager.LoadScene(LevelScene.Name);
-            FrameLoop.Step();
-            var game = Global.global.game;
-            FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0 && game.kickoff == 0 && game.hadBall >= 0, 60);
-            Assert.Contains(GUI.drawn, label => label.Contains("fps") && label.Contains("hasball"));
-            Assert.Contains("[Foul]", GUI.drawn);
-            GUILayout.press = "Foul";
-            FrameLoop.Step();
-            int fouler = game.foulStick;
-            Assert.NotEqual(0, game.foul);
-            Assert.True(FrameLoop.RunUntil(() => game.hud.panelOverlay.Visible() && game.hud.panelOverlay.labelTextMain.text.EndsWith("CARD"), 20));
-            Assert.Equal(1, game.stick[fouler].stat_cards);
-            Assert.True(FrameLoop.RunUntil(() => game.freekick != 0 || game.penalty != 0, 20));
-        }
-        finally { Profile.isDebugBuild = false; }
+        var game = MatchScene(debug: true);
+        FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0 && game.kickoff == 0 && game.hadBall >= 0, 60);
+        Assert.Contains(GUI.drawn, label => label.Contains("fps") && label.Contains("hasball"));
+        Assert.Contains("[Foul]", GUI.drawn);
+        GUILayout.press = "Foul";
+        FrameLoop.Step();
+        int fouler = game.foulStick;
+        Assert.NotEqual(0, game.foul);
+        Assert.True(FrameLoop.RunUntil(() => game.hud.panelOverlay.Visible() && game.hud.panelOverlay.labelTextMain.text.EndsWith("CARD"), 20));
+        Assert.Equal(1, game.stick[fouler].stat_cards);
+        Assert.True(FrameLoop.RunUntil(() => game.freekick != 0 || game.penalty != 0, 20));
     }
 
     [Fact]

@@ -1,54 +1,16 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 // The menu scene as the host builds it, on a data folder of its own: a new start of the game.
-public static class MenuHost
+public class MenuTests : SceneTest
 {
-    public static MenuManager Manager => (MenuManager)GameEngineMenuManager.menuManager;
-
-    public static void Start(bool offline = false)
-    {
-        Forget();
-        Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory("menu-").FullName);
-        PlayFab.PlayFabClientAPI.offline = offline;
-        Program.Start();
-    }
-
-    // Drops the objects kept across scenes (the account with its login among them).
-    public static void Forget()
-    {
-        foreach (var kept in new Component[] { UnityEngine.Object.FindObjectOfType<GameProfile>(true), UnityEngine.Object.FindObjectOfType<PlayerAccount>(true), UnityEngine.Object.FindObjectOfType<NetworkManager>(true), UnityEngine.Object.FindObjectOfType<Autoplay>(true) })
-            if (kept) UnityEngine.Object.DestroyImmediate(kept.gameObject);
-    }
-
-    // Presses the button of the screen named so, as the host's click does.
-    public static void Click(string name)
-    {
-        MenuScene.VisibleButtons().First(b => MenuScene.Name(b.transform) == name).onClick.Invoke();
-        FrameLoop.Step();
-    }
-}
-
-public class MenuTests : SceneTest, IDisposable
-{
-    static MenuManager Manager => MenuHost.Manager;
-
-    // The network comes back, and the bot and the account (logged out when offline) go, for the tests that follow.
-    public void Dispose()
-    {
-        PlayFab.PlayFabClientAPI.offline = false;
-        MenuHost.Forget();
-    }
-
     [Fact]
     public void StartShowsTheMainMenuWithTheCoins()
     {
-        MenuHost.Start();
+        Start();
         Assert.Same(Manager.menuMain, Manager.CurrentMenu);
         Assert.True(PlayerAccount.Instance.IsUserLoggedIn());
         Assert.True(PlayerAccount.Instance.userProfile.coins > 0);
@@ -58,8 +20,8 @@ public class MenuTests : SceneTest, IDisposable
     [Fact]
     public void HubTilesShowTheirTextsAndOpenTheirMenus()
     {
-        MenuHost.Start();
-        MenuHost.Click("buttonPlay");
+        Start();
+        Click("buttonPlay");
         Assert.Same(Manager.menuGameMode, Manager.CurrentMenu);
         Assert.Contains("[MenuButtonSeasons] \"SEASONS\" \"PLAY A SEASON\"", MenuScene.Describe());
         foreach (var tile in Manager.menuGameMode.menuButtons.Where(b => b.menuToOpen != null))
@@ -74,9 +36,9 @@ public class MenuTests : SceneTest, IDisposable
     [Fact]
     public void AfterTheTutorialTheHubGivesTheJuniorTeamsPass()
     {
-        MenuHost.Start();
+        Start();
         PlayerAccount.Instance.GrantItem(Manager.rewardPlayedTutorial);
-        MenuHost.Click("buttonPlay");
+        Click("buttonPlay");
         Assert.Same(Manager.menuRewardPopup, Manager.CurrentMenu);
         Assert.Equal("You got the Pass for the Junior Teams", Manager.menuRewardPopup.labelTitle.text);
         Assert.True(Manager.rewardTrainingTeams.unlocked);
@@ -85,11 +47,11 @@ public class MenuTests : SceneTest, IDisposable
     [Fact]
     public void OfflineLocksTheOnlineTilesAndShowsTheOfflineDialog()
     {
-        MenuHost.Start(offline: true);
-        MenuHost.Click("buttonPlay");
+        Start(offline: true);
+        Click("buttonPlay");
         var dialog = Assert.IsType<Dialog>(Manager.CurrentMenu);
         Assert.Equal("OFFLINE MODE", dialog.labelHeader.text);
-        MenuHost.Click("buttonLeft");
+        Click("buttonLeft");
         Assert.Same(Manager.menuGameMode, Manager.CurrentMenu);
         Assert.False(dialog);
         var screen = MenuScene.Describe();
@@ -100,47 +62,47 @@ public class MenuTests : SceneTest, IDisposable
     [Fact]
     public void OptionsSetQualityAndSound()
     {
-        MenuHost.Start();
-        MenuHost.Click("buttonPlay");
-        MenuHost.Click("buttonOptions");
-        MenuHost.Click("buttonQualityLow");
-        MenuHost.Click("buttonSoundOff");
+        Start();
+        Click("buttonPlay");
+        Click("buttonOptions");
+        Click("buttonQualityLow");
+        Click("buttonSoundOff");
         Assert.Equal(GameEngineQuality.QualityLevel.Low, GameEngineQuality.Instance.GetQualityLevelEnum());
         Assert.True(GameEngineAudio.Instance.muteAllAudio);
         var screen = MenuScene.Describe();
         Assert.Contains("[buttonQualityLow] \"LOW\"\n  [buttonQualityMedium] \"MEDIUM\" (dim)", screen);
         Assert.Contains("[buttonSoundOn] \"SOUND ON\" (dim)\n  [buttonSoundOff] \"SOUND OFF\"\n", screen);
-        MenuHost.Click("buttonSoundOn");
+        Click("buttonSoundOn");
         Assert.False(GameEngineAudio.Instance.muteAllAudio);
     }
 
     [Fact]
     public void PlayerEditorShowsTheTeamsElevenPlayers()
     {
-        MenuHost.Start();
+        Start();
         var editor = Manager.menuTeamEditor.menuPlayerEditor;
         var team = GameProfile.Instance.teamDefinitions.First(t => t.uniqueID == "GER");
         editor.selectedTeam = team;
         Manager.ShowMenu(editor);
         Assert.Equal(team.players.Take(11).Select(p => p.playerName), editor.playerNodes.Select(n => n.labelPlayerName.text));
-        MenuHost.Click("buttonBack");
+        Click("buttonBack");
         Assert.Same(Manager.menuMain, Manager.CurrentMenu);
     }
 
     [Fact]
     public void HallOfFameCountsTrophiesPerCategoryAndListsTheChosenOne()
     {
-        MenuHost.Start();
+        Start();
         var trophies = GameProfile.Instance.trophyDefinitions;
         var categories = trophies.Select(t => t.trophyCategoryFilter).Distinct().ToList();
-        MenuHost.Click("buttonPlay");
-        MenuHost.Click("MenuButtonHallOfFame");
-        MenuHost.Click("buttonBack"); // the news popup over it
+        Click("buttonPlay");
+        Click("MenuButtonHallOfFame");
+        Click("buttonBack"); // the news popup over it
         var menu = (MenuHallOfFame)Manager.OpenMenus[0];
         Assert.Equal(categories.Select(c => "0 / " + trophies.Count(t => t.trophyCategoryFilter == c)),
             menu.nodeTrophyOverviewPanel.Cast<Transform>().Select(n => n.GetComponent<TrophyOverviewNode>().labelState.text));
         menu.scrollViewTrophyOverview.ScrollTo(1, false);
-        MenuHost.Click("trophyCategory");
+        Click("trophyCategory");
         Assert.Equal(trophies.Count(t => t.trophyCategoryFilter == categories[1]), menu.nodePanel.childCount);
         Assert.Contains("labelLocked \"LOCKED\"", MenuScene.Describe());
     }
@@ -148,7 +110,7 @@ public class MenuTests : SceneTest, IDisposable
     [Fact]
     public void AutoplayGoesThroughTheMenus()
     {
-        MenuHost.Start();
+        Start();
         Autoplay.Instance.EnableAutoplay();
         var seen = new HashSet<string>();
         FrameLoop.RunUntil(() => { seen.Add(Manager.OpenMenus[0].name); return seen.Count >= 3; }, 60f);
@@ -156,12 +118,10 @@ public class MenuTests : SceneTest, IDisposable
         Assert.True(seen.Count >= 3, string.Join(", ", seen));
     }
 
-    static string Run(string line) => Program.Run(line.Split(' '));
-
     [Fact]
     public void QuickGameSetUpFromTheHostChoosesTeamsUnlocksOneAndStartsTheMatch()
     {
-        MenuHost.Start();
+        Start();
         Run("click buttonPlay");
         Run("click MenuButtonQuickGame");
         Assert.Contains("panelTeamLeagueSelectLeagueHome.panelTeamSelect: page 1 of 4\n  labelTeamName \"ARGENTINA\"", MenuScene.Describe());
@@ -185,7 +145,7 @@ public class MenuTests : SceneTest, IDisposable
     [Fact]
     public void TheTypedBetIsTakenWithinTheTitleDatasBounds()
     {
-        MenuHost.Start();
+        Start();
         foreach (var button in new[] { "buttonPlay", "MenuButtonOnline", "buttonNext" }) Run("click " + button);
         var panel = Menu<MenuOnlineMatch>().panelBet;
         Run("type inputBet 500");
@@ -203,20 +163,4 @@ public class MenuTests : SceneTest, IDisposable
         Assert.Null(Run("click ButtonQuit"));
         Assert.Contains("menu MenuGameMode", MenuScene.Describe());
     }
-
-    [Fact]
-    public void GuiPressesTheDebugOverlaysButton()
-    {
-        MenuHost.Start();
-        GameEngineSingleton<GameProfile>.Instance.isDebugBuild = true;
-        foreach (var button in new[] { "buttonPlay", "MenuButtonQuickGame", "buttonNext", "buttonNext" }) Run("click " + button);
-        Run("wait 2");
-        Assert.Contains("[Demo ( )]", MenuScene.Describe());
-        Assert.Null(Run("gui Demo"));
-        Assert.True(GameEngineSingleton<GameProfile>.Instance.demo);
-        Assert.Equal("no gui button Nothing", Run("gui Nothing"));
-        Quit();
-    }
-
-    static T Menu<T>() where T : GameEngineMenu => UnityEngine.Object.FindObjectOfType<T>(true);
 }

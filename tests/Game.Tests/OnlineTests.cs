@@ -77,51 +77,32 @@ public class OnlineTests : SceneTest, IDisposable
     readonly Opponent opponent = new Opponent();
     NetworkManager network => NetworkManager.Instance;
 
-    public OnlineTests()
-    {
-        StartRelay();
-        DestroySingletons();
-        Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory("online-").FullName);
-    }
+    public OnlineTests() => StartRelay();
 
-    // Both copies leave the relay; the game's singletons kept across scenes go too: the next test starts afresh.
+    // Both copies leave the relay.
     public void Dispose()
     {
         UnityEngine.Object.FindObjectOfType<Game>()?.RemoveDelegates();
         if (opponent.client.LeaveRoom()) Until(() => { opponent.Service(); return opponent.client.room == null; }, 2);
         opponent.client.Disconnect();
         PhotonNetwork.client.Disconnect();
-        DestroySingletons();
         PhotonNetwork.client = new PhotonClient();
     }
 
-    static void DestroySingletons()
-    {
-        foreach (var type in new[] { typeof(NetworkManager), typeof(GameProfile), typeof(PlayerAccount), typeof(GameSynchronizer) })
-            foreach (var component in UnityEngine.Object.FindObjectsOfType(type, true))
-                UnityEngine.Object.DestroyImmediate(((Component)component).transform.root.gameObject);
-    }
-
-    static void Click(params string[] words) { var said = Program.Run(words); Assert.True(said == null, said); }
-
-    // Menu (with what its scene holds: search and profile pictures, the network manager's ranks) → online battle
+    // Menu → online battle
     // with GER chosen (as MenuOnlineTeamSelect.OnNextClicked leaves it); the other copy hosts a room of the given
     // rank; bet: the game looks for an opponent of its rank (MatchMaker's first rule: rank + 1, give or take 1).
     void FindOpponent(int rankOffset)
     {
-        Program.Start();
-        var picture = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-        foreach (var node in UnityEngine.Object.FindObjectsOfType<PanelPlayerNode>(true)) node.searchPics = new[] { picture };
-        PlayerAccount.Instance.userProfile.userProfilePicture = PlayerAccount.Instance.userDefaultProfilePicture = picture;
+        Start();
         var profile = GameProfile.Instance;
-        NetworkManager.Instance.rankDefinition = profile.rankDefinition;
         profile.selectedTeam1 = TeamManager.Instance.GetTeamByUniqueId("GER");
         profile.selectedTeam1.selectedMaterialTeam1 = profile.selectedTeam1.materialDresses[0];
         profile.selectedGameModeDefinition = AssetLoader.Asset<GameModeDefinition>("GameModeOnline");
         GameEngineMenuManager.menuManager.ShowMenu(UnityEngine.Object.FindObjectOfType<MenuOnlineMatch>(true));
         FrameLoop.Step();
         opponent.Host(LocalRank + rankOffset, "BRA");
-        Click("click", "buttonNext");
+        Click("buttonNext");
     }
 
     int LocalRank => GameProfile.Instance.rankDefinition.xpToRank(PlayerAccount.Instance.userProfile.xp);
@@ -212,8 +193,8 @@ public class OnlineTests : SceneTest, IDisposable
     public void QuittingFromThePauseMenuGivesUp()
     {
         StartMatch();
-        Click("click", "ButtonPause");
-        Click("click", "ButtonQuit");
+        Click("ButtonPause");
+        Click("ButtonQuit");
         Assert.True(Until(() => opponent.Has("OnLeaveGame"), 5));
         Assert.Equal(MultiplayerResult.Reason.GiveUpLocal, GameProfile.Instance.multiplayerResult.reason);
     }

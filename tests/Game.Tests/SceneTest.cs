@@ -1,10 +1,13 @@
+using System;
+using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts on an empty scene at normal speed, with the same random numbers: what an earlier
-// test kept across scenes is gone too.
+// Each test starts on an empty scene at normal speed, with the same random numbers, the network on and a
+// fresh temporary data folder: what an earlier test kept (across scenes too, or in files) is gone.
 public abstract class SceneTest
 {
     protected SceneTest()
@@ -15,7 +18,44 @@ public abstract class SceneTest
         Time.timeScale = 1f;
         UnityEngine.Random.InitState(1);
         Debug.enabled = false;
+        PlayFab.PlayFabClientAPI.offline = false;
+        Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory("game-").FullName);
     }
 
+    protected static MenuManager Manager => (MenuManager)GameEngineMenuManager.menuManager;
+
+    protected static T Menu<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>(true);
+
     protected static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+
+    // A start of the game as the host makes it, on the test's data folder: the objects an earlier start kept
+    // across scenes go first, so the account logs in anew.
+    protected static void Start(bool offline = false)
+    {
+        foreach (var kept in new Component[] { Menu<GameProfile>(), Menu<PlayerAccount>(), Menu<NetworkManager>(), Menu<Autoplay>() })
+            if (kept) UnityEngine.Object.DestroyImmediate(kept.gameObject);
+        PlayFab.PlayFabClientAPI.offline = offline;
+        Program.Start();
+    }
+
+    // After a start, the match scene as the game loads it, its first frame run: a short quick game (the shortest
+    // match time) that the AI plays for both sides in demo mode.
+    protected static Game MatchScene(bool debug = false)
+    {
+        Start();
+        var pp = GameProfile.Instance;
+        pp.selectedGameModeDefinition = pp.GetGameModeDefinition(GameMode.QuickGame);
+        pp.demo = true;
+        pp.isDebugBuild = debug;
+        pp.gameSettingMatchTime = 0;
+        SceneManager.LoadScene(LevelScene.Name);
+        FrameLoop.Step();
+        return Global.global.game;
+    }
+
+    // A command as typed into the host; what it says besides the screen, if anything.
+    protected static string Run(string line) => Program.Run(line.Split(' '));
+
+    // Presses the button of the screen named so, as the host's click does.
+    protected static void Click(string name) => Assert.Null(Run("click " + name));
 }

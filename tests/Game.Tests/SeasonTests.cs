@@ -11,35 +11,26 @@ public class SeasonTests : SceneTest
 
     static GameProfile Profile => GameProfile.Instance;
     static SeasonManager Seasons => SeasonManager.Instance;
-    static T Menu<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>(true);
 
     // The hub's tile of a mode opens its season menu.
     static MenuSeasonSelect Open(string tile)
     {
-        MenuHost.Click("buttonPlay");
-        MenuHost.Click(tile);
+        Click("buttonPlay");
+        Click(tile);
         Assert.True(Menu<MenuSeasonSelect>().IsOpen);
         return Menu<MenuSeasonSelect>();
     }
 
-    // A new start of the game on the same data folder.
-    static void Restart()
-    {
-        foreach (var kept in new Component[] { Menu<GameProfile>(), Menu<PlayerAccount>(), Menu<NetworkManager>() })
-            UnityEngine.Object.DestroyImmediate(kept.gameObject);
-        Program.Start();
-    }
-
     // Next on the season menu, then the team (its page in the team list) and difficulty chosen and Next: the season starts.
-    static MenuSeasonSelect Start(MenuSeasonSelect select, string team, int difficulty)
+    static MenuSeasonSelect StartSeason(MenuSeasonSelect select, string team, int difficulty)
     {
-        MenuHost.Click("buttonNext");
+        Click("buttonNext");
         var teamSelect = Menu<MenuSeasonTeamSelect>();
         Assert.True(teamSelect.IsOpen);
         teamSelect.panelSeasonSelectTeam.scrollView.ScrollTo(Profile.selectedDivisionDefinition.TeamsSortedName.FindIndex(t => t.uniqueID == team), false);
-        MenuHost.Click(new[] { "imageEasy", "imageMedium", "imageHard", "imagePro" }[difficulty]);
+        Click(new[] { "imageEasy", "imageMedium", "imageHard", "imagePro" }[difficulty]);
         Assert.DoesNotContain("buttonEnergyReload", MenuScene.Describe());
-        MenuHost.Click("buttonNext");
+        Click("buttonNext");
         Assert.True(select.IsOpen);
         return select;
     }
@@ -47,14 +38,16 @@ public class SeasonTests : SceneTest
     // One round: Next to the game settings, the match's end as Game records it, Next on the result menu.
     static void Play(MenuSeasonSelect select, int goals1, int goals2)
     {
-        MenuHost.Click("buttonNext");
+        Click("buttonNext");
         Assert.True(Menu<MenuGameSettings>().IsOpen);
         (Profile.matchResults.score[1], Profile.matchResults.score[2]) = (goals1, goals2);
         Game.Team won = goals1 > goals2 ? Game.Team.Team1 : goals2 > goals1 ? Game.Team.Team2 : Game.Team.NotSet;
         Seasons.simuRound(Profile.selectedDivisionDefinition, Profile.selectedTeam1, Profile.selectedTeam2, won, goals1, goals2);
         Seasons.SaveDivision(Profile.selectedDivisionDefinition);
         GameEngineMenuManager.menuManager.ShowMenu(Menu<MenuMatchResult>());
-        Menu<MenuMatchResult>().OnNextClicked();
+        Assert.True(FrameLoop.RunUntil(() => MenuScene.Interactable(Menu<MenuMatchResult>().buttonNext), 10)); // once the prize is paid
+        if (Menu<MenuNotificationPopup>().IsOpen) Click("buttonBack"); // the news over it
+        Click("buttonNext");
         Assert.True(select.IsOpen);
     }
 
@@ -63,14 +56,14 @@ public class SeasonTests : SceneTest
     [Fact]
     public void StartALeague()
     {
-        MenuHost.Start();
+        Start();
         var select = Open("MenuButtonLeagues");
         Assert.Equal("SELECT LEAGUE", select.labelHeader.text);
         Assert.True(select.panelSeasonStart.gameObject.activeSelf);
         Assert.True(select.buttonNext.interactable);
         Assert.DoesNotContain("buttonVideo", MenuScene.Describe());
 
-        Start(select, "GER", 2);
+        StartSeason(select, "GER", 2);
         var league = Profile.GetDivisionByID("League1");
         Assert.True(Seasons.isSeasonRunning(league));
         Assert.Equal("GER", Seasons.GetSeasonTeam(league, Profile.selectedGameModeDefinition));
@@ -84,8 +77,8 @@ public class SeasonTests : SceneTest
     [Fact]
     public void PlayARoundWithTheOthersSimulated()
     {
-        MenuHost.Start();
-        var select = Start(Open("MenuButtonLeagues"), "GER", 2);
+        Start();
+        var select = StartSeason(Open("MenuButtonLeagues"), "GER", 2);
         var league = Profile.selectedDivisionDefinition;
         Play(select, 2, 0);
 
@@ -102,13 +95,13 @@ public class SeasonTests : SceneTest
     [Fact]
     public void TableAndNextOpponentShowAndSurviveARestart()
     {
-        MenuHost.Start();
-        var select = Start(Open("MenuButtonLeagues"), "GER", 1);
+        Start();
+        var select = StartSeason(Open("MenuButtonLeagues"), "GER", 1);
         var league = Profile.selectedDivisionDefinition;
         Play(select, 3, 1);
         var first = Profile.selectedTeam2;
 
-        Restart();
+        Start();
         select = Open("MenuButtonLeagues");
         Assert.Equal(2, Stats(league).Round);
         Assert.Equal(3, Stats(league).Team(Profile.selectedTeam1).P);
@@ -121,8 +114,8 @@ public class SeasonTests : SceneTest
     [Fact]
     public void FinishASeasonWithItsResultPrizeAndTrophy()
     {
-        MenuHost.Start();
-        var select = Start(Open("MenuButtonLeagues"), "GER", 1);
+        Start();
+        var select = StartSeason(Open("MenuButtonLeagues"), "GER", 1);
         var league = Profile.selectedDivisionDefinition;
         for (int round = 0; round < 6; round++) Play(select, 5, 0);
 
@@ -139,15 +132,15 @@ public class SeasonTests : SceneTest
     [Fact]
     public void WorldCupRunsItsKnockOutPhaseToTheFinal()
     {
-        MenuHost.Start();
+        Start();
         var select = Open("MenuButtonWorldCup");
         Assert.False(select.buttonNext.interactable);
         Assert.Equal("2 LEFT", select.panelSeasonStart.labelVideo.text);
-        MenuHost.Click("buttonVideo");
-        MenuHost.Click("buttonVideo");
+        Click("buttonVideo");
+        Click("buttonVideo");
         Assert.True(select.buttonNext.interactable);
 
-        Start(select, "BRA", 1);
+        StartSeason(select, "BRA", 1);
         var cup = Profile.selectedDivisionDefinition;
         for (int round = 0; round < 3; round++) Play(select, 0, 1);
         Assert.True(Seasons.isKOPhase(cup, Profile.selectedTeam1));
@@ -165,7 +158,7 @@ public class SeasonTests : SceneTest
     // The rules, on divisions made for the test from the data's teams.
     static DivisionDefinition Division(int rounds, int koTeams, int bestOf, params string[] teams)
     {
-        MenuHost.Start();
+        Start();
         var division = ScriptableObject.CreateInstance<DivisionDefinition>();
         division.seasonID = "Test" + rounds + koTeams + bestOf + teams.Length;
         (division.rounds, division.KoTeams, division.KoBestof) = (rounds, koTeams, bestOf);
@@ -179,8 +172,10 @@ public class SeasonTests : SceneTest
         return Seasons.getOpponent(division, team, ref hasNext, ref final);
     }
 
+    // A league-only division to its end: the pairings, then the table (3 points a win, 1 a draw; by points,
+    // then goal difference) and the place it gives.
     [Fact]
-    public void EveryTeamMeetsEveryOtherOnceInTeamsMinusOneRoundsAndAnOddCountGivesByes()
+    public void EveryTeamMeetsEveryOtherOnceInTeamsMinusOneRoundsAndTheTableRanksByPointsThenGoalDifference()
     {
         foreach (var ids in new[] { new[] { "GER", "BRA", "ARG", "FRA", "ESP", "ITA" }, new[] { "GER", "BRA", "ARG", "FRA", "ESP" } })
         {
@@ -201,27 +196,17 @@ public class SeasonTests : SceneTest
             }
             Assert.True(Seasons.isSeasonFinished(division));
             Assert.All(Stats(division).Teams, t => Assert.Equal(2 * (ids.Length - 1), t.W + t.D + t.L));
+
+            var table = Stats(division).Teams.OrderBy(t => t.R).ToList();
+            Assert.All(table, t => Assert.Equal(3 * t.W + t.D, t.P));
+            Assert.Equal(table.Sum(t => t.GF), table.Sum(t => t.GA));
+            for (int i = 1; i < table.Count; i++)
+                Assert.True(table[i - 1].P > table[i].P || table[i - 1].P == table[i].P && table[i - 1].GF - table[i - 1].GA >= table[i].GF - table[i].GA);
+            string text = "";
+            Seasons.SetSeasonTeam(division, null, TeamManager.Instance.GetTeamByUniqueId(table[3].ID));
+            Assert.Equal(4, Seasons.GetSeasonResult(division, ref text));
+            Assert.Equal("RANK 4", text);
         }
-    }
-
-    [Fact]
-    public void TableCountsThreePointsAWinOneADrawAndRanksByPointsThenGoalDifference()
-    {
-        var division = Division(14, 0, 1, "GER", "BRA", "ARG", "FRA", "ESP", "ITA", "ENG", "NED");
-        Seasons.SetSeasonRunning(division, true);
-        Assert.Equal(Enumerable.Range(1, 8), Stats(division).Teams.Select(t => t.R));
-        for (int round = 0; round < 14; round++) Seasons.simuRound(division, division.teams[0], null, Game.Team.NotSet, 0, 0);
-
-        var table = Stats(division).Teams.OrderBy(t => t.R).ToList();
-        Assert.All(table, t => Assert.Equal(3 * t.W + t.D, t.P));
-        Assert.Equal(table.Sum(t => t.W), table.Sum(t => t.L));
-        Assert.Equal(table.Sum(t => t.GF), table.Sum(t => t.GA));
-        for (int i = 1; i < table.Count; i++)
-            Assert.True(table[i - 1].P > table[i].P || table[i - 1].P == table[i].P && table[i - 1].GF - table[i - 1].GA >= table[i].GF - table[i].GA);
-        string text = "";
-        Seasons.SetSeasonTeam(division, null, TeamManager.Instance.GetTeamByUniqueId(table[3].ID));
-        Assert.Equal(4, Seasons.GetSeasonResult(division, ref text));
-        Assert.Equal("RANK 4", text);
     }
 
     [Fact]

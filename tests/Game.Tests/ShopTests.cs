@@ -8,31 +8,17 @@ using Xunit;
 // new guest in a data folder of its own.
 public class ShopTests : SceneTest, IDisposable
 {
-    readonly string data = Directory.CreateTempSubdirectory("shop-").FullName;
-
     public ShopTests()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA", data);
         Start();
-    }
-
-    // A start of the game: the menu scene as the host builds it, with a new account and profile.
-    static void Start()
-    {
-        foreach (var kept in new Component[] { UnityEngine.Object.FindObjectOfType<GameProfile>(true), UnityEngine.Object.FindObjectOfType<PlayerAccount>(true), UnityEngine.Object.FindObjectOfType<NetworkManager>(true) })
-            if (kept) UnityEngine.Object.DestroyImmediate(kept.gameObject);
-        Program.Start();
-        Assert.True(PlayerAccount.Instance.IsUserLoggedIn());
-        Run("click buttonPlay");
+        Click("buttonPlay");
     }
 
     // The open menus are closed, so that none stays subscribed to the account's events.
     public void Dispose() => Manager.ShowMenu(Manager.menuMain);
 
-    static void Run(string command) => Assert.Null(Program.Run(command.Split(' ')));
     // The shop, with the news popup over it closed.
-    static void OpenShop() { Run("click MenuButtonShop"); Run("click buttonBack"); }
-    static MenuManager Manager => (MenuManager)GameEngineMenuManager.menuManager;
+    static void OpenShop() { Click("MenuButtonShop"); Click("buttonBack"); }
     static MenuTeamEditor Editor => Manager.menuTeamEditor;
     static int Balance(string currency) => PlayerAccount.Instance.GetVirtualCurrencyBalance(currency);
     static int Owned(string itemID) => Items.Instance.GetItemDefinitionByID(itemID).instancesCount;
@@ -42,19 +28,19 @@ public class ShopTests : SceneTest, IDisposable
     public void BuyingWithCoinsChangesBalanceAndInventoryAndTooFewOpensOutOfCoins()
     {
         OpenShop();
-        Run("click categoryEnergy");
-        Run("click BuyEnergy_1");
+        Click("categoryEnergy");
+        Click("BuyEnergy_1");
         Assert.Equal((500, 10, 1), (Balance("CN"), Balance("EN"), Owned("Energy_1")));
         Assert.True(Manager.menuRewardPopup.IsOpen);
         Assert.Equal("5 ENERGY", Manager.menuRewardPopup.labelItemName.text);
 
-        Run("click buttonCollect");
-        Run("click categoryPlayers");
-        Run("click BuyCharacterPack_1");
+        Click("buttonCollect");
+        Click("categoryPlayers");
+        Click("BuyCharacterPack_1");
         Assert.True(Editor.menuOutOfCoinsPopup.IsOpen);
         Assert.Equal("20 CA", Editor.menuOutOfCoinsPopup.labelAmount.label.text);
         Assert.Equal((10, 0), (Balance("CA"), Owned("CharacterPack_1")));
-        Run("click buttonGetMore");
+        Click("buttonGetMore");
         Assert.Equal("INSUFFICIENT CASH", Manager.menuItems.labelHeaderSmall.text);
     }
 
@@ -70,8 +56,8 @@ public class ShopTests : SceneTest, IDisposable
     public void RealMoneyItemStaysUnpaid()
     {
         OpenShop();
-        Run("click categoryCoins");
-        Run("click BuyCoins_1");
+        Click("categoryCoins");
+        Click("BuyCoins_1");
         Assert.Equal((1000, 0), (Balance("CN"), Owned("Coins_1")));
         Assert.False(Manager.menuRewardPopup.IsOpen);
     }
@@ -79,19 +65,19 @@ public class ShopTests : SceneTest, IDisposable
     [Fact]
     public void FreeCoinsVideoGrantsTheReward()
     {
-        Run("click MenuButtonFreeCoins");
+        Click("MenuButtonFreeCoins");
         Assert.Equal(1100, Balance("CN"));
     }
 
     [Fact]
     public void BoughtCharacterDeployedShowsInTheTeam()
     {
-        Run("click MenuButtonTeamEditor");
-        Run("click buttonArea");
+        Click("MenuButtonTeamEditor");
+        Click("buttonArea");
         Assert.Equal((0, 1), (Balance("CN"), Owned("Character_Keeper")));
         Assert.True(Editor.buttonDeployPlayer.interactable);
 
-        Run("click buttonDeployPlayer");
+        Click("buttonDeployPlayer");
         Assert.Equal("SUPER KEEPER", Editor.selectedTeam.teamDefinition.players[0].playerName);
         Assert.Equal("SUPER KEEPER", Editor.playerNodes[0].labelPlayerName.text);
         Assert.False(Editor.buttonDeployPlayer.interactable);
@@ -100,10 +86,10 @@ public class ShopTests : SceneTest, IDisposable
     [Fact]
     public void RenamedTeamKeepsItsNameAfterRestart()
     {
-        Run("click MenuButtonTeamEditor");
-        Run("click buttonEditTeam");
+        Click("MenuButtonTeamEditor");
+        Click("buttonEditTeam");
         string id = Editor.selectedTeam.teamDefinition.uniqueID;
-        Run("type inputTeamName STICK UNITED");
+        Assert.Null(Run("type inputTeamName STICK UNITED"));
 
         Start();
         Assert.Equal("STICK UNITED", TeamManager.Instance.GetTeamByUniqueId(id).nameTeam);
@@ -113,16 +99,17 @@ public class ShopTests : SceneTest, IDisposable
     [Fact]
     public void LeagueKitFromAFileRenamesLeagueAndTeamsAndLoadsTheLogo()
     {
+        string data = Application.persistentDataPath;
         byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 };
         File.WriteAllBytes(Path.Combine(data, "logo.png"), png);
         string kit = Path.Combine(data, "kit.json");
         File.WriteAllText(kit, "{\"LeagueName\": \"STICK LEAGUE\", \"LeagueLogoURL\": \"" + Path.Combine(data, "logo.png")
             + "\", \"Teams\": {\"BRA\": {\"TeamName\": \"SAMBA STARS\", \"TeamLogoURL\": \"" + kit + "\"}}}");
-        Run("click MenuButtonTeamEditor");
-        Run("click buttonEditLeague");
-        Run("click buttonLeagueKit");
-        Run("type inputURL " + kit);
-        Run("click buttonDownload");
+        Click("MenuButtonTeamEditor");
+        Click("buttonEditLeague");
+        Click("buttonLeagueKit");
+        Assert.Null(Run("type inputURL " + kit));
+        Click("buttonDownload");
         Assert.True(FrameLoop.RunUntil(() => !Editor.panelDownload.gameObject.activeSelf, 1));
 
         var league = Editor.panelEditLeagues.divisionDefinition;
@@ -138,11 +125,11 @@ public class ShopTests : SceneTest, IDisposable
     [Fact]
     public void GetPlayersOffersTheCharactersOfTheSlot()
     {
-        Run("click MenuButtonTeamEditor");
+        Click("MenuButtonTeamEditor");
         Assert.Equal(new[] { "Character_Keeper" }, CharactersOnSale());
-        Run("click playerNode5");
+        Click("playerNode5");
         Assert.Equal(new[] { "Character_Midfielder" }, CharactersOnSale());
-        Run("click playerNode10");
+        Click("playerNode10");
         Assert.Equal(new[] { "Character_Striker" }, CharactersOnSale());
     }
 

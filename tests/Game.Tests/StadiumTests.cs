@@ -4,9 +4,19 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+// The stadium's own components, in the match scene.
 public class StadiumTests : SceneTest
 {
-    public StadiumTests() => FrameLoop.BuildScene(SceneBuilder.BuildStadium);
+    readonly Transform stadium;
+
+    public StadiumTests()
+    {
+        MatchScene();
+        stadium = GameObject.Find("Stadium").transform;
+    }
+
+    // A part of the stadium by its path below it.
+    T Part<T>(string path) where T : Component => stadium.Find(path).GetComponent<T>();
 
     static List<float> Sample(System.Func<float> value, int frames)
     {
@@ -18,12 +28,12 @@ public class StadiumTests : SceneTest
     [Fact]
     public void SpriteFlashPulsesAlphaAndShadowFollows()
     {
-        var arrow = Find<SpriteRenderer>("Arrow");
+        var arrow = Part<SpriteRenderer>("Arrow");
         arrow.transform.position = new Vector3(3, 2, -4);
         var alphas = Sample(() => arrow.color.a, 60);
         Assert.All(alphas, a => Assert.InRange(a, 0.2f - 1e-4f, 1f + 1e-4f));
         Assert.True(alphas.Max() > 0.9f && alphas.Min() < 0.3f);
-        var shadow = GameObject.Find("ArrowShadow").transform;
+        var shadow = Part<Transform>("ArrowShadow");
         Assert.Equal(new Vector3(3, 0.1f, -4), shadow.position);
         Assert.Equal(90f, shadow.eulerAngles.x, 2);
     }
@@ -31,17 +41,15 @@ public class StadiumTests : SceneTest
     [Fact]
     public void SelfHidingObjectsHide()
     {
-        Assert.Null(GameObject.Find("EditorOnlyHelper"));
-        Assert.NotNull(GameObject.Find("LoadingHint"));
-        Assert.False(Find<MeshRenderer>("Collider").enabled);
-        FrameLoop.Step();
-        Assert.Null(GameObject.Find("LoadingHint"));
+        Assert.False(stadium.Find("EditorOnlyHelper").gameObject.activeSelf);
+        Assert.False(stadium.Find("LoadingHint").gameObject.activeSelf);
+        Assert.False(Part<MeshRenderer>("Collider").enabled);
     }
 
     [Fact]
     public void FlagWaveSwingsZRotation()
     {
-        var flag = GameObject.Find("CornerFlag0").transform;
+        var flag = Part<Transform>("CornerFlag0");
         var angles = Sample(() => flag.localEulerAngles.z, 120);
         Assert.All(angles, z => Assert.InRange(z, -0.01f, 2.01f));
         Assert.True(angles.Max() > 1.9f && angles.Min() < 0.1f);
@@ -50,22 +58,22 @@ public class StadiumTests : SceneTest
     [Fact]
     public void MarkersAndSpinnersTurn()
     {
-        var marker = GameObject.Find("Marker").transform;
+        var marker = Part<Transform>("Marker");
         var heights = Sample(() => marker.position.y, 90);
         Assert.All(heights, y => Assert.InRange(y, 0.75f - 1e-4f, 1.25f + 1e-4f));
         Assert.True(heights.Max() - heights.Min() > 0.4f);
-        float markerTurn = marker.eulerAngles.y, cloudsTurn = GameObject.Find("Clouds").transform.eulerAngles.y;
-        float spinnerTurn = GameObject.Find("Spinner").transform.eulerAngles.y;
+        float markerTurn = marker.eulerAngles.y, cloudsTurn = Part<Transform>("Clouds").eulerAngles.y;
+        float spinnerTurn = Part<Transform>("Spinner").eulerAngles.y;
         FrameLoop.Step();
         Assert.Equal(6f, Mathf.DeltaAngle(markerTurn, marker.eulerAngles.y), 2);
-        Assert.Equal(6f, Mathf.DeltaAngle(cloudsTurn, GameObject.Find("Clouds").transform.eulerAngles.y), 2);
-        Assert.Equal(10f, Mathf.DeltaAngle(spinnerTurn, GameObject.Find("Spinner").transform.eulerAngles.y), 2);
+        Assert.Equal(6f, Mathf.DeltaAngle(cloudsTurn, Part<Transform>("Clouds").eulerAngles.y), 2);
+        Assert.Equal(10f, Mathf.DeltaAngle(spinnerTurn, Part<Transform>("Spinner").eulerAngles.y), 2);
     }
 
     [Fact]
     public void FlashLightsJumpInsideTheirBox()
     {
-        var lights = Find<FlashLights>("FlashLights");
+        var lights = Part<FlashLights>("FlashLights");
         var places = new HashSet<Vector3>();
         for (int i = 0; i < 60; i++)
         {
@@ -82,10 +90,10 @@ public class StadiumTests : SceneTest
     [Fact]
     public void SpectatorsTakeAMaterialAndAnimateTheirRows()
     {
-        var row = Find<SpectatorsInstance>("SpectatorsRow0");
+        var row = Part<SpectatorsInstance>("SpectatorsRow0");
         var material = row.GetComponent<Renderer>().sharedMaterial;
         Assert.Contains(material, row.originals);
-        Assert.Contains(Find<Renderer>("SpectatorsFlag0").sharedMaterial, row.originals);
+        Assert.Contains(Part<Renderer>("SpectatorsRow0/SpectatorsFlag0").sharedMaterial, row.originals);
         Assert.Equal(1f / 30, material.mainTextureScale.y, 4);
         var offsets = Sample(() => material.mainTextureOffset.y, 30);
         Assert.All(offsets, y => Assert.Equal(0, (y * 30) - Mathf.Round(y * 30), 2));
@@ -95,7 +103,7 @@ public class StadiumTests : SceneTest
     [Fact]
     public void WaterPushesItsWaveSettingsIntoTheMaterial()
     {
-        var water = Find<WaterLevelProperties>("Water");
+        var water = Part<WaterLevelProperties>("Water");
         FrameLoop.Step();
         Assert.Equal(0.2f, water.material.GetFloat("_WaveBendHeight"));
         Assert.Equal(1f, water.material.GetFloat("_WaveFactor"));
