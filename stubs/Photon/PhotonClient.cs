@@ -184,7 +184,7 @@ public class PhotonClient
                 break;
             case "joined":
                 player.ID = (int)m["actor"];
-                room = new Room(this, (string)m["room"], (int)m["maxPlayers"], (int)m["master"]);
+                room = new Room(this, (int)m["maxPlayers"], (int)m["master"]);
                 room.CustomProperties.Merge(PhotonCodec.DecodeTable(m["roomProps"].AsObject()));
                 foreach (var node in m["players"].AsArray()) AddPlayer(node.AsObject());
                 Callback("OnJoinedRoom");

@@ -1,5 +1,5 @@
 // Stand-in for Photon PUN (classic API): PhotonNetwork, the facade over the current PhotonClient, which
-// talks to the relay (stubs/PhotonServer). Offline mode keeps a room of the local player alone.
+// talks to the relay (stubs/PhotonServer).
 // Callbacks go to every live behaviour by name at the next frame while the message queue runs.
 using System.Linq;
 using ExitGames.Client.Photon;
@@ -8,7 +8,6 @@ using UnityEngine;
 public static class PhotonNetwork
 {
     static PhotonHandler handler;
-    static bool offline;
     static PhotonClient current = new PhotonClient();
 
     public static float BackgroundTimeout = 60f;
@@ -34,76 +33,32 @@ public static class PhotonNetwork
     public static int ResentReliableCommands => 0;
     public static int GetPing() => 0;
 
-    public static bool connected => offline || current.connected;
-    public static bool connectedAndReady => offline || current.connected;
-    public static bool isMasterClient => offline || player.IsMasterClient;
-
-    public static bool offlineMode
-    {
-        get => offline;
-        set
-        {
-            if (value == offline) return;
-            if (value) current.Disconnect();
-            if (!value) LeaveRoom();
-            offline = value;
-            SendMonoMessage(value ? "OnConnectedToMaster" : "OnDisconnectedFromPhoton");
-        }
-    }
+    public static bool connected => current.connected;
+    public static bool connectedAndReady => current.connected;
+    public static bool isMasterClient => player.IsMasterClient;
 
     public static bool ConnectUsingSettings(string gameVersion)
     {
-        if (offline) return false;
         EnsureHandler();
         return current.Connect();
     }
 
-    public static void Disconnect()
-    {
-        if (offline) offlineMode = false;
-        else current.Disconnect();
-    }
+    public static void Disconnect() => current.Disconnect();
 
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby) =>
-        offline ? JoinOfflineRoom(roomOptions) : current.CreateRoom("create", roomName, roomOptions);
+        current.CreateRoom("create", roomName, roomOptions);
 
     public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby) =>
-        offline ? JoinOfflineRoom(roomOptions) : current.CreateRoom("joinOrCreate", roomName, roomOptions);
+        current.CreateRoom("joinOrCreate", roomName, roomOptions);
 
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers, MatchmakingMode matchingType, TypedLobby typedLobby, string sqlLobbyFilter, string[] expectedUsers) =>
-        offline ? JoinOfflineRoom(new RoomOptions { MaxPlayers = expectedMaxPlayers })
-            : current.CreateRoom("joinRandom", null, new RoomOptions { MaxPlayers = expectedMaxPlayers }, sqlLobbyFilter);
+        current.CreateRoom("joinRandom", null, new RoomOptions { MaxPlayers = expectedMaxPlayers }, sqlLobbyFilter);
 
-    static bool JoinOfflineRoom(RoomOptions roomOptions)
-    {
-        if (room != null) return false;
-        player.ID = 1;
-        current.room = new Room(current, null, roomOptions.MaxPlayers, player.ID);
-        current.room.players[player.ID] = player;
-        if (roomOptions.CustomRoomProperties != null) current.room.CustomProperties.Merge(roomOptions.CustomRoomProperties);
-        SendMonoMessage("OnJoinedRoom");
-        return true;
-    }
-
-    public static bool LeaveRoom()
-    {
-        if (room == null) return false;
-        if (!offline) return current.LeaveRoom();
-        current.room = null;
-        player.ID = -1;
-        SendMonoMessage("OnLeftRoom");
-        return true;
-    }
+    public static bool LeaveRoom() => room != null && current.LeaveRoom();
 
     public static void RemoveRPCs(PhotonPlayer targetPlayer)
     {
-        if (!offline) current.Send(new System.Text.Json.Nodes.JsonObject { ["op"] = "removeRpcs", ["actor"] = targetPlayer.ID });
-    }
-
-    internal static void SendMonoMessage(string methodName, object parameter = null)
-    {
-        current.Callback(methodName, parameter);
-        EnsureHandler();
+        current.Send(new System.Text.Json.Nodes.JsonObject { ["op"] = "removeRpcs", ["actor"] = targetPlayer.ID });
     }
 
     static void EnsureHandler()

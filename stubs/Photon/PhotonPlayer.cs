@@ -21,7 +21,7 @@ public class PhotonPlayer
     public void SetCustomProperties(Hashtable propertiesToSet)
     {
         CustomProperties.Merge(propertiesToSet);
-        if (IsLocal && client != null && !PhotonNetwork.offlineMode)
+        if (IsLocal && client != null)
             client.Send(new JsonObject { ["op"] = "playerProps", ["props"] = PhotonCodec.EncodeTable(propertiesToSet) });
     }
 }

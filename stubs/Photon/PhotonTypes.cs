@@ -11,12 +11,10 @@ public class PunRPC : Attribute
 public struct PhotonMessageInfo
 {
     public readonly PhotonPlayer sender;
-    public readonly PhotonView photonView;
 
-    public PhotonMessageInfo(PhotonPlayer player, PhotonView view)
+    public PhotonMessageInfo(PhotonPlayer player)
     {
         sender = player;
-        photonView = view;
     }
 }
 

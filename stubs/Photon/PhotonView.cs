@@ -24,7 +24,7 @@ public class PhotonView : MonoBehaviour
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         var client = PhotonNetwork.client;
-        bool online = !PhotonNetwork.offlineMode && client.InRoom;
+        bool online = client.InRoom;
         if (online) client.SendRpc(viewID, methodName, target, parameters);
         if (target == PhotonTargets.Others || online && target == PhotonTargets.AllViaServer) return;
         Invoke(methodName, parameters, PhotonNetwork.player);
@@ -41,7 +41,7 @@ public class PhotonView : MonoBehaviour
 
     void Invoke(string methodName, object[] parameters, PhotonPlayer sender)
     {
-        var info = new PhotonMessageInfo(sender, this);
+        var info = new PhotonMessageInfo(sender);
         foreach (var behaviour in GetComponents<MonoBehaviour>())
             foreach (var method in behaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {

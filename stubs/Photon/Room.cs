@@ -11,7 +11,6 @@ public class Room
     internal int masterClientId;
     bool open = true;
 
-    public string Name { get; }
     public int PlayerCount => players.Count;
     public int MaxPlayers { get; set; }
     public Hashtable CustomProperties { get; } = new Hashtable();
@@ -22,14 +21,13 @@ public class Room
         set
         {
             open = value;
-            if (!PhotonNetwork.offlineMode) client.Send(new JsonObject { ["op"] = "roomOpen", ["open"] = value });
+            client.Send(new JsonObject { ["op"] = "roomOpen", ["open"] = value });
         }
     }
 
-    internal Room(PhotonClient client, string name, int maxPlayers, int masterClientId)
+    internal Room(PhotonClient client, int maxPlayers, int masterClientId)
     {
         this.client = client;
-        Name = name;
         MaxPlayers = maxPlayers;
         this.masterClientId = masterClientId;
     }
@@ -37,7 +35,7 @@ public class Room
     public void SetCustomProperties(Hashtable propertiesToSet)
     {
         CustomProperties.Merge(propertiesToSet);
-        if (!PhotonNetwork.offlineMode) client.Send(new JsonObject { ["op"] = "roomProps", ["props"] = PhotonCodec.EncodeTable(propertiesToSet) });
+        client.Send(new JsonObject { ["op"] = "roomProps", ["props"] = PhotonCodec.EncodeTable(propertiesToSet) });
         client.Callback("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
     }
 }

@@ -72,8 +72,6 @@ public class PhotonServer
         new Thread(AcceptLoop) { IsBackground = true }.Start();
     }
 
-    public void Stop() => listener.Stop();
-
     void AcceptLoop()
     {
         while (true)

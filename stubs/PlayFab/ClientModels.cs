@@ -17,7 +17,7 @@ namespace PlayFab.ClientModels
         public UserFacebookInfo FacebookInfo;
     }
     public class UserTitleInfo { public string DisplayName; public DateTime Created; public string AvatarUrl; }
-    public class UserFacebookInfo { public string FacebookId; public string FullName; }
+    public class UserFacebookInfo { }
 
     public class UpdateUserTitleDisplayNameRequest { public string DisplayName; }
     public class UpdateUserTitleDisplayNameResult { public string DisplayName; }
@@ -33,13 +33,10 @@ namespace PlayFab.ClientModels
         public string Description;
         public Dictionary<string, uint> VirtualCurrencyPrices;
         public Dictionary<string, uint> RealCurrencyPrices;
-        public List<string> Tags;
         public string CustomData;
         public CatalogItemConsumableInfo Consumable;
         public CatalogItemBundleInfo Bundle;
         public bool IsStackable;
-        public bool IsTradable;
-        public string ItemImageUrl;
     }
     public class CatalogItemConsumableInfo { public uint? UsageCount; public uint? UsagePeriod; }
     public class CatalogItemBundleInfo { public List<string> BundledItems; public Dictionary<string, uint> BundledVirtualCurrencies; }
@@ -67,15 +64,14 @@ namespace PlayFab.ClientModels
         public string BundleParent;
         public string UnitCurrency;
         public uint UnitPrice;
-        public Dictionary<string, string> CustomData;
     }
 
-    public class GetUserDataRequest { public string PlayFabId; public List<string> Keys; }
-    public class GetUserDataResult { public Dictionary<string, UserDataRecord> Data; public uint DataVersion; }
+    public class GetUserDataRequest { public List<string> Keys; }
+    public class GetUserDataResult { public Dictionary<string, UserDataRecord> Data; }
     public class UserDataRecord { public string Value; public DateTime LastUpdated; public UserDataPermission? Permission; }
-    public enum UserDataPermission { Private, Public }
+    public enum UserDataPermission { Private }
     public class UpdateUserDataRequest { public Dictionary<string, string> Data; public List<string> KeysToRemove; }
-    public class UpdateUserDataResult { public uint DataVersion; }
+    public class UpdateUserDataResult { }
 
     public class PurchaseItemRequest { public string ItemId; public string VirtualCurrency; public int Price; public string CatalogVersion; }
     public class PurchaseItemResult { public List<ItemInstance> Items; }
@@ -107,14 +103,11 @@ namespace PlayFab.ClientModels
 
     public class AddFriendRequest { public string FriendPlayFabId; }
     public class AddFriendResult { public bool Created; }
-    public class GetFriendsListRequest { }
-    public class GetFriendsListResult { public List<FriendInfo> Friends; }
-    public class FriendInfo { public string FriendPlayFabId; public string TitleDisplayName; public PlayerProfileModel Profile; }
 
     public class WriteClientPlayerEventRequest { public string EventName; public Dictionary<string, object> Body; public DateTime? Timestamp; }
     public class WriteEventResponse { public string EventId; }
 
-    public class ExecuteCloudScriptRequest { public string FunctionName; public object FunctionParameter; public bool? GeneratePlayStreamEvent; }
+    public class ExecuteCloudScriptRequest { public string FunctionName; public object FunctionParameter; }
     public class ExecuteCloudScriptResult { public string FunctionName; public object FunctionResult; public ScriptExecutionError Error; }
-    public class ScriptExecutionError { public string Error; public string Message; public string StackTrace; }
+    public class ScriptExecutionError { public string Message; }
 }

@@ -8,7 +8,5 @@ namespace PlayFab.Json
         public static string SerializeObject(object obj) => JsonConvert.SerializeObject(obj);
 
         public static T DeserializeObject<T>(string json) => JsonConvert.DeserializeObject<T>(json);
-
-        public static object DeserializeObject(string json) => JsonConvert.DeserializeObject(json);
     }
 }

@@ -34,7 +34,6 @@ namespace PlayFab
 
         internal class Title
         {
-            public string CatalogVersion;
             public Dictionary<string, int> StartingBalances;
             public List<CatalogItem> Catalog;
         }

@@ -30,8 +30,6 @@ namespace PlayFab
             resultCallback?.Invoke(result);
         }
 
-        public static bool IsClientLoggedIn() => session != null;
-
         public static void ForgetAllCredentials() => session = null;
 
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
@@ -226,19 +224,6 @@ namespace PlayFab
                     throw new Refusal(PlayFabErrorCode.UsersAlreadyFriends, "Already friends");
                 account.Friends.Add(request.FriendPlayFabId);
                 return new AddFriendResult { Created = true };
-            });
-        }
-
-        public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback)
-        {
-            Call(resultCallback, errorCallback, store => new GetFriendsListResult
-            {
-                Friends = Player(store).Friends.Select(id => Find(store, id)).Select(friend => new FriendInfo
-                {
-                    FriendPlayFabId = friend.PlayFabId,
-                    TitleDisplayName = friend.DisplayName,
-                    Profile = Profile(friend),
-                }).ToList()
             });
         }
 

@@ -19,7 +19,5 @@ namespace PlayFab
         public PlayFabErrorCode Error;
         public string ErrorMessage;
         public int HttpCode = 400;
-
-        public string GenerateErrorReport() => Error + ": " + ErrorMessage;
     }
 }

@@ -46,7 +46,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke()
         {
             InvokePersistent(null);
@@ -57,12 +56,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(arg0);
-            foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0);
-        }
+        public void Invoke(T0 arg0) => InvokePersistent(arg0);
     }
 }

@@ -23,7 +23,7 @@ namespace UnityEngine
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { ReachableViaLocalAreaNetwork }
 
     public static class Screen
     {

@@ -15,18 +15,12 @@ namespace UnityEngine
         public GameObject gameObject { get => go; internal set => go = value; }
         public Transform transform => go?.transform;
         public override string name { get => go?.name; set { if (go != null) go.name = value; } }
-        public string tag { get => go.tag; set => go.tag = value; }
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
-        public Component GetComponent(string type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public bool CompareTag(string tag) => go.CompareTag(tag);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -56,8 +50,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<Invocation> invocations = new List<Invocation>();
 
-        public bool useGUILayout { get; set; } = true;
-
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         internal static MethodInfo FindMessage(Type type, string name)
         {
@@ -71,7 +63,6 @@ namespace UnityEngine
                 return messages[(type, name)] = m;
             }
         }
-        internal bool HasMessage(string name) => FindMessage(GetType(), name) != null;
 
         // Calls a Unity message or an invoked method by name; a message that returns IEnumerator runs as a coroutine.
         internal object Message(string name, object arg)
@@ -116,18 +107,11 @@ namespace UnityEngine
             co.Step();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName, object value = null) => StartCoroutine((IEnumerator)FindMessage(GetType(), methodName).Invoke(this, value == null ? null : new[] { value }));
-        public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; coroutines.Remove(routine); } }
-        public void StopCoroutine(IEnumerator routine) { foreach (var co in coroutines.Where(c => c.routine == routine).ToList()) StopCoroutine(co); }
-        public void StopCoroutine(string methodName) { foreach (var co in coroutines.Where(c => c.methodName == methodName).ToList()) StopCoroutine(co); }
-        public void StopAllCoroutines() { foreach (var co in coroutines.ToList()) StopCoroutine(co); }
 
         public void Invoke(string methodName, float time) => invocations.Add(new Invocation { method = methodName, at = Time.time + time, rate = -1 });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => invocations.Add(new Invocation { method = methodName, at = Time.time + time, rate = repeatRate });
         public void CancelInvoke() => invocations.Clear();
         public void CancelInvoke(string methodName) => invocations.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking() => invocations.Count > 0;
-        public bool IsInvoking(string methodName) => invocations.Any(i => i.method == methodName);
 
         internal void RunInvocations()
         {
@@ -138,8 +122,6 @@ namespace UnityEngine
                 Message(inv.method, null);
             }
         }
-
-        public static void print(object message) => Debug.Log(message);
 
         internal class Invocation
         {

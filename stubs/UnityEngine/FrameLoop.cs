@@ -150,12 +150,10 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static float fixedDeltaTime { get; set; } = FrameLoop.frameTime;
-        public static float fixedTime => time;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         internal static float timeSinceLevelLoadStart;
         public static float timeSinceLevelLoad => time - timeSinceLevelLoadStart;
-        public static float smoothDeltaTime => deltaTime;
     }
 
     public class YieldInstruction { }
@@ -163,8 +161,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
-        internal readonly string methodName;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         object waiting;
         float waitUntil;
@@ -173,8 +169,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
-            methodName = routine.GetType().Name.Split('>')[0].TrimStart('<');
             stack.Push(routine);
         }
 
@@ -182,10 +176,8 @@ namespace UnityEngine
         {
             switch (waiting)
             {
-                case WaitForSecondsRealtime r: return Time.realtimeSinceStartup >= waitUntil;
                 case WaitForSeconds w: return Time.time >= waitUntil;
                 case Coroutine c: return c.done;
-                case CustomYieldInstruction y: return !y.keepWaiting;
                 default: return true;
             }
         }
@@ -201,10 +193,9 @@ namespace UnityEngine
                 catch (Exception e) { Debug.LogException(e); moved = false; stack.Clear(); }
                 if (!moved) { if (stack.Count > 0) stack.Pop(); continue; }
                 var current = stack.Peek().Current;
-                if (current is IEnumerator nested && !(current is CustomYieldInstruction)) { stack.Push(nested); continue; }
+                if (current is IEnumerator nested) { stack.Push(nested); continue; }
                 waiting = current;
                 if (current is WaitForSeconds w) waitUntil = Time.time + w.seconds;
-                if (current is WaitForSecondsRealtime r) waitUntil = Time.realtimeSinceStartup + r.waitTime;
                 waitFixed = current is WaitForFixedUpdate;
                 waitEndOfFrame = current is WaitForEndOfFrame;
                 return;
@@ -221,30 +212,4 @@ namespace UnityEngine
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting => false;
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
 }

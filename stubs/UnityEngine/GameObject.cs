@@ -14,13 +14,10 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
-        public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components)
         {
@@ -62,7 +59,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -76,15 +72,6 @@ namespace UnityEngine
             if (!includeInactive && !t.gameObject.activeInHierarchy) return;
             found.AddRange(t.gameObject.GetComponents<T>());
             foreach (var child in t.children.ToList()) Collect(child, includeInactive, found);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
         }
 
         public void SetActive(bool value)
@@ -116,7 +103,7 @@ namespace UnityEngine
 
         internal GameObject CloneHierarchy(Dictionary<object, object> map)
         {
-            var copy = new GameObject(name) { active = active, tag = tag, layer = layer };
+            var copy = new GameObject(name) { active = active, layer = layer };
             map[this] = copy;
             if (transform is RectTransform) copy.AddComponent(typeof(RectTransform));
             copy.transform.CopyFrom(transform);
@@ -151,20 +138,10 @@ namespace UnityEngine
             }
             return FrameLoop.objects.FirstOrDefault(g => g && g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FrameLoop.objects.FirstOrDefault(g => g && g.tag == tag && g.activeInHierarchy);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => FrameLoop.objects.Where(g => g && g.tag == tag && g.activeInHierarchy).ToArray();
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
             foreach (var c in components.OfType<MonoBehaviour>().ToList()) c.Message(methodName, value);
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in Behaviours()) c.Message(methodName, value);
-        }
-        public bool CompareTag(string tag) => this.tag == tag;
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

@@ -16,9 +16,7 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => objectName; set => objectName = value; }
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().Name + ")";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
         public override int GetHashCode() => id;
@@ -58,7 +56,6 @@ namespace UnityEngine
             go?.WakeAfterClone();
             return clone;
         }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, position, rotation, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             var clone = (T)Clone(original, null, false);
@@ -72,9 +69,6 @@ namespace UnityEngine
             }
             return clone;
         }
-        public static Object Instantiate(Object original) => Clone(original, null);
-        public static Object Instantiate(Object original, Transform parent) => Instantiate<Object>(original, parent);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate<Object>(original, position, rotation);
 
         static Object Clone(Object original, Transform parent, bool wake = true)
         {
@@ -142,9 +136,6 @@ namespace UnityEngine
             return obj;
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 
     public class ScriptableObject : Object
     {

@@ -7,12 +7,8 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material shared, instance;
-        Material[] sharedArray;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
         public bool receiveShadows { get; set; } = true;
 
@@ -27,38 +23,20 @@ namespace UnityEngine
             }
             set { shared = value; instance = value; }
         }
-        public Material[] sharedMaterials { get => sharedArray ?? (shared == null ? new Material[0] : new[] { shared }); set { sharedArray = value; sharedMaterial = value.Length > 0 ? value[0] : null; } }
-        public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
     }
 
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
         public SkinQuality quality { get; set; }
     }
 
     public enum SkinQuality { Auto, Bone1 }
-    public class LineRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-    }
-
-    public class MeshFilter : Component
-    {
-        public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get => mesh; set => mesh = value; }
-    }
-
-    public class Mesh : Object
-    {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
     }
 
     public class Material : Object
@@ -70,7 +48,6 @@ namespace UnityEngine
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureOffset { get; set; }
         public Vector2 mainTextureScale { get; set; } = Vector2.one;
-        public int renderQueue { get; set; }
 
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
@@ -84,15 +61,10 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => properties[name] = value;
         public float GetFloat(string name) => properties.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetInt(string name, int value) => properties[name] = (float)value;
-        public int GetInt(string name) => (int)GetFloat(name);
         public void SetColor(string name, Color value) => properties[name] = value;
         public Color GetColor(string name) => properties.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
         public void SetTexture(string name, Texture value) => properties[name] = value;
         public Texture GetTexture(string name) => properties.TryGetValue(name, out var v) ? v as Texture : null;
-        public void SetVector(string name, Vector4 value) => properties[name] = value;
-        public bool HasProperty(string name) => properties.ContainsKey(name);
-        public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.properties) properties[p.Key] = p.Value; }
     }
 
     public class Shader : Object
@@ -104,22 +76,15 @@ namespace UnityEngine
     {
         public int width { get; set; } = 1;
         public int height { get; set; } = 1;
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture2D : Texture
     {
         byte[] image = new byte[0];
 
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public void SetPixel(int x, int y, Color color) { }
-        public void Apply() { }
         // The image's bytes are kept as given, not decoded; bytes that are no PNG or JPG image are refused.
         public bool LoadImage(byte[] data)
         {
@@ -128,17 +93,12 @@ namespace UnityEngine
             return isImage;
         }
         public byte[] EncodeToPNG() => image;
-        public static Texture2D whiteTexture => new Texture2D(1, 1);
-        public static Texture2D blackTexture => new Texture2D(1, 1);
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 }
