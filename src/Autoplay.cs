@@ -5,6 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The test bot started by the "AutoPlay" command-line argument: each frame the open menu plays itself
 /// through its UpdateAutoplay; a menu that has none gets one of its buttons pressed now and then.
+/// Matches play themselves as in demo mode (the AI on both sides; replays and half time end by themselves).
 /// </summary>
 public class Autoplay : GameEngineSingleton<Autoplay>
 {
@@ -16,6 +17,7 @@ public class Autoplay : GameEngineSingleton<Autoplay>
     public void EnableAutoplay()
     {
         isEnabled = true;
+        GameEngineSingleton<GameProfile>.Instance.demo = true;
     }
 
     void Update()

@@ -89,7 +89,8 @@ public class HUD : MonoBehaviour
         UpdateGameControlBlocking();
     }
 
-    // Leaves the match from the pause panel without a result; online, the player gives up.
+    // Quitting from the pause panel gives up: the match ends into the result menu (online, the opponent
+    // is told); the tutorial goes back to the menu it started from.
     public void OnQuitClicked()
     {
         if (Global.global.game.isOnline)
@@ -99,11 +100,8 @@ public class HUD : MonoBehaviour
             return;
         }
         GameProfile pp = GameEngineSingleton<GameProfile>.Instance;
-        if (pp.selectedGameModeDefinition.gameMode != GameMode.Tutorial)
-        {
-            pp.returnToMenuAfterGame = "MenuGameMode";
-        }
-        LeaveMatch();
+        pp.matchResults.didGiveUp = pp.selectedGameModeDefinition.gameMode != GameMode.Tutorial;
+        ShowStatsAfterGame();
     }
 
     public void ShowPauseButton(bool show)

@@ -34,6 +34,7 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
 	{
 		base.OnPlayerLogin(result);
 		SpinUpdateConfigurations();
+		GameEngineSingleton<NetworkManager>.Instance.ConnectWithPlayerAccount();
 	}
 
 	public override void OnAccountInfoUpdated()

@@ -1,4 +1,5 @@
-// Stand-in for the maker's framework: the game's audio player (plain: nothing is heard).
+// Stand-in for the maker's framework: the game's audio player (plain: nothing is heard); the sound switch
+// is kept in the device storage.
 using UnityEngine;
 
 public class GameEngineAudio : GameEngineSingleton<GameEngineAudio>
@@ -7,7 +8,17 @@ public class GameEngineAudio : GameEngineSingleton<GameEngineAudio>
 
     public AudioListener audioListener { get; set; }
 
-    public bool muteAllAudio { get; set; }
+    static GameEngineStorage Storage => GameEngineSingleton<GameEngineStorage>.Instance;
+
+    public bool muteAllAudio
+    {
+        get => Storage.plist.getBool("MuteAllAudio");
+        set
+        {
+            Storage.plist.setBool("MuteAllAudio", value);
+            Storage.Save();
+        }
+    }
 
     void Awake()
     {

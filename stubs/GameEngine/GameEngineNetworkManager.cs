@@ -1,11 +1,13 @@
 // Stand-in for the maker's framework: the network manager over Photon PUN and Photon Chat. It keeps
 // a NetworkPlayer for each player of the room, turns Photon's callbacks into its listeners' callbacks,
-// shares the master's match properties through the room and keeps the chat friends (online, or playing
-// while in a room) and passes on their private messages.
+// shares the master's match properties through the room and keeps the chat friends (the account's friends:
+// online, or playing while in a room) and passes on their private messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using ExitGames.Client.Photon.Chat;
+using PlayFab;
+using PlayFab.ClientModels;
 using UnityEngine;
 
 public class GameEngineNetworkManager<T> : GameEngineSingleton<T>, IChatClientListener where T : MonoBehaviour
@@ -170,9 +172,12 @@ public class GameEngineNetworkManager<T> : GameEngineSingleton<T>, IChatClientLi
 
     // Chat
 
+    // Connects the chat as the account; the account's friends on the backend are the chat friends.
     public void ConnectChat(string userId)
     {
         if (chatClient == null) chatClient = new ChatClient(this);
+        chatFriends.Clear();
+        PlayFabClientAPI.GetFriendsList(new GetFriendsListRequest(), result => result.Friends.ForEach(friend => AddChatFriend(friend.FriendPlayFabId)), null);
         chatClient.Connect(string.Empty, "1", new AuthenticationValues(userId));
     }
 

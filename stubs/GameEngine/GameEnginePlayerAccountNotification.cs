@@ -1,4 +1,5 @@
-// Stand-in for the maker's framework: a message from the backend (title data "Notifications") for the player.
+// Stand-in for the maker's framework: a message from the backend (title data "Notifications") for the player;
+// its read mark is kept in the device storage, by title.
 using UnityEngine;
 
 public class GameEnginePlayerAccountNotification
@@ -14,7 +15,18 @@ public class GameEnginePlayerAccountNotification
     public string MessageCenterText;
     public string Image;
     public Texture2D texture;
-    public bool read;
+
+    static GameEngineStorage Storage => GameEngineSingleton<GameEngineStorage>.Instance;
+
+    public bool read
+    {
+        get => Storage.plist.getBool("NotificationRead_" + Title);
+        set
+        {
+            Storage.plist.setBool("NotificationRead_" + Title, value);
+            Storage.Save();
+        }
+    }
 
     public bool IsRead() => read;
 }

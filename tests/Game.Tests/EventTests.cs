@@ -214,6 +214,13 @@ public class EventTests : SceneTest
         Assert.Equal("NOW FRIENDS", popup.labelAddFriends.text);
         Assert.False(popup.buttonAddAsFriend.interactable);
         Assert.NotNull(GameEngineSingleton<NetworkManager>.Instance.GetChatFriend(rival));
+
+        // After a new start the backend's friend is a chat friend again.
+        EndProgram();
+        Start();
+        OpenDailyEvents();
+        Click("entry1");
+        Assert.Equal("FRIENDS", Menu<MenuPlayerProfilePopup>().labelAddFriends.text);
     }
 
     [Fact]
@@ -234,6 +241,14 @@ public class EventTests : SceneTest
         Assert.True(news.imageNew.gameObject.activeSelf);
 
         popup.OnBackClicked();
+        FrameLoop.Step();
+        Assert.Same(Menu<MenuHallOfFame>(), manager.CurrentMenu);
+
+        // Read, it stays read after a new start.
+        EndProgram();
+        manager = Start();
+        Click("buttonPlay");
+        Click("MenuButtonHallOfFame");
         FrameLoop.Step();
         Assert.Same(Menu<MenuHallOfFame>(), manager.CurrentMenu);
     }

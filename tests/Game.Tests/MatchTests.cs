@@ -11,8 +11,8 @@ public class MatchTests : SceneTest
     static GameEngineInput Input => GameEngineSingleton<GameEngineInput>.Instance;
 
     // A short quick game (the shortest match time of the settings) that the AI plays for both sides
-    // when demo is set; the intro is run through.
-    static Game StartMatch(GameMode mode = GameMode.QuickGame, bool demo = true, int players = 1)
+    // when demo is set (or autoplay runs); the intro is run through.
+    static Game StartMatch(GameMode mode = GameMode.QuickGame, bool demo = true, int players = 1, bool autoplay = false)
     {
         Program.Start();
         var pp = Profile;
@@ -22,6 +22,7 @@ public class MatchTests : SceneTest
         pp.isDebugBuild = false;
         pp.gameSettingMatchTime = 0;
         pp.selectedNumberOfPlayers = players;
+        if (autoplay) Autoplay.Instance.EnableAutoplay();
         SceneManager.LoadScene(LevelScene.Name);
         FrameLoop.Step();
         var game = Global.global.game;
@@ -34,9 +35,9 @@ public class MatchTests : SceneTest
     static bool IsOpen(string menu) => Object.FindObjectsOfType<GameEngineMenu>(true).Any(m => m.name == menu && m.IsOpen);
 
     [Fact]
-    public void QuickGamePlaysToItsEndAndTheResultMenuShowsTheScore()
+    public void AutoplayPlaysAQuickGameToItsEndAndTheResultMenuShowsTheScore()
     {
-        var game = StartMatch();
+        var game = StartMatch(demo: false, autoplay: true);
         Assert.Equal("GER", Find<Text>("LabelTeamLeft").text);
         int periods = 0;
         Assert.True(FrameLoop.RunUntil(() =>
@@ -45,17 +46,18 @@ public class MatchTests : SceneTest
             periods = Mathf.Max(periods, game.period);
             return false;
         }, 900));
-        FrameLoop.Step();
         var result = Profile.matchResults;
+        string score = result.score[1] + ":" + result.score[2];
         Assert.True(periods >= 2);
-        Assert.True(IsOpen("MenuMatchResult"));
-        Assert.Equal(result.score[1] + ":" + result.score[2], GameObject.Find("MenuMatchResult").GetComponent<MenuMatchResult>().labelScore.text);
         Assert.True(result.passes[1] + result.passes[2] > 0);
+        // The bot goes on from the result menu at once.
+        FrameLoop.Step();
+        Assert.Equal(score, Object.FindObjectOfType<MenuMatchResult>(true).labelScore.text);
         Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
-    public void PauseHoldsTheClockResumeRunsItAndQuitGoesBackToTheHub()
+    public void PauseHoldsTheClockResumeRunsItAndQuitGivesUp()
     {
         var game = StartMatch();
         Click("ButtonPause");
@@ -70,7 +72,8 @@ public class MatchTests : SceneTest
         Click("ButtonQuit");
         FrameLoop.Step();
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.True(IsOpen("MenuGameMode"));
+        Assert.True(IsOpen("MenuMatchResult"));
+        Assert.Equal("GAVE UP", Find<Text>("labelResult").text);
         Assert.Equal(1f, Time.timeScale);
     }
 
@@ -122,11 +125,13 @@ public class MatchTests : SceneTest
     [Fact]
     public void TheStadiumTakesTheHomeTeamsLawnAndColours()
     {
+        // The first match of a start, not set up by the quick game's menu: the player's team is at home.
         StartMatch();
         var tiles = GameObject.Find("Lawn").GetComponentsInChildren<MeshRenderer>();
         Assert.Contains(tiles, t => t.sharedMaterial.name == "Lawn1");
         Assert.Contains(tiles, t => t.sharedMaterial.name == "Lawn2");
-        var home = Profile.homeMatch ? Profile.selectedTeam1 : Profile.selectedTeam2;
+        var home = Profile.selectedTeam1;
+        Assert.NotEqual(home.teamColor, Profile.selectedTeam2.teamColor);
         Assert.All(Object.FindObjectsOfType<SpectatorsFlagColor>(true), flag => Assert.Equal(home.teamColor, flag.GetComponent<MeshRenderer>().sharedMaterial.color));
         var corner = GameObject.Find("CornerFlag0").transform;
         float angle = corner.localEulerAngles.z;

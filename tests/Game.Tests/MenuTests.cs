@@ -98,13 +98,17 @@ public class MenuTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void OptionsSetQualityAndSound()
+    public void OptionsSetQualityAndSoundAndKeepThemForTheNextStart()
     {
         MenuHost.Start();
         MenuHost.Click("buttonPlay");
         MenuHost.Click("buttonOptions");
         MenuHost.Click("buttonQualityLow");
         MenuHost.Click("buttonSoundOff");
+        EndProgram();
+        Program.Start();
+        MenuHost.Click("buttonPlay");
+        MenuHost.Click("buttonOptions");
         Assert.Equal(GameEngineQuality.QualityLevel.Low, GameEngineQuality.Instance.GetQualityLevelEnum());
         Assert.True(GameEngineAudio.Instance.muteAllAudio);
         var screen = MenuScene.Describe();
@@ -180,13 +184,13 @@ public class MenuTests : SceneTest, IDisposable
         Quit();
     }
 
-    // The match is left through the HUD (after its intro), which lets go of the game's input and ads events.
+    // The match is given up through the HUD (after its intro), which lets go of the game's input and ads events.
     static void Quit()
     {
         Assert.True(FrameLoop.RunUntil(() => Global.global.game.intro == 0, 30));
         Assert.Null(Run("click ButtonPause"));
         Assert.Null(Run("click ButtonQuit"));
-        Assert.Contains("menu MenuGameMode", MenuScene.Describe());
+        Assert.Contains("menu MenuMatchResult", MenuScene.Describe());
     }
 
     [Fact]

@@ -9,12 +9,18 @@ public abstract class SceneTest
 {
     protected SceneTest()
     {
-        foreach (var game in UnityEngine.Object.FindObjectsOfType<Game>(true)) game.RemoveDelegates();
-        foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true))
-            if (root && root.parent == null) UnityEngine.Object.DestroyImmediate(root.gameObject);
+        EndProgram();
         Time.timeScale = 1f;
         UnityEngine.Random.InitState(1);
         Debug.enabled = false;
+    }
+
+    // Every object goes, as when the program ends; a start after it reads the data folder afresh.
+    protected static void EndProgram()
+    {
+        foreach (var game in UnityEngine.Object.FindObjectsOfType<Game>(true)) game.RemoveDelegates();
+        foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true))
+            if (root && root.parent == null) UnityEngine.Object.DestroyImmediate(root.gameObject);
     }
 
     protected static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
