@@ -1,10 +1,11 @@
-using System.Linq;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The test bot started by the "AutoPlay" command-line argument: each frame the open menu plays itself
 /// through its UpdateAutoplay; a menu that has none gets one of its buttons pressed now and then.
+/// Matches play themselves as in demo mode (the AI on both sides; replays and half time end by themselves).
 /// </summary>
 public class Autoplay : GameEngineSingleton<Autoplay>
 {
@@ -16,6 +17,7 @@ public class Autoplay : GameEngineSingleton<Autoplay>
     public void EnableAutoplay()
     {
         isEnabled = true;
+        GameEngineSingleton<GameProfile>.Instance.demo = true;
     }
 
     void Update()
@@ -38,10 +40,17 @@ public class Autoplay : GameEngineSingleton<Autoplay>
         else if (Time.time >= nextPress)
         {
             nextPress = Time.time + pressInterval;
-            Button[] buttons = menu.GetComponentsInChildren<Button>().Where(Pressable).ToArray();
-            if (buttons.Length > 0)
+            List<Button> buttons = new List<Button>();
+            foreach (Button button in menu.GetComponentsInChildren<Button>())
             {
-                buttons[Random.Range(0, buttons.Length)].onClick.Invoke();
+                if (Pressable(button))
+                {
+                    buttons.Add(button);
+                }
+            }
+            if (buttons.Count > 0)
+            {
+                buttons[Random.Range(0, buttons.Count)].onClick.Invoke();
             }
         }
     }

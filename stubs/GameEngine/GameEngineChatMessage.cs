@@ -1,6 +1,4 @@
-// Stand-in for the maker's framework: a private chat message from another user.
+// Stand-in for the maker's framework: a private chat message, the type the game's listeners take (nothing sends one here).
 public class GameEngineChatMessage
 {
-    public string sender;
-    public string message;
 }

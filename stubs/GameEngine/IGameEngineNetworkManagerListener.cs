@@ -11,7 +11,6 @@ public interface IGameEngineNetworkManagerListener
     void OnNetworkPlayerJoined(NetworkPlayer player);
     void OnNetworkPlayerDisconnected(NetworkPlayer player);
     void OnChatConnected();
-    void OnChatPrivateMessage(GameEngineChatMessage chatMessage);
     void OnChatOnlineStatusChanged(GameEngineChatFriend friend);
     void OnMatchPropertiesReceived();
 }

@@ -1,5 +1,5 @@
 // Stand-in for Photon Chat: the chat client and its listener, over the relay (stubs/PhotonServer, the same
-// address and port as the game server): friends' online status and private messages. Service, called each
+// address and port as the game server): friends' online status. Service, called each
 // frame by its owner, runs what the server sent.
 using System;
 using System.Collections.Concurrent;
@@ -17,7 +17,6 @@ namespace ExitGames.Client.Photon.Chat
         void OnConnected();
         void OnDisconnected();
         void OnStatusUpdate(string user, int status, bool gotMessage, object message);
-        void OnPrivateMessage(string sender, object message, string channelName);
     }
 
     public class AuthenticationValues
@@ -104,9 +103,6 @@ namespace ExitGames.Client.Photon.Chat
                     case "status":
                         listener.OnStatusUpdate((string)m["user"], (int)m["status"], false, null);
                         break;
-                    case "private":
-                        listener.OnPrivateMessage((string)m["from"], PhotonCodec.Decode(m["message"]), (string)m["from"]);
-                        break;
                 }
             }
         }
@@ -122,7 +118,5 @@ namespace ExitGames.Client.Photon.Chat
         public bool AddFriends(string[] friends) => CanChat && Send(new JsonObject { ["op"] = "friends", ["friends"] = new JsonArray(friends.Select(f => (JsonNode)f).ToArray()) });
 
         public bool SetOnlineStatus(int status) => CanChat && Send(new JsonObject { ["op"] = "status", ["status"] = status });
-
-        public bool SendPrivateMessage(string target, object message) => CanChat && Send(new JsonObject { ["op"] = "private", ["to"] = target, ["message"] = PhotonCodec.Encode(message) });
     }
 }

@@ -2,7 +2,7 @@
 // speaks one JSON object per line over TCP. Game: lobby of rooms with their lobby-visible properties,
 // join-random with the SQL filter on C0 (32760 when nothing matches), create / join / leave rooms,
 // master client, player and room custom properties, RPCs to others / all / buffered, player count,
-// notice of a player who left or dropped. Chat: friends' online status and private messages.
+// notice of a player who left or dropped. Chat: friends' online status.
 // Property and RPC values travel as the client encodes them; the relay reads only C0.
 using System;
 using System.Collections.Generic;
@@ -216,10 +216,6 @@ public class PhotonServer
                     var online = peers.FirstOrDefault(p => p.chatUser == friend);
                     Send(peer, new JsonObject { ["op"] = "status", ["user"] = friend, ["status"] = online?.status ?? 0 });
                 }
-                break;
-            case "private":
-                foreach (var p in peers.Where(p => p.chatUser == (string)m["to"]))
-                    Send(p, new JsonObject { ["op"] = "private", ["from"] = peer.chatUser, ["message"] = m["message"]?.DeepClone() });
                 break;
         }
     }

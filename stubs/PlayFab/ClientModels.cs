@@ -103,6 +103,9 @@ namespace PlayFab.ClientModels
 
     public class AddFriendRequest { public string FriendPlayFabId; }
     public class AddFriendResult { public bool Created; }
+    public class GetFriendsListRequest { }
+    public class GetFriendsListResult { public List<FriendInfo> Friends; }
+    public class FriendInfo { public string FriendPlayFabId; }
 
     public class WriteClientPlayerEventRequest { public string EventName; public Dictionary<string, object> Body; public DateTime? Timestamp; }
     public class WriteEventResponse { public string EventId; }

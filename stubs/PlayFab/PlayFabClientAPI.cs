@@ -227,6 +227,14 @@ namespace PlayFab
             });
         }
 
+        public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback)
+        {
+            Call(resultCallback, errorCallback, store => new GetFriendsListResult
+            {
+                Friends = Player(store).Friends.Select(id => new FriendInfo { FriendPlayFabId = id }).ToList()
+            });
+        }
+
         public static void WritePlayerEvent(WriteClientPlayerEventRequest request, Action<WriteEventResponse> resultCallback, Action<PlayFabError> errorCallback)
         {
             Call(resultCallback, errorCallback, store =>

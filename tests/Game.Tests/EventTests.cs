@@ -200,6 +200,12 @@ public class EventTests : SceneTest
         Assert.Equal("NOW FRIENDS", popup.labelAddFriends.text);
         Assert.False(popup.buttonAddAsFriend.interactable);
         Assert.NotNull(GameEngineSingleton<NetworkManager>.Instance.GetChatFriend(rival));
+
+        // After a new start the backend's friend is a chat friend again.
+        Start();
+        OpenDailyEvents();
+        Click("entry1");
+        Assert.Equal("FRIENDS", Menu<MenuPlayerProfilePopup>().labelAddFriends.text);
         popup.playerID = PlayerAccount.Instance.userProfile.userPlayerAccountID;
         popup.UpdateProfile();
         Assert.DoesNotContain("NOW FRIENDS", MenuScene.Describe()); // the label hides with its button
@@ -222,7 +228,14 @@ public class EventTests : SceneTest
         Assert.Equal("NEWS - WELCOME", news.labelTitle.text);
         Assert.True(news.imageNew.gameObject.activeSelf);
 
-        popup.OnBackClicked();
+        Click("buttonBack");
+        FrameLoop.Step();
+        Assert.Same(Menu<MenuHallOfFame>(), Manager.CurrentMenu);
+
+        // Read, it stays read after a new start.
+        Start();
+        Click("buttonPlay");
+        Click("MenuButtonHallOfFame");
         FrameLoop.Step();
         Assert.Same(Menu<MenuHallOfFame>(), Manager.CurrentMenu);
     }

@@ -21,9 +21,10 @@ public class MatchTests : SceneTest
     static bool IsOpen(string menu) => Object.FindObjectsOfType<GameEngineMenu>(true).Any(m => m.name == menu && m.IsOpen);
 
     [Fact]
-    public void QuickGamePlaysToItsEndAndTheResultMenuShowsTheScore()
+    public void AutoplayPlaysAQuickGameToItsEndAndTheResultMenuShowsTheScore()
     {
-        var game = StartMatch();
+        var game = MatchScene(autoplay: true);
+        Assert.True(FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0, 30));
         Assert.Equal("GER", Find<Text>("LabelTeamLeft").text);
         int periods = 0;
         Assert.True(FrameLoop.RunUntil(() =>
@@ -32,19 +33,20 @@ public class MatchTests : SceneTest
             periods = Mathf.Max(periods, game.period);
             return false;
         }, 900));
-        FrameLoop.Step();
         var result = Profile.matchResults;
+        string score = result.score[1] + ":" + result.score[2];
         Assert.True(periods >= 2);
-        Assert.True(IsOpen("MenuMatchResult"));
-        var menu = GameObject.Find("MenuMatchResult").GetComponent<MenuMatchResult>();
-        Assert.Equal(result.score[1] + ":" + result.score[2], menu.labelScore.text);
-        Assert.InRange(menu.scrollView.pages, 1, 2); // the top players' cards
         Assert.True(result.passes[1] + result.passes[2] > 0);
+        // The bot goes on from the result menu at once.
+        FrameLoop.Step();
+        var menu = Menu<MenuMatchResult>();
+        Assert.Equal(score, menu.labelScore.text);
+        Assert.InRange(menu.scrollView.pages, 1, 2); // the top players' cards
         Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
-    public void PauseHoldsTheClockResumeRunsItAndQuitGoesBackToTheHub()
+    public void PauseHoldsTheClockResumeRunsItAndQuitGivesUp()
     {
         var game = StartMatch();
         Click("ButtonPause");
@@ -59,7 +61,8 @@ public class MatchTests : SceneTest
         Click("ButtonQuit");
         FrameLoop.Step();
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.True(IsOpen("MenuGameMode"));
+        Assert.True(IsOpen("MenuMatchResult"));
+        Assert.Equal("GAVE UP", Find<Text>("labelResult").text);
         Assert.Equal(1f, Time.timeScale);
     }
 
@@ -115,11 +118,13 @@ public class MatchTests : SceneTest
     [Fact]
     public void TheStadiumTakesTheHomeTeamsLawnAndColours()
     {
+        // The first match of a start, not set up by the quick game's menu: the player's team is at home.
         StartMatch();
         var tiles = GameObject.Find("Lawn").GetComponentsInChildren<MeshRenderer>();
         Assert.Contains(tiles, t => t.sharedMaterial.name == "Lawn1");
         Assert.Contains(tiles, t => t.sharedMaterial.name == "Lawn2");
-        var home = Profile.homeMatch ? Profile.selectedTeam1 : Profile.selectedTeam2;
+        var home = Profile.selectedTeam1;
+        Assert.NotEqual(home.teamColor, Profile.selectedTeam2.teamColor);
         Assert.All(Object.FindObjectsOfType<SpectatorsFlagColor>(true), flag => Assert.Equal(home.teamColor, flag.GetComponent<MeshRenderer>().sharedMaterial.color));
     }
 

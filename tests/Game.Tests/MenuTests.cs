@@ -60,13 +60,16 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
-    public void OptionsSetQualityAndSound()
+    public void OptionsSetQualityAndSoundAndKeepThemForTheNextStart()
     {
         Start();
         Click("buttonPlay");
         Click("buttonOptions");
         Click("buttonQualityLow");
         Click("buttonSoundOff");
+        Start();
+        Click("buttonPlay");
+        Click("buttonOptions");
         Assert.Equal(GameEngineQuality.QualityLevel.Low, GameEngineQuality.Instance.GetQualityLevelEnum());
         Assert.True(GameEngineAudio.Instance.muteAllAudio);
         var screen = MenuScene.Describe();
@@ -155,12 +158,12 @@ public class MenuTests : SceneTest
         Assert.Equal("50", panel.inputBet.text);
     }
 
-    // The match is left through the HUD (after its intro), which lets go of the game's input and ads events.
+    // The match is given up through the HUD (after its intro), which lets go of the game's input and ads events.
     static void Quit()
     {
         Assert.True(FrameLoop.RunUntil(() => Global.global.game.intro == 0, 30));
         Assert.Null(Run("click ButtonPause"));
         Assert.Null(Run("click ButtonQuit"));
-        Assert.Contains("menu MenuGameMode", MenuScene.Describe());
+        Assert.Contains("menu MenuMatchResult", MenuScene.Describe());
     }
 }

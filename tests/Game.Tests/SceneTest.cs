@@ -12,9 +12,7 @@ public abstract class SceneTest
 {
     protected SceneTest()
     {
-        foreach (var game in UnityEngine.Object.FindObjectsOfType<Game>(true)) game.RemoveDelegates();
-        foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true))
-            if (root && root.parent == null) UnityEngine.Object.DestroyImmediate(root.gameObject);
+        EndProgram();
         Time.timeScale = 1f;
         UnityEngine.Random.InitState(1);
         Debug.enabled = false;
@@ -28,24 +26,33 @@ public abstract class SceneTest
 
     protected static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 
-    // A start of the game as the host makes it, on the test's data folder: the objects an earlier start kept
-    // across scenes go first, so the account logs in anew.
+    // Every object goes, as when the program ends.
+    static void EndProgram()
+    {
+        foreach (var game in UnityEngine.Object.FindObjectsOfType<Game>(true)) game.RemoveDelegates();
+        foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true))
+            if (root && root.parent == null) UnityEngine.Object.DestroyImmediate(root.gameObject);
+    }
+
+    // A start of the program as the host makes it, on the test's data folder: what an earlier start had goes
+    // first, so the account logs in anew and the device's storage is read afresh.
     protected static void Start(bool offline = false)
     {
-        foreach (var kept in new Component[] { Menu<GameProfile>(), Menu<PlayerAccount>(), Menu<NetworkManager>(), Menu<Autoplay>() })
-            if (kept) UnityEngine.Object.DestroyImmediate(kept.gameObject);
+        EndProgram();
         PlayFab.PlayFabClientAPI.offline = offline;
         Program.Start();
     }
 
     // After a start, the match scene as the game loads it, its first frame run: a short quick game (the shortest
     // match time) that the AI plays for both sides in demo mode.
-    protected static Game MatchScene(bool debug = false)
+    // With autoplay, the bot plays it instead.
+    protected static Game MatchScene(bool debug = false, bool autoplay = false)
     {
         Start();
         var pp = GameProfile.Instance;
         pp.selectedGameModeDefinition = pp.GetGameModeDefinition(GameMode.QuickGame);
-        pp.demo = true;
+        if (autoplay) Autoplay.Instance.EnableAutoplay();
+        else pp.demo = true;
         pp.isDebugBuild = debug;
         pp.gameSettingMatchTime = 0;
         SceneManager.LoadScene(LevelScene.Name);
