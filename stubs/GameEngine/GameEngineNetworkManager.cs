@@ -1,7 +1,7 @@
 // Stand-in for the maker's framework: the network manager over Photon PUN and Photon Chat. It keeps
 // a NetworkPlayer for each player of the room, turns Photon's callbacks into its listeners' callbacks,
 // shares the master's match properties through the room and keeps the chat friends (the account's friends:
-// online, or playing while in a room) and passes on their private messages.
+// online, or playing while in a room).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -17,8 +16,6 @@ public class MatchTests : SceneTest
         Assert.True(FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0, 30));
         return game;
     }
-
-    static bool IsOpen(string menu) => Object.FindObjectsOfType<GameEngineMenu>(true).Any(m => m.name == menu && m.IsOpen);
 
     [Fact]
     public void AutoplayPlaysAQuickGameToItsEndAndTheResultMenuShowsTheScore()
@@ -61,7 +58,7 @@ public class MatchTests : SceneTest
         Click("ButtonQuit");
         FrameLoop.Step();
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.True(IsOpen("MenuMatchResult"));
+        Assert.True(Menu<MenuMatchResult>().IsOpen);
         Assert.Equal("GAVE UP", Find<Text>("labelResult").text);
         Assert.Equal(1f, Time.timeScale);
     }
@@ -87,32 +84,28 @@ public class MatchTests : SceneTest
         Click("ButtonPause");
         Click("ButtonQuit");
         FrameLoop.Step();
-        Assert.True(IsOpen("MenuGameMode"));
+        Assert.True(Menu<MenuGameMode>().IsOpen);
     }
 
     [Fact]
     public void TwoControllersGiveEachTeamAPlayerWhoSteersHisStick()
     {
         Start();
-        Input.SetConnectedControllersCount(2);
-        try
-        {
-            foreach (var button in new[] { "buttonPlay", "MenuButtonQuickGame", "button2Players", "buttonNext", "buttonNext" }) Click(button);
-            Run("wait 2");
-            var game = Global.global.game;
-            Assert.Equal(2, Profile.players);
-            Assert.Equal(Game.Team.Team2, game.stick[game.hasCtrl[1]].team);
-            Assert.Equal(Game.Team.Team1, game.stick[game.hasCtrl[0]].team);
-            FrameLoop.RunUntil(() => game.intro == 0 && game.kickoff == 0 && game.hasCtrl[1] >= 0, 30);
-            var stick = game.stick[game.hasCtrl[1]];
-            float z = stick.pos3d.z;
-            Run("stick 0 1 2");
-            FrameLoop.Run(1);
-            Run("stick 0 0 2");
-            Assert.True(stick.pos3d.z > z + 2f);
-            Assert.Contains("player 2 (BRA) steers", LevelScene.Describe());
-        }
-        finally { Input.SetConnectedControllersCount(0); }
+        Run("controllers 2"); // the input goes with the program: the next test's start has none
+        foreach (var button in new[] { "buttonPlay", "MenuButtonQuickGame", "button2Players", "buttonNext", "buttonNext" }) Click(button);
+        Run("wait 2");
+        var game = Global.global.game;
+        Assert.Equal(2, Profile.players);
+        Assert.Equal(Game.Team.Team2, game.stick[game.hasCtrl[1]].team);
+        Assert.Equal(Game.Team.Team1, game.stick[game.hasCtrl[0]].team);
+        FrameLoop.RunUntil(() => game.intro == 0 && game.kickoff == 0 && game.hasCtrl[1] >= 0, 30);
+        var stick = game.stick[game.hasCtrl[1]];
+        float z = stick.pos3d.z;
+        Run("stick 0 1 2");
+        FrameLoop.Run(1);
+        Run("stick 0 0 2");
+        Assert.True(stick.pos3d.z > z + 2f);
+        Assert.Contains("player 2 (BRA) steers", LevelScene.Describe());
     }
 
     [Fact]
