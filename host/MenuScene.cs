@@ -269,6 +269,7 @@ public static class MenuScene
         var result = (MenuMatchResult)menus["MenuMatchResult"];
         if (result.panelContent != result.scrollView.content) UnityEngine.Object.DestroyImmediate(result.panelContent.gameObject);
         result.panelContent = (RectTransform)result.scrollView.content;
+        foreach (var stat in result.GetComponentsInChildren<PanelResultsStat>(true)) stat.transform.SetParent(result.panelResultsStats, false);
         var hallOfFame = (MenuHallOfFame)menus["MenuHallOfFame"];
         SceneBuilder.Label(hallOfFame.prefabTrophyNode.panelLocked, "labelLocked", "LOCKED");
 

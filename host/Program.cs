@@ -84,7 +84,7 @@ public static class Program
                     return null;
                 case "controllers": input.SetConnectedControllersCount(int.Parse(words[1])); FrameLoop.Step(); return null;
                 case "type":
-                    var field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.name == words[1] && f.gameObject.activeInHierarchy && Shown(f.transform));
+                    var field = Find<InputField>(words[1]);
                     if (field == null) return "no input field " + words[1];
                     field.text = string.Join(" ", words.Skip(2));
                     field.onEndEdit.Invoke(field.text);
@@ -136,12 +136,13 @@ public static class Program
         return MenuScene.Pressable(manager).SelectMany(m => m.GetComponentsInChildren<GameEngineSnapScrollView>()).ToList();
     }
 
-    // The active component named so, in the open menus that can be pressed from the top down, else anywhere in the scene.
+    // The active component named so that the screen shows, in the open menus that can be pressed from the top down, else
+    // anywhere in the scene.
     static T Find<T>(string name) where T : Component
     {
         var manager = GameEngineMenuManager.menuManager;
         if (manager && manager.gameObject.activeInHierarchy)
-            return MenuScene.Pressable(manager).SelectMany(m => m.GetComponentsInChildren<T>()).FirstOrDefault(c => MenuScene.Name(c.transform) == name);
-        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name && c.gameObject.activeInHierarchy);
+            return MenuScene.Pressable(manager).SelectMany(m => m.GetComponentsInChildren<T>()).FirstOrDefault(c => MenuScene.Name(c.transform) == name && Shown(c.transform));
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name && c.gameObject.activeInHierarchy && Shown(c.transform));
     }
 }

@@ -513,7 +513,7 @@ public partial class Game : MonoBehaviour
             }
         }
 
-        if (out_ != 0 && end == 0)
+        if (out_ != 0 && foul == 0 && end == 0)
         {
             float timeout = out_ == 20 || out_ == 21 ? 2f : 3f;
             

@@ -31,8 +31,8 @@ public static class GameEngineMisc
     {
         try
         {
-            Convert.FromBase64String(text);
-            return new Texture2D(1, 1);
+            var texture = new Texture2D(1, 1);
+            return texture.LoadImage(Convert.FromBase64String(text)) ? texture : null;
         }
         catch (FormatException)
         {

@@ -60,6 +60,7 @@ public class MatchTests : SceneTest
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.True(Menu<MenuMatchResult>().IsOpen);
         Assert.Equal("GAVE UP", Find<Text>("labelResult").text);
+        Assert.False(Menu<MenuMatchResult>().resultStatGoals.gameObject.activeInHierarchy); // no stats for a give-up
         Assert.Equal(1f, Time.timeScale);
     }
 
@@ -135,6 +136,23 @@ public class MatchTests : SceneTest
         Assert.True(FrameLoop.RunUntil(() => game.hud.panelOverlay.Visible() && game.hud.panelOverlay.labelTextMain.text.EndsWith("CARD"), 20));
         Assert.Equal(1, game.stick[fouler].stat_cards);
         Assert.True(FrameLoop.RunUntil(() => game.freekick != 0 || game.penalty != 0, 20));
+    }
+
+    [Fact]
+    public void AFoulWhileTheBallIsOutIsTakenAloneAndTheMatchGoesOnToItsEnd()
+    {
+        var game = MatchScene(debug: true);
+        FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0 && game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 60);
+        game.hasBall = game.getBall = -1;
+        game.ball.Reset(50f, 0f, 12f);
+        game.ball.PassTo(60f, 12f, 1f, false, true);
+        Assert.True(FrameLoop.RunUntil(() => game.out_ != 0, 2));
+        GUILayout.press = "Foul";
+        FrameLoop.Step();
+        Assert.NotEqual(0, game.foul);
+        Assert.True(FrameLoop.RunUntil(() => game.freekick != 0 || game.penalty != 0, 20));
+        Assert.Equal(0, game.corner + game.goalkick);
+        Assert.True(FrameLoop.RunUntil(() => SceneManager.GetActiveScene().name != LevelScene.Name, 900));
     }
 
     [Fact]

@@ -156,6 +156,8 @@ public class MenuTests : SceneTest
         Run("type inputBet 5");
         Assert.Equal(50, panel.bet);
         Assert.Equal("50", panel.inputBet.text);
+        Manager.PushMenu(Menu<MenuOnlineMatch>().menuOutOfCoinsPopup); // as a bet above the balance does
+        Assert.Equal("no input field inputBet", Run("type inputBet 70")); // the popup covers the bet
     }
 
     // The match is given up through the HUD (after its intro), which lets go of the game's input and ads events.

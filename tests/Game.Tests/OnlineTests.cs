@@ -44,7 +44,7 @@ public class OnlineTests : SceneTest, IDisposable
         public void Host(int rank, string team)
         {
             client.player.NickName = "RIVAL";
-            var props = new Hashtable { { "Rank", rank }, { "Bet", 100 }, { "Team", team }, { "Location", "BR" }, { "PlayFabId", "RIVAL" } };
+            var props = new Hashtable { { "Rank", rank }, { "Bet", 100 }, { "Team", team }, { "Location", "BR" }, { "PlayFabId", "RIVAL" }, { "ProfileImage", Convert.ToBase64String(Picture) } };
             var definition = TeamManager.Instance.GetTeamByUniqueId(team);
             for (int i = 0; i < 11; i++)
             {
@@ -60,6 +60,8 @@ public class OnlineTests : SceneTest, IDisposable
             Assert.True(Until(() => { Service(); return client.room != null; }, 2), string.Join(",", callbacks));
         }
     }
+
+    static readonly byte[] Picture = { 0x89, (byte)'P', (byte)'N', (byte)'G' };
 
     // Runs frames until the condition holds, giving the relay real time to answer.
     static bool Until(Func<bool> condition, float seconds)
@@ -113,6 +115,7 @@ public class OnlineTests : SceneTest, IDisposable
         FindOpponent(1);
         Assert.True(Until(() => { opponent.Service(); return network.opponentPlayer != null; }, 5));
         Assert.Equal("RIVAL", network.opponentPlayer.name);
+        Assert.Equal(Picture, network.opponentPlayer.spriteProfilePicture.texture.EncodeToPNG());
         // The opponent card and the result menu's right-hand player: the rival, not the local player told of after it.
         Assert.Equal("RIVAL", GameProfile.Instance.matchResults.remotePlayerName);
         Assert.Equal("BRA", GameProfile.Instance.selectedTeam2.uniqueID);
