@@ -1,14 +1,12 @@
-// Stand-in for the maker's framework: analytics. The events are kept in a list and sent nowhere.
+// Stand-in for the maker's framework: analytics. The events are kept in a list and sent nowhere; custom dimensions are dropped.
 using System.Collections.Generic;
 
 public class GameEngineAnalytics : GameEngineSingleton<GameEngineAnalytics>
 {
     public readonly List<string> events = new List<string>();
-    public readonly Dictionary<int, string> customDimensions = new Dictionary<int, string>();
 
     public void SetCustomDimension(int index, string value)
     {
-        customDimensions[index] = value;
     }
 
     public void DesignEvent(string eventName)

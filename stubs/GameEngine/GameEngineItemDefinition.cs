@@ -79,7 +79,6 @@ public class GameEngineItemDefinition : ScriptableObject
         {
             ItemId = itemID,
             ItemClass = itemCategory,
-            CatalogVersion = catalogVersion,
             DisplayName = itemName,
             Description = itemDescription,
             VirtualCurrencyPrices = virtualCurrencyPrices,

@@ -23,7 +23,6 @@ public class GameEnginePlayerAccountPlayFab : MonoBehaviour
     public static event Action onInventoryUpdated;
 
     public Sprite userDefaultProfilePicture;
-    public string catalogVersion = "Main";
 
     [NonSerialized] public PlayerAccountProfile userProfile = new PlayerAccountProfile();
     [NonSerialized] public PlayerAccountTitleData titleData = new PlayerAccountTitleData();
@@ -131,7 +130,7 @@ public class GameEnginePlayerAccountPlayFab : MonoBehaviour
 
     void LoadCatalog(Action next)
     {
-        PlayFabClientAPI.GetCatalogItems(new GetCatalogItemsRequest { CatalogVersion = catalogVersion }, result =>
+        PlayFabClientAPI.GetCatalogItems(new GetCatalogItemsRequest(), result =>
         {
             catalogItems = result.Catalog;
             next();
@@ -276,7 +275,7 @@ public class GameEnginePlayerAccountPlayFab : MonoBehaviour
         uint price = 0;
         if (item.virtualCurrencyPrices != null)
             item.virtualCurrencyPrices.TryGetValue(currency, out price);
-        PlayFabClientAPI.PurchaseItem(new PurchaseItemRequest { ItemId = item.itemID, VirtualCurrency = currency, Price = (int)price, CatalogVersion = catalogVersion },
+        PlayFabClientAPI.PurchaseItem(new PurchaseItemRequest { ItemId = item.itemID, VirtualCurrency = currency, Price = (int)price },
             result => ItemsChanged(() =>
             {
                 OnItemPurchased(item);
@@ -292,7 +291,7 @@ public class GameEnginePlayerAccountPlayFab : MonoBehaviour
 
     public void GrantItem(GameEngineItemDefinition item, Action<GameEngineItemDefinition> onGranted = null, Action<GameEnginePlayerAccountError> onError = null)
     {
-        PlayFabServerAPI.GrantItemsToUser(new GrantItemsToUserRequest { PlayFabId = userProfile.userPlayerAccountID, ItemIds = new List<string> { item.itemID }, CatalogVersion = catalogVersion },
+        PlayFabServerAPI.GrantItemsToUser(new GrantItemsToUserRequest { PlayFabId = userProfile.userPlayerAccountID, ItemIds = new List<string> { item.itemID } },
             result => ItemsChanged(() =>
             {
                 if (onGranted != null)

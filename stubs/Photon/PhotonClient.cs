@@ -2,8 +2,7 @@
 // address and port from PHOTON_HOST / PHOTON_PORT) and its state: the local player, the room and its
 // players. Messages from the server wait in a queue that Service runs on the frame loop (PhotonNetwork
 // pumps its current client each frame) while the message queue runs; callbacks then go to every live
-// behaviour by name and RPCs to the PhotonView of their id. PhotonNetwork points at one client; a test may
-// make a second one and service it itself, with its own callback and RPC handlers.
+// behaviour by name and RPCs to the PhotonView of their id.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -36,14 +35,9 @@ public class PhotonClient
     public int countOfPlayers { get; private set; }
     public bool isMessageQueueRunning = true;
 
-    // Where callbacks and RPCs go; by default to the scene's behaviours and PhotonViews.
-    public Action<string, object> onCallback = (method, parameter) => FrameLoop.Broadcast(method, parameter);
-    public Action<int, string, object[], PhotonPlayer> onRpc = PhotonView.Deliver;
-
     // An RPC for a view that is not in the scene yet waits for it while in the room (the copies do not run
     // their frames in step: the other copy's match scene can be built and send its first RPCs before this
     // one's is); later RPCs for that view wait behind it.
-    public Func<int, bool> hasView = PhotonView.Exists;
     readonly List<(int view, string method, object[] args, PhotonPlayer from)> held = new List<(int, string, object[], PhotonPlayer)>();
 
     public PhotonClient()
@@ -55,7 +49,7 @@ public class PhotonClient
 
     public static int Port => int.TryParse(Environment.GetEnvironmentVariable("PHOTON_PORT"), out var port) ? port : DefaultPort;
 
-    internal void Callback(string method, object parameter = null) => pending.Add(() => onCallback(method, parameter));
+    internal void Callback(string method, object parameter = null) => pending.Add(() => FrameLoop.Broadcast(method, parameter));
 
     public bool Connect()
     {
@@ -148,7 +142,7 @@ public class PhotonClient
     {
         if (!isMessageQueueRunning) return;
         foreach (var rpc in held.ToList())
-            if (hasView(rpc.view)) { held.Remove(rpc); onRpc(rpc.view, rpc.method, rpc.args, rpc.from); }
+            if (PhotonView.Exists(rpc.view)) { held.Remove(rpc); PhotonView.Deliver(rpc.view, rpc.method, rpc.args, rpc.from); }
         // A player's leaving or a dropped connection is told a frame after what came before it: the copies do
         // not run their frames in step, and the game must see the opponent's last RPCs (its final score) first.
         for (int handled = 0; incoming.TryPeek(out var item); handled++)
@@ -233,8 +227,8 @@ public class PhotonClient
                 string method = (string)m["method"];
                 pending.Add(() =>
                 {
-                    if (held.Any(h => h.view == view) || !hasView(view)) held.Add((view, method, args, from));
-                    else onRpc(view, method, args, from);
+                    if (held.Any(h => h.view == view) || !PhotonView.Exists(view)) held.Add((view, method, args, from));
+                    else PhotonView.Deliver(view, method, args, from);
                 });
                 break;
         }

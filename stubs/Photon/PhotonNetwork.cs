@@ -8,16 +8,12 @@ using UnityEngine;
 public static class PhotonNetwork
 {
     static PhotonHandler handler;
-    static PhotonClient current = new PhotonClient();
+    static readonly PhotonClient current = new PhotonClient();
 
     public static float BackgroundTimeout = 60f;
 
-    // The client the facade speaks for (a test may switch it).
-    public static PhotonClient client
-    {
-        get => current;
-        set { current = value; EnsureHandler(); }
-    }
+    // The client the facade speaks for.
+    public static PhotonClient client => current;
 
     public static bool isMessageQueueRunning
     {

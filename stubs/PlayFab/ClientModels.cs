@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace PlayFab.ClientModels
 {
     public class LoginWithCustomIDRequest { public string CustomId; public bool? CreateAccount; }
-    public class LoginResult { public string PlayFabId; public bool NewlyCreated; public string SessionTicket; }
+    public class LoginResult { public string PlayFabId; public bool NewlyCreated; }
 
     public class GetAccountInfoRequest { public string PlayFabId; }
     public class GetAccountInfoResult { public UserAccountInfo AccountInfo; }
@@ -22,13 +22,12 @@ namespace PlayFab.ClientModels
     public class UpdateUserTitleDisplayNameRequest { public string DisplayName; }
     public class UpdateUserTitleDisplayNameResult { public string DisplayName; }
 
-    public class GetCatalogItemsRequest { public string CatalogVersion; }
+    public class GetCatalogItemsRequest { }
     public class GetCatalogItemsResult { public List<CatalogItem> Catalog; }
     public class CatalogItem
     {
         public string ItemId;
         public string ItemClass;
-        public string CatalogVersion;
         public string DisplayName;
         public string Description;
         public Dictionary<string, uint> VirtualCurrencyPrices;
@@ -54,16 +53,8 @@ namespace PlayFab.ClientModels
     {
         public string ItemId;
         public string ItemInstanceId;
-        public string ItemClass;
-        public string DisplayName;
-        public string CatalogVersion;
-        public DateTime? PurchaseDate;
         public DateTime? Expiration;
         public int? RemainingUses;
-        public int? UsesIncrementedBy;
-        public string BundleParent;
-        public string UnitCurrency;
-        public uint UnitPrice;
     }
 
     public class GetUserDataRequest { public List<string> Keys; }
@@ -73,15 +64,12 @@ namespace PlayFab.ClientModels
     public class UpdateUserDataRequest { public Dictionary<string, string> Data; public List<string> KeysToRemove; }
     public class UpdateUserDataResult { }
 
-    public class PurchaseItemRequest { public string ItemId; public string VirtualCurrency; public int Price; public string CatalogVersion; }
+    public class PurchaseItemRequest { public string ItemId; public string VirtualCurrency; public int Price; }
     public class PurchaseItemResult { public List<ItemInstance> Items; }
     public class ConsumeItemRequest { public string ItemInstanceId; public int ConsumeCount; }
     public class ConsumeItemResult { public string ItemInstanceId; public int RemainingUses; }
 
-    public class StatisticUpdate { public string StatisticName; public int Value; }
     public class StatisticValue { public string StatisticName; public int Value; }
-    public class UpdatePlayerStatisticsRequest { public List<StatisticUpdate> Statistics; }
-    public class UpdatePlayerStatisticsResult { }
     public class GetPlayerStatisticsRequest { public List<string> StatisticNames; }
     public class GetPlayerStatisticsResult { public List<StatisticValue> Statistics; }
 
@@ -107,7 +95,7 @@ namespace PlayFab.ClientModels
     public class GetFriendsListResult { public List<FriendInfo> Friends; }
     public class FriendInfo { public string FriendPlayFabId; }
 
-    public class WriteClientPlayerEventRequest { public string EventName; public Dictionary<string, object> Body; public DateTime? Timestamp; }
+    public class WriteClientPlayerEventRequest { public string EventName; public Dictionary<string, object> Body; }
     public class WriteEventResponse { public string EventId; }
 
     public class ExecuteCloudScriptRequest { public string FunctionName; public object FunctionParameter; }

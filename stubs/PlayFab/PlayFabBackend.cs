@@ -24,7 +24,6 @@ namespace PlayFab
             public Dictionary<string, UserDataRecord> ReadOnlyData = new Dictionary<string, UserDataRecord>();
             public Dictionary<string, int> Statistics = new Dictionary<string, int>();
             public List<string> Friends = new List<string>();
-            public List<WriteClientPlayerEventRequest> Events = new List<WriteClientPlayerEventRequest>();
         }
 
         internal class Store
@@ -40,8 +39,7 @@ namespace PlayFab
 
         internal class Refusal : Exception
         {
-            public readonly PlayFabError error;
-            public Refusal(PlayFabErrorCode code, string message) : base(message) { error = new PlayFabError { Error = code, ErrorMessage = message }; }
+            public Refusal(string message) : base(message) { }
         }
 
         // The logged-in player of this client.
@@ -76,7 +74,7 @@ namespace PlayFab
         internal static Account Player(Store store)
         {
             if (session == null || !store.Accounts.TryGetValue(session, out var account))
-                throw new Refusal(PlayFabErrorCode.NotAuthenticated, "Not logged in");
+                throw new Refusal("Not logged in");
             account.Inventory.RemoveAll(i => i.Expiration != null && i.Expiration < DateTime.UtcNow);
             return account;
         }
@@ -84,7 +82,7 @@ namespace PlayFab
         internal static Account Find(Store store, string playFabId)
         {
             if (playFabId == null || !store.Accounts.TryGetValue(playFabId, out var account))
-                throw new Refusal(PlayFabErrorCode.AccountNotFound, "No account " + playFabId);
+                throw new Refusal("No account " + playFabId);
             return account;
         }
 
@@ -103,10 +101,10 @@ namespace PlayFab
         }
 
         internal static CatalogItem CatalogItem(string itemId) =>
-            LoadTitle().Catalog.FirstOrDefault(c => c.ItemId == itemId) ?? throw new Refusal(PlayFabErrorCode.ItemNotFound, "No catalog item " + itemId);
+            LoadTitle().Catalog.FirstOrDefault(c => c.ItemId == itemId) ?? throw new Refusal("No catalog item " + itemId);
 
         // Grants a catalog item with what its bundle holds; a stackable item adds its uses to the instance owned.
-        internal static List<ItemInstance> Grant(Account account, CatalogItem item, string bundleParent = null)
+        internal static List<ItemInstance> Grant(Account account, CatalogItem item)
         {
             var granted = new List<ItemInstance>();
             uint? uses = item.Consumable?.UsageCount;
@@ -114,10 +112,7 @@ namespace PlayFab
             if (instance != null)
             {
                 if (instance.RemainingUses != null && uses != null)
-                {
                     instance.RemainingUses += (int)uses;
-                    instance.UsesIncrementedBy = (int)uses;
-                }
             }
             else
             {
@@ -125,13 +120,8 @@ namespace PlayFab
                 {
                     ItemId = item.ItemId,
                     ItemInstanceId = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant(),
-                    ItemClass = item.ItemClass,
-                    DisplayName = item.DisplayName,
-                    CatalogVersion = item.CatalogVersion,
-                    PurchaseDate = DateTime.UtcNow,
                     Expiration = item.Consumable?.UsagePeriod != null ? DateTime.UtcNow.AddSeconds(item.Consumable.UsagePeriod.Value) : (DateTime?)null,
                     RemainingUses = (int?)uses,
-                    BundleParent = bundleParent,
                 };
                 account.Inventory.Add(instance);
             }
@@ -139,7 +129,7 @@ namespace PlayFab
             if (item.Bundle != null)
             {
                 foreach (string id in item.Bundle.BundledItems ?? new List<string>())
-                    granted.AddRange(Grant(account, CatalogItem(id), instance.ItemInstanceId));
+                    granted.AddRange(Grant(account, CatalogItem(id)));
                 foreach (var currency in item.Bundle.BundledVirtualCurrencies ?? new Dictionary<string, uint>())
                     account.VirtualCurrency[currency.Key] = Balance(account, currency.Key) + (int)currency.Value;
             }

@@ -17,14 +17,14 @@ namespace PlayFab
         {
             if (offline)
             {
-                errorCallback?.Invoke(new PlayFabError { ErrorMessage = "Cannot reach the server", HttpCode = 0 });
+                errorCallback?.Invoke(new PlayFabError());
                 return;
             }
             T result;
             try { result = Run(call); }
-            catch (Refusal refusal)
+            catch (Refusal)
             {
-                errorCallback?.Invoke(refusal.error);
+                errorCallback?.Invoke(new PlayFabError());
                 return;
             }
             resultCallback?.Invoke(result);
@@ -41,11 +41,11 @@ namespace PlayFab
                 if (created)
                 {
                     if (request.CreateAccount != true)
-                        throw new Refusal(PlayFabErrorCode.AccountNotFound, "No account for " + request.CustomId);
+                        throw new Refusal("No account for " + request.CustomId);
                     account = Create(store, request.CustomId);
                 }
                 session = account.PlayFabId;
-                return new LoginResult { PlayFabId = account.PlayFabId, NewlyCreated = created, SessionTicket = account.PlayFabId };
+                return new LoginResult { PlayFabId = account.PlayFabId, NewlyCreated = created };
             });
         }
 
@@ -135,16 +135,13 @@ namespace PlayFab
                 var account = Player(store);
                 var item = CatalogItem(request.ItemId);
                 if (item.VirtualCurrencyPrices == null || !item.VirtualCurrencyPrices.TryGetValue(request.VirtualCurrency ?? "", out uint price))
-                    throw new Refusal(PlayFabErrorCode.WrongVirtualCurrency, item.ItemId + " is not sold for " + request.VirtualCurrency);
+                    throw new Refusal(item.ItemId + " is not sold for " + request.VirtualCurrency);
                 if (request.Price != price)
-                    throw new Refusal(PlayFabErrorCode.WrongPrice, item.ItemId + " costs " + price);
+                    throw new Refusal(item.ItemId + " costs " + price);
                 if (Balance(account, request.VirtualCurrency) < price)
-                    throw new Refusal(PlayFabErrorCode.InsufficientFunds, "Insufficient funds");
+                    throw new Refusal("Insufficient funds");
                 account.VirtualCurrency[request.VirtualCurrency] -= (int)price;
-                var items = Grant(account, item);
-                items[0].UnitCurrency = request.VirtualCurrency;
-                items[0].UnitPrice = price;
-                return new PurchaseItemResult { Items = items };
+                return new PurchaseItemResult { Items = Grant(account, item) };
             });
         }
 
@@ -154,24 +151,13 @@ namespace PlayFab
             {
                 var account = Player(store);
                 var instance = account.Inventory.FirstOrDefault(i => i.ItemInstanceId == request.ItemInstanceId)
-                    ?? throw new Refusal(PlayFabErrorCode.ItemNotFound, "No item instance " + request.ItemInstanceId);
+                    ?? throw new Refusal("No item instance " + request.ItemInstanceId);
                 if (instance.RemainingUses == null || instance.RemainingUses < request.ConsumeCount)
-                    throw new Refusal(PlayFabErrorCode.NoRemainingUses, "Not enough uses left");
+                    throw new Refusal("Not enough uses left");
                 instance.RemainingUses -= request.ConsumeCount;
                 if (instance.RemainingUses == 0)
                     account.Inventory.Remove(instance);
                 return new ConsumeItemResult { ItemInstanceId = instance.ItemInstanceId, RemainingUses = instance.RemainingUses.Value };
-            });
-        }
-
-        public static void UpdatePlayerStatistics(UpdatePlayerStatisticsRequest request, Action<UpdatePlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback)
-        {
-            Call(resultCallback, errorCallback, store =>
-            {
-                var account = Player(store);
-                foreach (var update in request.Statistics)
-                    account.Statistics[update.StatisticName] = update.Value;
-                return new UpdatePlayerStatisticsResult();
             });
         }
 
@@ -221,7 +207,7 @@ namespace PlayFab
                 var account = Player(store);
                 Find(store, request.FriendPlayFabId);
                 if (account.Friends.Contains(request.FriendPlayFabId))
-                    throw new Refusal(PlayFabErrorCode.UsersAlreadyFriends, "Already friends");
+                    throw new Refusal("Already friends");
                 account.Friends.Add(request.FriendPlayFabId);
                 return new AddFriendResult { Created = true };
             });
@@ -239,8 +225,7 @@ namespace PlayFab
         {
             Call(resultCallback, errorCallback, store =>
             {
-                request.Timestamp ??= DateTime.UtcNow;
-                Player(store).Events.Add(request);
+                Player(store);
                 return new WriteEventResponse { EventId = Guid.NewGuid().ToString("N") };
             });
         }

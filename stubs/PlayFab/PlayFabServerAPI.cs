@@ -8,7 +8,7 @@ using static PlayFab.PlayFabBackend;
 
 namespace PlayFab.ServerModels
 {
-    public class GrantItemsToUserRequest { public string PlayFabId; public List<string> ItemIds; public string CatalogVersion; }
+    public class GrantItemsToUserRequest { public string PlayFabId; public List<string> ItemIds; }
     public class GrantItemsToUserResult { public List<ItemInstance> ItemGrantResults; }
 }
 
@@ -27,9 +27,9 @@ namespace PlayFab
                     return new ServerModels.GrantItemsToUserResult { ItemGrantResults = request.ItemIds.SelectMany(id => Grant(account, CatalogItem(id))).ToList() };
                 });
             }
-            catch (Refusal refusal)
+            catch (Refusal)
             {
-                errorCallback?.Invoke(refusal.error);
+                errorCallback?.Invoke(new PlayFabError());
                 return;
             }
             resultCallback?.Invoke(result);

@@ -81,17 +81,6 @@ namespace UnityEngine
             for (int frames = Mathf.RoundToInt(seconds / frameTime); frames > 0; frames--) Step();
         }
 
-        // Runs frames until the condition holds or the seconds of real frame time pass; tells whether it held.
-        public static bool RunUntil(Func<bool> condition, float seconds)
-        {
-            for (float t = 0; t < seconds; t += frameTime)
-            {
-                if (condition()) return true;
-                Step();
-            }
-            return condition();
-        }
-
         static List<MonoBehaviour> Live() => behaviours.Where(b => b && b.enabled && b.gameObject.activeInHierarchy).ToList();
 
         static void RunCoroutines(Func<Coroutine, bool> which)

@@ -9,22 +9,26 @@ public class AccountTests : SceneTest
     public void LoginRestoresSavedTeamEditAndStorage()
     {
         Start();
-        var ger = TeamManager.Instance.GetTeamByUniqueId("GER");
-        ger.nameTeam = "DIE MANNSCHAFT";
-        ger.players[9].playerName = "MUELLER";
-        ger.players[9].no = 13;
-        TeamManager.Instance.SaveTeam(ger);
+        Click("buttonPlay");
+        Click("MenuButtonTeamEditor");
+        Click("buttonEditTeam");
+        var arg = TeamManager.Instance.GetTeamByUniqueId("ARG");
+        Assert.Same(arg, Manager.menuTeamEditor.selectedTeam.teamDefinition);
+        arg.players[9].playerName = "NUMBER TEN";
+        arg.players[9].no = 30;
+        TeamManager.Instance.SaveTeam(arg);
         GameEngineStorage.Instance.plist.setInt("QuickGame.Difficulty", 3);
         GameEngineStorage.Instance.Save();
+        Assert.Null(Run("type inputTeamName STICK UNITED")); // the name as typed in the team editor
 
         Start();
-        ger = TeamManager.Instance.GetTeamByUniqueId("GER");
-        Assert.Equal("DIE MANNSCHAFT", ger.nameTeam);
-        Assert.Equal("GER", ger.nameShort);
-        Assert.Equal("MUELLER", ger.players[9].playerName);
-        Assert.Equal(13, ger.players[9].no);
-        Assert.Equal(1, ger.players[0].no);
-        Assert.Equal("Stickman GER", ger.players[8].playerName);
+        arg = TeamManager.Instance.GetTeamByUniqueId("ARG");
+        Assert.Equal("STICK UNITED", arg.nameTeam);
+        Assert.Equal("ARG", arg.nameShort);
+        Assert.Equal("NUMBER TEN", arg.players[9].playerName);
+        Assert.Equal(30, arg.players[9].no);
+        Assert.Equal(1, arg.players[0].no);
+        Assert.Equal("Stickman ARG", arg.players[8].playerName);
         profile.LoadGameOptionsForGameMode(profile.GetGameModeDefinition(GameMode.QuickGame));
         Assert.Equal(3, profile.gameSettingDifficultyLevel);
     }

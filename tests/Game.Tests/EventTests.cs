@@ -1,7 +1,6 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
@@ -25,8 +24,17 @@ public class EventTests : SceneTest
         string id = null;
         PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = "rival", CreateAccount = true }, r => id = r.PlayFabId, null);
         PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = "RIVAL" }, null, null);
-        PlayFabClientAPI.UpdatePlayerStatistics(new UpdatePlayerStatisticsRequest { Statistics = new List<StatisticUpdate> { new StatisticUpdate { StatisticName = leaderboard, Value = score } } }, null, null);
+        Score(id, leaderboard, score);
         return id;
+    }
+
+    // A player's value of a statistic, set in the backend's data file.
+    static void Score(string playFabId, string statistic, int value)
+    {
+        string file = Path.Combine(Application.persistentDataPath, "playfab.json");
+        var store = JsonNode.Parse(File.ReadAllText(file));
+        store["Accounts"][playFabId]["Statistics"][statistic] = value;
+        File.WriteAllText(file, store.ToJsonString());
     }
 
     [Fact]
@@ -95,11 +103,11 @@ public class EventTests : SceneTest
 
         Click("buttonNext");
         var header = Manager.menuHeader;
-        Assert.True(FrameLoop.RunUntil(() => header.labelCoins.text == 900.ToString("N0"), 10));
+        Assert.True(RunUntil(() => header.labelCoins.text == 900.ToString("N0"), 10));
         Assert.Contains(GameEngineSingleton<GameEngineAnalytics>.Instance.events, e => e.StartsWith("Currency:CN:-100:Game"));
-        Assert.True(FrameLoop.RunUntil(() => SceneManager.GetActiveScene().name == LevelScene.Name, 10));
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == LevelScene.Name, 10));
         var game = Global.global.game;
-        Assert.True(FrameLoop.RunUntil(() => game.hud.labelTeamLeft.text != "", 5));
+        Assert.True(RunUntil(() => game.hud.labelTeamLeft.text != "", 5));
         Assert.Equal(profile.selectedEventConfiguration.Difficulty, (int)game.calculatedDifficultyLevel);
         Assert.Equal(("GER", "BRA"), (game.hud.labelTeamLeft.text, game.hud.labelTeamRight.text));
     }
@@ -122,7 +130,7 @@ public class EventTests : SceneTest
     public void AnEventCardShowsThePrizeOfThePlayersRank()
     {
         Start();
-        PlayFabClientAPI.UpdatePlayerStatistics(new UpdatePlayerStatisticsRequest { Statistics = new List<StatisticUpdate> { new StatisticUpdate { StatisticName = "Daily_GER_BRA", Value = 2 } } }, null, null);
+        Score(PlayerAccount.Instance.userProfile.userPlayerAccountID, "Daily_GER_BRA", 2);
         var menu = OpenDailyEvents();
 
         var node = menu.selectedEventNode;
@@ -135,7 +143,7 @@ public class EventTests : SceneTest
     public void TheProfileShowsRankAndXP()
     {
         Start();
-        PlayFabClientAPI.UpdatePlayerStatistics(new UpdatePlayerStatisticsRequest { Statistics = new List<StatisticUpdate> { new StatisticUpdate { StatisticName = "XP", Value = 300 } } }, null, null);
+        Score(PlayerAccount.Instance.userProfile.userPlayerAccountID, "XP", 300);
         Click("buttonPlay");
         Click("MenuButtonRanking");
 

@@ -13,7 +13,7 @@ public class MatchTests : SceneTest
     static Game StartMatch()
     {
         var game = MatchScene();
-        Assert.True(FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0, 30));
+        Assert.True(RunUntil(() => game.intro == 0 && game.start != 0, 30));
         return game;
     }
 
@@ -21,10 +21,10 @@ public class MatchTests : SceneTest
     public void AutoplayPlaysAQuickGameToItsEndAndTheResultMenuShowsTheScore()
     {
         var game = MatchScene(autoplay: true);
-        Assert.True(FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0, 30));
+        Assert.True(RunUntil(() => game.intro == 0 && game.start != 0, 30));
         Assert.Equal("GER", Find<Text>("LabelTeamLeft").text);
         int periods = 0;
-        Assert.True(FrameLoop.RunUntil(() =>
+        Assert.True(RunUntil(() =>
         {
             if (SceneManager.GetActiveScene().name != LevelScene.Name) return true;
             periods = Mathf.Max(periods, game.period);
@@ -73,7 +73,7 @@ public class MatchTests : SceneTest
         Assert.DoesNotContain("debug:", LevelScene.Describe());     // a release build: no debug overlay, not even at first
         var game = Global.global.game;
         var tutorial = game.tutorial;
-        Assert.True(FrameLoop.RunUntil(() => tutorial.gameObject.activeSelf, 60));
+        Assert.True(RunUntil(() => tutorial.gameObject.activeSelf, 60));
         Assert.Equal(0, tutorial.hint);
         Assert.Contains("MOVE", LevelScene.Describe());
         Input.SetAxis("Move Horizontal", 0, 1f);
@@ -98,7 +98,7 @@ public class MatchTests : SceneTest
         Assert.Equal(2, Profile.players);
         Assert.Equal(Game.Team.Team2, game.stick[game.hasCtrl[1]].team);
         Assert.Equal(Game.Team.Team1, game.stick[game.hasCtrl[0]].team);
-        FrameLoop.RunUntil(() => game.intro == 0 && game.kickoff == 0 && game.hasCtrl[1] >= 0, 30);
+        RunUntil(() => game.intro == 0 && game.kickoff == 0 && game.hasCtrl[1] >= 0, 30);
         var stick = game.stick[game.hasCtrl[1]];
         float z = stick.pos3d.z;
         Run("stick 0 1 2");
@@ -125,40 +125,40 @@ public class MatchTests : SceneTest
     public void DebugBuildShowsTheOverlayAndItsFoulButtonLeadsToACardAndAFreeKick()
     {
         var game = MatchScene(debug: true);
-        FrameLoop.RunUntil(() => game.intro == 0 && game.start != 0 && game.kickoff == 0 && game.hadBall >= 0, 60);
+        RunUntil(() => game.intro == 0 && game.start != 0 && game.kickoff == 0 && game.hadBall >= 0, 60);
         Assert.Contains(GUI.drawn, label => label.Contains("fps") && label.Contains("hasball"));
         Assert.Contains("[Foul]", GUI.drawn);
         GUILayout.press = "Foul";
         FrameLoop.Step();
         int fouler = game.foulStick;
         Assert.NotEqual(0, game.foul);
-        Assert.True(FrameLoop.RunUntil(() => game.hud.panelOverlay.Visible() && game.hud.panelOverlay.labelTextMain.text.EndsWith("CARD"), 20));
+        Assert.True(RunUntil(() => game.hud.panelOverlay.Visible() && game.hud.panelOverlay.labelTextMain.text.EndsWith("CARD"), 20));
         Assert.Equal(1, game.stick[fouler].stat_cards);
-        Assert.True(FrameLoop.RunUntil(() => game.freekick != 0 || game.penalty != 0, 20));
+        Assert.True(RunUntil(() => game.freekick != 0 || game.penalty != 0, 20));
     }
 
     [Fact]
     public void AShotIntoTheGoalScoresAndABallOverTheTouchLineIsThrownBackIn()
     {
         var game = StartMatch();
-        FrameLoop.RunUntil(() => game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 20);
+        RunUntil(() => game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 20);
         var ball = game.ball;
         int goals = Profile.matchResults.score[1] + Profile.matchResults.score[2];
         game.hasBall = game.getBall = -1;
         ball.Reset(48f, 1f, 0f);
         ball.ShotTo(54f, 3.5f, 3f, false, false);
-        Assert.True(FrameLoop.RunUntil(() => game.goal != 0, 1));
+        Assert.True(RunUntil(() => game.goal != 0, 1));
         Assert.Equal(goals + 1, Profile.matchResults.score[1] + Profile.matchResults.score[2]);
-        Assert.True(FrameLoop.RunUntil(() => game.kickoff != 0, 40));
+        Assert.True(RunUntil(() => game.kickoff != 0, 40));
 
-        FrameLoop.RunUntil(() => game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 20);
+        RunUntil(() => game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 20);
         game.hasBall = game.getBall = -1;
         ball.Reset(0f, 0f, 28f);
         ball.PassTo(0f, 40f, 1f, false, true);
-        Assert.True(FrameLoop.RunUntil(() => game.out_ == 20 || game.out_ == 21, 1));
+        Assert.True(RunUntil(() => game.out_ == 20 || game.out_ == 21, 1));
         Assert.EndsWith("THROW-IN", game.hud.panelOverlay.labelTextMain.text);
-        Assert.True(FrameLoop.RunUntil(() => game.throwin != 0, 5));
-        Assert.True(FrameLoop.RunUntil(() => game.throwin == 0 && Mathf.Abs(ball.z) < 30f, 15));
+        Assert.True(RunUntil(() => game.throwin != 0, 5));
+        Assert.True(RunUntil(() => game.throwin == 0 && Mathf.Abs(ball.z) < 30f, 15));
     }
 
     [Fact]
@@ -172,13 +172,13 @@ public class MatchTests : SceneTest
         {
             ball.Reset(0f, 0f, 0f);
             ball.PassTo(20f, 10f, 1f, false, true);
-            Assert.True(FrameLoop.RunUntil(() => Vector3.Distance(ball.transform.position, new Vector3(20f, 0f, 10f)) < 0.5f, 3));
+            Assert.True(RunUntil(() => Vector3.Distance(ball.transform.position, new Vector3(20f, 0f, 10f)) < 0.5f, 3));
             Assert.True(ball.speed > 5f);
             ball.Reset(0f, 0f, 0f);
             ball.PassTo(-30f, 0f, 1f, true, true);
             FrameLoop.Step();
             Assert.True(ball.y > 0f);
-            Assert.True(FrameLoop.RunUntil(() => ball.bounce, 3));
+            Assert.True(RunUntil(() => ball.bounce, 3));
             Assert.InRange(ball.x, -31.5f, -28.5f);
         }
         finally { Game.playbackModeActive = false; }

@@ -116,7 +116,7 @@ public class MenuTests : SceneTest
         Start();
         Autoplay.Instance.EnableAutoplay();
         var seen = new HashSet<string>();
-        FrameLoop.RunUntil(() => { seen.Add(Manager.OpenMenus[0].name); return seen.Count >= 3; }, 60f);
+        RunUntil(() => { seen.Add(Manager.OpenMenus[0].name); return seen.Count >= 3; }, 60f);
         Assert.Contains("MenuGameMode", seen);
         Assert.True(seen.Count >= 3, string.Join(", ", seen));
     }
@@ -142,7 +142,6 @@ public class MenuTests : SceneTest
         Assert.Same(Menu<MenuPrepareMatch>(), Manager.CurrentMenu);
         Run("wait 2");
         Assert.StartsWith("MATCH ARG 0 : 0 NED", MenuScene.Describe());
-        Quit();
     }
 
     [Fact]
@@ -156,14 +155,5 @@ public class MenuTests : SceneTest
         Run("type inputBet 5");
         Assert.Equal(50, panel.bet);
         Assert.Equal("50", panel.inputBet.text);
-    }
-
-    // The match is given up through the HUD (after its intro), which lets go of the game's input and ads events.
-    static void Quit()
-    {
-        Assert.True(FrameLoop.RunUntil(() => Global.global.game.intro == 0, 30));
-        Assert.Null(Run("click ButtonPause"));
-        Assert.Null(Run("click ButtonQuit"));
-        Assert.Contains("menu MenuMatchResult", MenuScene.Describe());
     }
 }

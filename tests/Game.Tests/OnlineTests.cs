@@ -1,14 +1,17 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ExitGames.Client.Photon;
+using System.Net.Sockets;
+using System.Text.Json.Nodes;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
 // Online battles: the game (this process's copy) meets a second client through the relay, started here on
 // a free port. The second client speaks as the other copy's NetworkManager and GameSynchronizer would.
-public class OnlineTests : SceneTest, IDisposable
+public class OnlineTests : SceneTest
 {
     static PhotonServer relay;
 
@@ -20,31 +23,48 @@ public class OnlineTests : SceneTest, IDisposable
         Environment.SetEnvironmentVariable("PHOTON_PORT", relay.Port.ToString());
     }
 
-    // The other copy: a client of its own, serviced by the test, that keeps what it receives.
+    // The other copy: a client of the relay of its own, speaking the relay's protocol (a JSON object a line,
+    // values encoded as the clients encode them), that keeps what the relay sends it.
     class Opponent
     {
-        public readonly PhotonClient client = new PhotonClient();
-        public readonly List<string> callbacks = new List<string>();
-        public readonly List<(string method, object[] args)> rpcs = new List<(string, object[])>();
+        TcpClient tcp;
+        StreamWriter writer;
+        ConcurrentQueue<JsonObject> incoming;
+        readonly List<JsonObject> received = new List<JsonObject>();
 
-        public Opponent()
+        // Whether the relay sent a message of the op (an RPC: of the method) on this connection.
+        public bool Got(string op, string method = null)
         {
-            client.onCallback = (method, _) => callbacks.Add(method);
-            client.onRpc = (view, method, args, sender) => rpcs.Add((method, args));
-            client.hasView = _ => true;
+            while (incoming.TryDequeue(out var message)) received.Add(message);
+            return received.Any(m => (string)m["op"] == op && (method == null || (string)m["method"] == method));
         }
 
-        public void Service() => client.Service();
+        public bool Has(string rpc) => Got("rpc", rpc);
 
-        public bool Has(string rpc) { Service(); return rpcs.Any(r => r.method == rpc); }
+        void Send(JsonObject message) => writer.WriteLine(message.ToJsonString());
 
-        public void Rpc(string method, PhotonTargets target, params object[] args) => client.SendRpc(998, method, target, args);
+        public void Rpc(string method, PhotonTargets target, params object[] args) => Send(new JsonObject
+        {
+            ["op"] = "rpc", ["view"] = 998, ["method"] = method, ["target"] = target.ToString(), ["args"] = new JsonArray(args.Select(Encode).ToArray())
+        });
 
-        // Hosts a room as NetworkManager.CreateRoom does, with the player properties of PrepareMatch.
+        public void SetRoomProperties(Dictionary<string, object> properties) => Send(new JsonObject { ["op"] = "roomProps", ["props"] = Table(properties) });
+
+        // Connects anew and hosts a room as NetworkManager.CreateRoom does, with the player properties of PrepareMatch.
         public void Host(int rank, string team)
         {
-            client.player.NickName = "RIVAL";
-            var props = new Hashtable { { "Rank", rank }, { "Bet", 100 }, { "Team", team }, { "Location", "BR" }, { "PlayFabId", "RIVAL" } };
+            Disconnect();
+            received.Clear();
+            var queue = incoming = new ConcurrentQueue<JsonObject>();
+            tcp = new TcpClient("127.0.0.1", relay.Port);
+            writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true };
+            var reader = new StreamReader(tcp.GetStream());
+            new Thread(() =>
+            {
+                try { for (string line; (line = reader.ReadLine()) != null;) queue.Enqueue(JsonNode.Parse(line).AsObject()); }
+                catch (IOException) { } // closed by Disconnect
+            }) { IsBackground = true }.Start();
+            var props = new Dictionary<string, object> { { "Rank", rank }, { "Bet", 100 }, { "Team", team }, { "Location", "BR" }, { "PlayFabId", "RIVAL" } };
             var definition = TeamManager.Instance.GetTeamByUniqueId(team);
             for (int i = 0; i < 11; i++)
             {
@@ -53,12 +73,49 @@ public class OnlineTests : SceneTest, IDisposable
                 props["Player" + i + "Default"] = definition.players[i].defaultCharacterDefinition.itemID;
                 props["Player" + i + "Purchased"] = string.Empty;
             }
-            client.player.SetCustomProperties(props);
-            client.Connect();
-            Assert.True(Until(() => { Service(); return client.connected; }, 2));
-            client.CreateRoom("create", null, new RoomOptions { MaxPlayers = 2, CustomRoomProperties = new Hashtable { { "C0", rank } }, CustomRoomPropertiesForLobby = new[] { "C0" } });
-            Assert.True(Until(() => { Service(); return client.room != null; }, 2), string.Join(",", callbacks));
+            Send(new JsonObject { ["op"] = "connect", ["name"] = "RIVAL" });
+            Assert.True(Until(() => Got("connected"), 2));
+            Send(new JsonObject
+            {
+                ["op"] = "create", ["maxPlayers"] = 2, ["visible"] = true, ["roomProps"] = Table(new Dictionary<string, object> { { "C0", rank } }),
+                ["lobbyProps"] = new JsonArray("C0"), ["playerProps"] = Table(props)
+            });
+            Assert.True(Until(() => Got("joined"), 2));
         }
+
+        // Leaves its room, waiting until the relay has seen it go, then the relay.
+        public void Leave()
+        {
+            if (tcp == null) return;
+            Send(new JsonObject { ["op"] = "leave" });
+            Until(() => Got("left"), 2);
+            Disconnect();
+        }
+
+        public void Disconnect()
+        {
+            tcp?.Close();
+            tcp = null;
+        }
+
+        static JsonNode Encode(object value) => value switch
+        {
+            null => null,
+            string s => JsonValue.Create(s),
+            bool b => JsonValue.Create(b),
+            int or Enum => new JsonObject { ["i"] = Convert.ToInt32(value) },
+            float f => new JsonObject { ["f"] = f },
+            Vector3 v => new JsonObject { ["v3"] = new JsonArray(v.x, v.y, v.z) },
+            Dictionary<string, object> d => new JsonObject { ["d"] = Table(d) },
+            Array a => new JsonObject
+            {
+                ["a"] = a switch { int[] => "int", float[] => "float", bool[] => "bool", _ => "Vector3" },
+                ["v"] = new JsonArray(a.Cast<object>().Select(Encode).ToArray())
+            },
+            _ => throw new ArgumentException("not sent: " + value.GetType())
+        };
+
+        static JsonObject Table(Dictionary<string, object> table) => new JsonObject(table.Select(e => KeyValuePair.Create(e.Key, Encode(e.Value))));
     }
 
     // Runs frames until the condition holds, giving the relay real time to answer.
@@ -80,13 +137,11 @@ public class OnlineTests : SceneTest, IDisposable
     public OnlineTests() => StartRelay();
 
     // Both copies leave the relay.
-    public void Dispose()
+    public override void Dispose()
     {
-        UnityEngine.Object.FindObjectOfType<Game>()?.RemoveDelegates();
-        if (opponent.client.LeaveRoom()) Until(() => { opponent.Service(); return opponent.client.room == null; }, 2);
-        opponent.client.Disconnect();
+        opponent.Leave();
         PhotonNetwork.client.Disconnect();
-        PhotonNetwork.client = new PhotonClient();
+        base.Dispose();
     }
 
     // Menu → online battle
@@ -111,17 +166,16 @@ public class OnlineTests : SceneTest, IDisposable
     public void ClientsMeetThroughTheRelayByRank()
     {
         FindOpponent(1);
-        Assert.True(Until(() => { opponent.Service(); return network.opponentPlayer != null; }, 5));
+        Assert.True(Until(() => network.opponentPlayer != null, 5));
         Assert.Equal("RIVAL", network.opponentPlayer.name);
         // The opponent card and the result menu's right-hand player: the rival, not the local player told of after it.
         Assert.Equal("RIVAL", GameProfile.Instance.matchResults.remotePlayerName);
         Assert.Equal("BRA", GameProfile.Instance.selectedTeam2.uniqueID);
         Assert.False(PhotonNetwork.isMasterClient);
-        Assert.True(Until(() => { opponent.Service(); return opponent.callbacks.Contains("OnPhotonPlayerConnected"); }, 2));
-        Assert.Equal(2, opponent.client.room.PlayerCount);
+        Assert.True(Until(() => opponent.Got("playerJoined"), 2));
 
         // The master's match properties reach the other copy through the room.
-        opponent.client.room.SetCustomProperties(new Hashtable { { "MatchProperties", new Dictionary<string, object> { { "RevengeRoomName", "R1" } } } });
+        opponent.SetRoomProperties(new Dictionary<string, object> { { "MatchProperties", new Dictionary<string, object> { { "RevengeRoomName", "R1" } } } });
         Assert.True(Until(() => network.revengeRoomName == "R1", 2));
     }
 
@@ -139,7 +193,7 @@ public class OnlineTests : SceneTest, IDisposable
     GameSynchronizer StartMatch()
     {
         FindOpponent(0);
-        Assert.True(Until(() => { opponent.Service(); return UnityEngine.Object.FindObjectOfType<GameSynchronizer>() != null && opponent.Has("OnPlayerReady"); }, 10));
+        Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<GameSynchronizer>() != null && opponent.Has("OnPlayerReady"), 10));
         opponent.Rpc("OnPlayerReady", PhotonTargets.AllBuffered);
         opponent.Rpc("OnStartMatch", PhotonTargets.AllBuffered);
         var synchronizer = UnityEngine.Object.FindObjectOfType<GameSynchronizer>();
@@ -178,7 +232,6 @@ public class OnlineTests : SceneTest, IDisposable
     {
         for (int battle = 1; battle <= 2; battle++)
         {
-            opponent.rpcs.Clear();
             StartMatch();
             opponent.Rpc("OnLeaveGame", PhotonTargets.Others);
             Assert.True(Until(() => GameProfile.Instance.multiplayerResult != null, 5));
@@ -204,7 +257,7 @@ public class OnlineTests : SceneTest, IDisposable
     {
         // The other copy drops: the relay tells of it and the game wins by its give-up.
         var synchronizer = StartMatch();
-        opponent.client.Disconnect();
+        opponent.Disconnect();
         Assert.True(Until(() => GameProfile.Instance.multiplayerResult != null, 5));
         Assert.Equal(MultiplayerResult.Reason.GiveUpOpponent, GameProfile.Instance.multiplayerResult.reason);
 

@@ -7,9 +7,12 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts on an empty scene at normal speed, with the same random numbers, the network on and a
-// fresh temporary data folder: what an earlier test kept (across scenes too, or in files) is gone.
-public abstract class SceneTest
+// fresh temporary data folder: what an earlier test kept (across scenes too, or in files) is gone. At its end
+// the program ends and the folder goes.
+public abstract class SceneTest : IDisposable
 {
+    readonly DirectoryInfo data = Directory.CreateTempSubdirectory("game-");
+
     protected SceneTest()
     {
         EndProgram();
@@ -17,7 +20,13 @@ public abstract class SceneTest
         UnityEngine.Random.InitState(1);
         Debug.enabled = false;
         PlayFab.PlayFabClientAPI.offline = false;
-        Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory("game-").FullName);
+        Environment.SetEnvironmentVariable("GAME_DATA", data.FullName);
+    }
+
+    public virtual void Dispose()
+    {
+        EndProgram();
+        data.Delete(true);
     }
 
     protected static MenuManager Manager => (MenuManager)GameEngineMenuManager.menuManager;
@@ -58,6 +67,17 @@ public abstract class SceneTest
         SceneManager.LoadScene(LevelScene.Name);
         FrameLoop.Step();
         return Global.global.game;
+    }
+
+    // Runs frames until the condition holds or the seconds of frame time pass; tells whether it held.
+    protected static bool RunUntil(Func<bool> condition, float seconds)
+    {
+        for (float t = 0; t < seconds; t += FrameLoop.frameTime)
+        {
+            if (condition()) return true;
+            FrameLoop.Step();
+        }
+        return condition();
     }
 
     // A command as typed into the host; what it says besides the screen, if anything.

@@ -45,7 +45,7 @@ public class SeasonTests : SceneTest
         Seasons.simuRound(Profile.selectedDivisionDefinition, Profile.selectedTeam1, Profile.selectedTeam2, won, goals1, goals2);
         Seasons.SaveDivision(Profile.selectedDivisionDefinition);
         GameEngineMenuManager.menuManager.ShowMenu(Menu<MenuMatchResult>());
-        Assert.True(FrameLoop.RunUntil(() => MenuScene.Interactable(Menu<MenuMatchResult>().buttonNext), 10)); // once the prize is paid
+        Assert.True(RunUntil(() => MenuScene.Interactable(Menu<MenuMatchResult>().buttonNext), 10)); // once the prize is paid
         if (Menu<MenuNotificationPopup>().IsOpen) Click("buttonBack"); // the news over it
         Click("buttonNext");
         Assert.True(select.IsOpen);
@@ -75,38 +75,26 @@ public class SeasonTests : SceneTest
     }
 
     [Fact]
-    public void PlayARoundWithTheOthersSimulated()
+    public void ARoundWithTheOthersSimulatedShowsInTheTableAndSurvivesARestart()
     {
         Start();
         var select = StartSeason(Open("MenuButtonLeagues"), "GER", 2);
         var league = Profile.selectedDivisionDefinition;
-        Play(select, 2, 0);
-
+        Play(select, 3, 1);
+        var first = Profile.selectedTeam2;
         var options = Menu<MenuGameSettings>().panelOptions;
         Assert.Equal(2, Profile.gameSettingDifficultyLevel);
         Assert.True(options.imageHard.gameObject.activeSelf && !options.imageMedium.gameObject.activeSelf);
-        var table = Stats(league).Teams;
-        Assert.All(table, t => Assert.Equal(1, t.W + t.D + t.L));
-        var ger = table.Single(t => t.ID == "GER");
-        Assert.Equal((3, 2, 0), (ger.P, ger.GF, ger.GA));
         Assert.Equal("Round 2 / 6", select.panelSeasonNextRound.labelNextGame.text);
-    }
-
-    [Fact]
-    public void TableAndNextOpponentShowAndSurviveARestart()
-    {
-        Start();
-        var select = StartSeason(Open("MenuButtonLeagues"), "GER", 1);
-        var league = Profile.selectedDivisionDefinition;
-        Play(select, 3, 1);
-        var first = Profile.selectedTeam2;
 
         Start();
         select = Open("MenuButtonLeagues");
         Assert.Equal(2, Stats(league).Round);
-        Assert.Equal(3, Stats(league).Team(Profile.selectedTeam1).P);
+        Assert.All(Stats(league).Teams, t => Assert.Equal(1, t.W + t.D + t.L));
+        var ger = Stats(league).Team(Profile.selectedTeam1);
+        Assert.Equal(("GER", 3, 3, 1), (ger.ID, ger.P, ger.GF, ger.GA));
         var opponent = Stats(league).Team(Profile.selectedTeam2);
-        Assert.Equal("Rank " + Stats(league).Team(Profile.selectedTeam1).R + " , 3 points", select.panelSeasonNextRound.labelTeamStatsLeft.text);
+        Assert.Equal("Rank " + ger.R + " , 3 points", select.panelSeasonNextRound.labelTeamStatsLeft.text);
         Assert.Equal("Rank " + opponent.R + " , " + opponent.P + " points", select.panelSeasonNextRound.labelTeamStatsRight.text);
         Assert.NotEqual(first, Profile.selectedTeam2);
     }

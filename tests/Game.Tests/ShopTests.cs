@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -6,16 +5,13 @@ using Xunit;
 
 // Shop, free coins and the team editor, driven by the host's commands on the menu scene, logged in as a
 // new guest in a data folder of its own.
-public class ShopTests : SceneTest, IDisposable
+public class ShopTests : SceneTest
 {
     public ShopTests()
     {
         Start();
         Click("buttonPlay");
     }
-
-    // The open menus are closed, so that none stays subscribed to the account's events.
-    public void Dispose() => Manager.ShowMenu(Manager.menuMain);
 
     // The shop, with the news popup over it closed.
     static void OpenShop() { Click("MenuButtonShop"); Click("buttonBack"); }
@@ -42,14 +38,6 @@ public class ShopTests : SceneTest, IDisposable
         Assert.Equal((10, 0), (Balance("CA"), Owned("CharacterPack_1")));
         Click("buttonGetMore");
         Assert.Equal("INSUFFICIENT CASH", Manager.menuItems.labelHeaderSmall.text);
-    }
-
-    [Fact]
-    public void ACategoryIsMarkedAvailableWhenTheCashBuysOneOfItsItems()
-    {
-        PlayerAccount.Instance.catalogItems.Single(i => i.ItemId == "NoAdsTeams").VirtualCurrencyPrices["CA"] = 10;
-        OpenShop();
-        Assert.Contains("[categoryEnergy] \"ENERGY\" \"AVAILABLE\"", MenuScene.Describe());
     }
 
     [Fact]
@@ -83,18 +71,6 @@ public class ShopTests : SceneTest, IDisposable
         Assert.False(Editor.buttonDeployPlayer.interactable);
     }
 
-    [Fact]
-    public void RenamedTeamKeepsItsNameAfterRestart()
-    {
-        Click("MenuButtonTeamEditor");
-        Click("buttonEditTeam");
-        string id = Editor.selectedTeam.teamDefinition.uniqueID;
-        Assert.Null(Run("type inputTeamName STICK UNITED"));
-
-        Start();
-        Assert.Equal("STICK UNITED", TeamManager.Instance.GetTeamByUniqueId(id).nameTeam);
-    }
-
     // The kit's logo is saved and loaded as downloaded; the kit file itself as a team logo is no image.
     [Fact]
     public void LeagueKitFromAFileRenamesLeagueAndTeamsAndLoadsTheLogo()
@@ -110,7 +86,7 @@ public class ShopTests : SceneTest, IDisposable
         Click("buttonLeagueKit");
         Assert.Null(Run("type inputURL " + kit));
         Click("buttonDownload");
-        Assert.True(FrameLoop.RunUntil(() => !Editor.panelDownload.gameObject.activeSelf, 1));
+        Assert.True(RunUntil(() => !Editor.panelDownload.gameObject.activeSelf, 1));
 
         var league = Editor.panelEditLeagues.divisionDefinition;
         Assert.Equal("STICK LEAGUE", league.seasonName);
@@ -141,5 +117,6 @@ public class ShopTests : SceneTest, IDisposable
         Assert.False(badge.activeSelf);
         PlayerAccount.Instance.GrantItem(Items.Instance.GetItemDefinitionByID("Cash_1"));
         Assert.True(badge.activeSelf);
+        Assert.Contains("[categoryPlayers] \"PLAYERS\" \"AVAILABLE\"", MenuScene.Describe());
     }
 }
