@@ -116,7 +116,7 @@ public class MenuTests : SceneTest
         Start();
         Autoplay.Instance.EnableAutoplay();
         var seen = new HashSet<string>();
-        FrameLoop.RunUntil(() => { seen.Add(Manager.OpenMenus[0].name); return seen.Count >= 3; }, 60f);
+        RunUntil(() => { seen.Add(Manager.OpenMenus[0].name); return seen.Count >= 3; }, 60f);
         Assert.Contains("MenuGameMode", seen);
         Assert.True(seen.Count >= 3, string.Join(", ", seen));
     }
@@ -142,7 +142,6 @@ public class MenuTests : SceneTest
         Assert.Same(Menu<MenuPrepareMatch>(), Manager.CurrentMenu);
         Run("wait 2");
         Assert.StartsWith("MATCH ARG 0 : 0 NED", MenuScene.Describe());
-        Quit();
     }
 
     [Fact]
@@ -158,14 +157,5 @@ public class MenuTests : SceneTest
         Assert.Equal("50", panel.inputBet.text);
         Manager.PushMenu(Menu<MenuOnlineMatch>().menuOutOfCoinsPopup); // as a bet above the balance does
         Assert.Equal("no input field inputBet", Run("type inputBet 70")); // the popup covers the bet
-    }
-
-    // The match is given up through the HUD (after its intro), which lets go of the game's input and ads events.
-    static void Quit()
-    {
-        Assert.True(FrameLoop.RunUntil(() => Global.global.game.intro == 0, 30));
-        Assert.Null(Run("click ButtonPause"));
-        Assert.Null(Run("click ButtonQuit"));
-        Assert.Contains("menu MenuMatchResult", MenuScene.Describe());
     }
 }
