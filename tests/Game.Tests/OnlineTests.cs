@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Threading;
+using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
 
@@ -24,7 +25,7 @@ public class OnlineTests : SceneTest
     }
 
     // The other copy: a client of the relay of its own, speaking the relay's protocol (a JSON object a line,
-    // values encoded as the clients encode them), that keeps what the relay sends it.
+    // values encoded by the clients' codec), that keeps what the relay sends it.
     class Opponent
     {
         TcpClient tcp;
@@ -45,10 +46,10 @@ public class OnlineTests : SceneTest
 
         public void Rpc(string method, PhotonTargets target, params object[] args) => Send(new JsonObject
         {
-            ["op"] = "rpc", ["view"] = 998, ["method"] = method, ["target"] = target.ToString(), ["args"] = new JsonArray(args.Select(Encode).ToArray())
+            ["op"] = "rpc", ["view"] = 998, ["method"] = method, ["target"] = target.ToString(), ["args"] = new JsonArray(args.Select(PhotonCodec.Encode).ToArray())
         });
 
-        public void SetRoomProperties(Dictionary<string, object> properties) => Send(new JsonObject { ["op"] = "roomProps", ["props"] = Table(properties) });
+        public void SetRoomProperties(Hashtable properties) => Send(new JsonObject { ["op"] = "roomProps", ["props"] = PhotonCodec.EncodeTable(properties) });
 
         // Connects anew and hosts a room as NetworkManager.CreateRoom does, with the player properties of PrepareMatch.
         public void Host(int rank, string team)
@@ -64,7 +65,7 @@ public class OnlineTests : SceneTest
                 try { for (string line; (line = reader.ReadLine()) != null;) queue.Enqueue(JsonNode.Parse(line).AsObject()); }
                 catch (IOException) { } // closed by Disconnect
             }) { IsBackground = true }.Start();
-            var props = new Dictionary<string, object> { { "Rank", rank }, { "Bet", 100 }, { "Team", team }, { "Location", "BR" }, { "PlayFabId", "RIVAL" }, { "ProfileImage", Convert.ToBase64String(Picture) } };
+            var props = new Hashtable { { "Rank", rank }, { "Bet", 100 }, { "Team", team }, { "Location", "BR" }, { "PlayFabId", "RIVAL" }, { "ProfileImage", Convert.ToBase64String(Picture) } };
             var definition = TeamManager.Instance.GetTeamByUniqueId(team);
             for (int i = 0; i < 11; i++)
             {
@@ -77,8 +78,8 @@ public class OnlineTests : SceneTest
             Assert.True(Until(() => Got("connected"), 2));
             Send(new JsonObject
             {
-                ["op"] = "create", ["maxPlayers"] = 2, ["visible"] = true, ["roomProps"] = Table(new Dictionary<string, object> { { "C0", rank } }),
-                ["lobbyProps"] = new JsonArray("C0"), ["playerProps"] = Table(props)
+                ["op"] = "create", ["maxPlayers"] = 2, ["visible"] = true, ["roomProps"] = PhotonCodec.EncodeTable(new Hashtable { { "C0", rank } }),
+                ["lobbyProps"] = new JsonArray("C0"), ["playerProps"] = PhotonCodec.EncodeTable(props)
             });
             Assert.True(Until(() => Got("joined"), 2));
         }
@@ -97,25 +98,6 @@ public class OnlineTests : SceneTest
             tcp?.Close();
             tcp = null;
         }
-
-        static JsonNode Encode(object value) => value switch
-        {
-            null => null,
-            string s => JsonValue.Create(s),
-            bool b => JsonValue.Create(b),
-            int or Enum => new JsonObject { ["i"] = Convert.ToInt32(value) },
-            float f => new JsonObject { ["f"] = f },
-            Vector3 v => new JsonObject { ["v3"] = new JsonArray(v.x, v.y, v.z) },
-            Dictionary<string, object> d => new JsonObject { ["d"] = Table(d) },
-            Array a => new JsonObject
-            {
-                ["a"] = a switch { int[] => "int", float[] => "float", bool[] => "bool", _ => "Vector3" },
-                ["v"] = new JsonArray(a.Cast<object>().Select(Encode).ToArray())
-            },
-            _ => throw new ArgumentException("not sent: " + value.GetType())
-        };
-
-        static JsonObject Table(Dictionary<string, object> table) => new JsonObject(table.Select(e => KeyValuePair.Create(e.Key, Encode(e.Value))));
     }
 
     static readonly byte[] Picture = { 0x89, (byte)'P', (byte)'N', (byte)'G' };
@@ -178,7 +160,7 @@ public class OnlineTests : SceneTest
         Assert.True(Until(() => opponent.Got("playerJoined"), 2));
 
         // The master's match properties reach the other copy through the room.
-        opponent.SetRoomProperties(new Dictionary<string, object> { { "MatchProperties", new Dictionary<string, object> { { "RevengeRoomName", "R1" } } } });
+        opponent.SetRoomProperties(new Hashtable { { "MatchProperties", new Dictionary<string, object> { { "RevengeRoomName", "R1" } } } });
         Assert.True(Until(() => network.revengeRoomName == "R1", 2));
     }
 

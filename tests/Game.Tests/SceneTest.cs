@@ -7,15 +7,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts on an empty scene at normal speed, with the same random numbers, the network on and a
-// fresh temporary data folder: what an earlier test kept (across scenes too, or in files) is gone. At its end
-// the program ends and the folder goes.
+// fresh temporary data folder: what an earlier test kept (across scenes too, or in files) is gone, for at its
+// end the program ends and the folder goes.
 public abstract class SceneTest : IDisposable
 {
     readonly DirectoryInfo data = Directory.CreateTempSubdirectory("game-");
 
     protected SceneTest()
     {
-        EndProgram();
         Time.timeScale = 1f;
         UnityEngine.Random.InitState(1);
         Debug.enabled = false;
