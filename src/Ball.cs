@@ -241,12 +241,13 @@ public class Ball : MonoBehaviour
         Nets(from, ref pos, ref vel, real);
     }
 
-    // Posts at z = ±GOALZ and the crossbar at GOALY, on both goal lines.
+    // Posts at z = ±GOALZ and the crossbar at GOALY, on both goal lines. They turn a ball that moves
+    // towards the goal line; one that moves away or rests by them is left to play.
     private void Goalposts(Vector3 from, ref Vector3 pos, ref Vector3 vel, bool real)
     {
         float line = Game.HALFX * Mathf.Sign(pos.x);
         float reach = Game.BALL_R + kPostRadius;
-        if ((from.x - line) * (pos.x - line) > 0f && Mathf.Abs(pos.x - line) > reach)
+        if ((pos.x - from.x) * (line - from.x) <= 0f || (from.x - line) * (pos.x - line) > 0f && Mathf.Abs(pos.x - line) > reach)
         {
             return;
         }

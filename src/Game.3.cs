@@ -997,7 +997,10 @@ public partial class Game : MonoBehaviour {
 
 	void PrepareFreekick() {
 		// foul 1 gives freekick 2, anything else gives 1, and step flips for team 2 so the shifts
-		// point the same way relative to each team.
+		// point the same way relative to each team. A foul called while the ball is out is taken
+		// from the nearest spot inside the pitch.
+		foulPos.x = Mathf.Clamp(foulPos.x, -HALFX, HALFX);
+		foulPos.z = Mathf.Clamp(foulPos.z, -HALFZ, HALFZ);
 		freekick = foul == 1 ? 2 : 1;
 		float step = side * -1;
 		if (freekick == 2) step = -step;

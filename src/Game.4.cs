@@ -796,13 +796,13 @@ public partial class Game : MonoBehaviour
                         this.throwinPassZ = this.stick[this.hasBall].pos3d.z + (this.joypad.joy.y + nudge) * 6f * 3f;
 
 
-                        // If the aim point lies outside HALFX, x is reset to 0; otherwise a z
-                        // outside HALFZ is reset to 0.
+                        // If the aim point lies outside HALFX, x is reset to 0; a z outside
+                        // HALFZ is reset to 0 too, so the aim stays inside the pitch.
                         if (Mathf.Abs(this.throwinPassX) > Game.HALFX)
                         {
                             this.throwinPassX = 0f;
                         }
-                        else if (Mathf.Abs(this.throwinPassZ) > Game.HALFZ)
+                        if (Mathf.Abs(this.throwinPassZ) > Game.HALFZ)
                         {
                             this.throwinPassZ = 0f;
                         }

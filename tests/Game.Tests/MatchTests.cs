@@ -144,14 +144,15 @@ public class MatchTests : SceneTest
         var game = MatchScene(debug: true);
         RunUntil(() => game.intro == 0 && game.start != 0 && game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 60);
         game.hasBall = game.getBall = -1;
-        game.ball.Reset(50f, 0f, 12f);
-        game.ball.PassTo(60f, 12f, 1f, false, true);
+        game.ball.Reset(20f, 0f, 28f);
+        game.ball.PassTo(20f, 40f, 1f, false, true);
         Assert.True(RunUntil(() => game.out_ != 0, 2));
         GUILayout.press = "Foul";
         FrameLoop.Step();
         Assert.NotEqual(0, game.foul);
-        Assert.True(RunUntil(() => game.freekick != 0 || game.penalty != 0, 20));
-        Assert.Equal(0, game.corner + game.goalkick);
+        Assert.True(RunUntil(() => game.freekick != 0, 20));
+        Assert.Equal(0, game.corner + game.goalkick + game.throwin);
+        Assert.True(Mathf.Abs(game.ball.z) <= Game.HALFZ); // taken from inside the pitch
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name != LevelScene.Name, 900));
     }
 
@@ -180,9 +181,28 @@ public class MatchTests : SceneTest
     }
 
     [Fact]
-    public void APassRollsToItsTargetAndALoftedOneLandsThere()
+    public void ThePlayersThrowInByTheGoalLineAimedAlongTheTouchLineComesBackIntoThePitch()
+    {
+        Start();
+        foreach (var button in new[] { "buttonPlay", "MenuButtonQuickGame", "buttonNext", "buttonNext" }) Click(button);
+        Run("wait 2");
+        var game = Global.global.game;
+        RunUntil(() => game.intro == 0 && game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 60);
+        game.hasBall = game.getBall = -1;
+        game.hadBall = 15; // the other team touched it last
+        game.ball.Reset(45f, 0f, 28f);
+        game.ball.PassTo(45f, 40f, 1f, false, true);
+        Assert.True(RunUntil(() => game.throwin == 20 && game.hasBall == game.hasCtrl[0], 5));
+        Run("stick 1 0"); // towards the near goal line, where no team-mate stands
+        Assert.True(RunUntil(() => Run("press Pass 0.2") == null && game.throwin != 20, 15));
+        Assert.True(RunUntil(() => game.throwin == 0 && Mathf.Abs(game.ball.z) < 30f, 15));
+    }
+
+    [Fact]
+    public void APassRollsToItsTargetALoftedOneLandsThereAndOneAgainstAPostIsTurnedBackIntoPlay()
     {
         var game = StartMatch();
+        RunUntil(() => game.kickoff == 0 && game.hasBall >= 0, 20);
         var ball = game.ball;
         // With the match held, as during a replay, only the ball moves.
         Game.playbackModeActive = true;
@@ -198,7 +218,14 @@ public class MatchTests : SceneTest
             Assert.True(ball.y > 0f);
             Assert.True(RunUntil(() => ball.bounce, 3));
             Assert.InRange(ball.x, -31.5f, -28.5f);
+            // One passed from by a post towards the goal line is turned back once and comes to rest out of its reach...
+            ball.Reset(53.7f, 0f, -4.7f);
+            ball.PassTo(58f, -4.7f, 0f, false, true);
+            Assert.True(RunUntil(() => ball.x < 53f && ball.speed == 0f, 10));
         }
         finally { Game.playbackModeActive = false; }
+        // ...where it is played on.
+        game.hasBall = game.getBall = game.hadBall = -1;
+        Assert.True(RunUntil(() => game.hasBall >= 0, 10));
     }
 }
