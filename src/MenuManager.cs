@@ -28,6 +28,7 @@ public class MenuManager : GameEngineMenuManager
             menu.gameObject.SetActive(false);
         }
 
+        history.AddRange(new GameEngineMenu[] { menuMain, menuGameMode });
         ShowMenu(startMenu);
     }
 

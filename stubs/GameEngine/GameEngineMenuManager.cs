@@ -41,7 +41,7 @@ public class GameEngineMenuManager : MonoBehaviour
 
     Entry shown;
     readonly List<Entry> popups = new List<Entry>();
-    readonly List<GameEngineMenu> history = new List<GameEngineMenu>();
+    protected readonly List<GameEngineMenu> history = new List<GameEngineMenu>();
 
     public GameEngineMenu CurrentMenu => popups.Count > 0 ? popups[popups.Count - 1].menu : shown?.menu;
     public bool spinnerActive { get; private set; }

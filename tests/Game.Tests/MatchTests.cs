@@ -62,6 +62,10 @@ public class MatchTests : SceneTest
         Assert.Equal("GAVE UP", Find<Text>("labelResult").text);
         Assert.False(Menu<MenuMatchResult>().resultStatGoals.gameObject.activeInHierarchy); // no stats for a give-up
         Assert.Equal(1f, Time.timeScale);
+        // The news popup closed, HOME cuts the back history as before any match: BACK goes where the player came from.
+        Run("wait 1");
+        foreach (var button in new[] { "buttonBack", "buttonTeamManager", "buttonHome", "MenuButtonQuickGame", "buttonTeamManager", "buttonBack" }) Click(button);
+        Assert.True(Menu<MenuQuickGame>().IsOpen);
     }
 
     [Fact]
