@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using PlayFab.ClientModels;
 using static PlayFab.PlayFabBackend;
 
@@ -231,11 +233,21 @@ namespace PlayFab
         }
 
         // Cloud script is the server's own code, which is not here: the call succeeds and returns no result.
+        // Its one act: a match that finished a division ends that division's saved season (user data
+        // "Division_<DivisionName>" no longer running), so the game starts the division anew.
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback)
         {
             Call(resultCallback, errorCallback, store =>
             {
-                Player(store);
+                var account = Player(store);
+                var args = request.FunctionParameter as Dictionary<string, object>;
+                if (request.FunctionName == "FinishedMatch" && args.ContainsKey("DivisionFinished"))
+                {
+                    var record = account.UserData["Division_" + args["DivisionName"]];
+                    var season = JObject.Parse(record.Value);
+                    season["Running"] = false;
+                    record.Value = season.ToString(Formatting.None);
+                }
                 return new ExecuteCloudScriptResult { FunctionName = request.FunctionName };
             });
         }

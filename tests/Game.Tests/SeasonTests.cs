@@ -100,7 +100,7 @@ public class SeasonTests : SceneTest
     }
 
     [Fact]
-    public void FinishASeasonWithItsResultPrizeAndTrophy()
+    public void FinishASeasonWithItsResultPrizeAndTrophyAndStartItAnewAfterARestart()
     {
         Start();
         var select = StartSeason(Open("MenuButtonLeagues"), "GER", 1);
@@ -115,6 +115,14 @@ public class SeasonTests : SceneTest
         Assert.True(select.panelPriceInfo.price > 0);
         Assert.True(Profile.IsDivisionEnd(true));
         Assert.True(Profile.IsTrophyUnlockable(Profile.trophyDefinitions.Single(t => t.itemID == "Trophy_WinLeague1"), 1));
+
+        // The last result told the backend that the division finished: after a restart it starts anew.
+        Start();
+        select = Open("MenuButtonLeagues");
+        Assert.False(Seasons.isSeasonRunning(Profile.GetDivisionByID("League1")));
+        Assert.True(select.panelSeasonStart.gameObject.activeSelf);
+        StartSeason(select, "BRA", 1);
+        Assert.Equal("Round 1 / 6", select.panelSeasonNextRound.labelNextGame.text);
     }
 
     [Fact]
