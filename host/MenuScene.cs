@@ -214,8 +214,9 @@ public static class MenuScene
     // that call the options panel and are lit when chosen; the fee and prize labels fade. Team logos load
     // through a sprite resource; a daily-events collection tab is an image button, an event card has its
     // time and difficulty icons, the prize table its content, a leaderboard row is a button. The season
-    // menu switches its three info panels; the video count sits in its video panel. The online player
-    // cards have their searching pictures.
+    // menu switches its three info panels; the video count sits in its video panel. The online battle's
+    // XP sits in its VS panel and its bet's price in its top price panel; a profile's name, XP, rank and
+    // pictures in its details panel. The online player cards have their searching pictures.
     static void CompleteMenus(Dictionary<string, GameEngineMenu> menus)
     {
         Unset(menus["MenuQuickGame"], "selectedLeagueHome", "selectedLeagueAway", "selectedTeamHome", "selectedTeamAway");
@@ -264,8 +265,14 @@ public static class MenuScene
             SceneBuilder.Button(info.transform, "buttonClose", events, "OnCloseInfoClicked", "CLOSE");
         var bet = ((MenuOnlineMatch)menus["MenuOnlineMatch"]).panelBet;
         bet.inputBet.onEndEdit.AddPersistentListener(bet, "OnBetEdited");
+        var online = (MenuOnlineMatch)menus["MenuOnlineMatch"];
+        online.labelXP.transform.SetParent(online.panelVS, false);
+        online.panelPriceInfo.transform.SetParent(online.panelTopPriceInfo, false);
         var popup = (MenuPlayerProfilePopup)menus["MenuPlayerProfilePopup"];
         popup.labelAddFriends.transform.SetParent(popup.buttonAddAsFriend.transform, false);
+        foreach (var profile in menus.Values.SelectMany(m => m.GetComponentsInChildren<PanelProfile>(true)))
+            foreach (var part in new Component[] { profile.labelName, profile.labelXP, profile.rankStatus, profile.imageProfile, profile.imageCountry })
+                part.transform.SetParent(profile.panelDetails, false);
         var result = (MenuMatchResult)menus["MenuMatchResult"];
         if (result.panelContent != result.scrollView.content) UnityEngine.Object.DestroyImmediate(result.panelContent.gameObject);
         result.panelContent = (RectTransform)result.scrollView.content;

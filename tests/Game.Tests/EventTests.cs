@@ -217,6 +217,10 @@ public class EventTests : SceneTest
         popup.playerID = PlayerAccount.Instance.userProfile.userPlayerAccountID;
         popup.UpdateProfile();
         Assert.DoesNotContain("NOW FRIENDS", MenuScene.Describe()); // the label hides with its button
+        popup = Menu<MenuPlayerProfilePopup>();
+        popup.playerID = "NOBODY";
+        popup.UpdateProfile();
+        Assert.DoesNotContain("labelName \"RIVAL\"", MenuScene.Describe()); // the last profile hides with its details
     }
 
     [Fact]

@@ -172,6 +172,9 @@ public class OnlineTests : SceneTest
         Assert.True(PhotonNetwork.isMasterClient);
         Assert.Equal(LocalRank, PhotonNetwork.room.CustomProperties["C0"]);
         Assert.Null(network.opponentPlayer);
+
+        Click("buttonPrev"); // back to the bet: the search's XP and price hide with their panels
+        Assert.DoesNotMatch("labelXP|labelPrice", MenuScene.Describe());
     }
 
     // Met, paid and in the match scene: both ready, the master (the other copy) starts the match.
