@@ -263,9 +263,8 @@ public static class MenuScene
         node.buttonEventNode.onClick.AddPersistentListener(events, "OnNextClicked");
         foreach (var info in new Component[] { events.panelEventInfo, events.panelEventCollectionInfo })
             SceneBuilder.Button(info.transform, "buttonClose", events, "OnCloseInfoClicked", "CLOSE");
-        var bet = ((MenuOnlineMatch)menus["MenuOnlineMatch"]).panelBet;
-        bet.inputBet.onEndEdit.AddPersistentListener(bet, "OnBetEdited");
         var online = (MenuOnlineMatch)menus["MenuOnlineMatch"];
+        online.panelBet.inputBet.onEndEdit.AddPersistentListener(online.panelBet, "OnBetEdited");
         online.labelXP.transform.SetParent(online.panelVS, false);
         online.panelPriceInfo.transform.SetParent(online.panelTopPriceInfo, false);
         var popup = (MenuPlayerProfilePopup)menus["MenuPlayerProfilePopup"];
