@@ -218,7 +218,6 @@ public static class LevelScene
         SceneBuilder.Label(record.panelControls.transform, "ButtonClose", "CLOSE").gameObject.AddComponent<Button>().onClick.AddListener(record.OnCloseClicked);
         hud.menuRecord = record;
         hud.panelEasyGameHint = SceneBuilder.Add<PanelEasyGameHint>("PanelEasyGameHint", canvas.transform);
-        SceneBuilder.Label(hud.panelEasyGameHint.transform, "LabelHint", "EASY GAME? TRY A HARDER DIFFICULTY");
 
         hud.panelTopBar = SceneBuilder.Create("PanelTopBar", canvas.transform);
         hud.labelTeamLeft = SceneBuilder.Label(hud.panelTopBar.transform, "LabelTeamLeft", "");
@@ -293,7 +292,6 @@ public static class LevelScene
         if (hud.panelOverlay.Visible()) text.AppendLine("overlay: " + hud.panelOverlay.labelTextMain.text);
         if (hud.panelPause.activeSelf) text.AppendLine("pause panel: RESUME, QUIT");
         if (hud.menuRecord.gameObject.activeSelf) text.AppendLine("replay" + (hud.menuRecord.panelControls.activeSelf ? " menu: PLAY, CLOSE" : ""));
-        if (hud.panelEasyGameHint.gameObject.activeSelf) text.AppendLine("hint: EASY GAME? TRY A HARDER DIFFICULTY");
         if (game.tutorial.gameObject.activeSelf && game.tutorial.hint >= 0 && game.tutorial.hint < game.tutorial.hints.Length)
             text.AppendLine("tutorial: " + game.tutorial.hints[game.tutorial.hint].labelText.text);
         for (int i = 0; i < pp.players; i++)

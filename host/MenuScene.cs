@@ -201,6 +201,14 @@ public static class MenuScene
                 button.onClick.AddPersistentListener(owner, handler);
                 if (!button.GetComponentInChildren<Text>(true)) SceneBuilder.Label(button.transform, "label", label);
             }
+        // The prepare screen's back and home sit in its PREV button, which the game hides. The result's ways on are
+        // NEXT (its back) and TEAM MANAGER, which the game locks until the result is booked: it has no back or home.
+        var prepare = (MenuPrepareMatch)menus["MenuPrepareMatch"];
+        foreach (var name in new[] { "buttonBack", "buttonHome" })
+        {
+            prepare.transform.Find(name).SetParent(prepare.buttonPrev.transform, false);
+            UnityEngine.Object.DestroyImmediate(menus["MenuMatchResult"].transform.Find(name).gameObject);
+        }
         // A card's own button has no handler: the scene does not show it.
         foreach (var node in owners.Where(o => o is PanelTeamLeagueSelectTeamNode || o is PanelSeasonSelectSeasonNode || o is PanelSeasonSelectTeamNode || o is PanelEditTeamNode))
             ((Button)node.GetType().GetField("button").GetValue(node)).gameObject.SetActive(false);

@@ -705,7 +705,8 @@ public partial class Game : MonoBehaviour {
 				float qq,qw;
 				float bf=0.7f+RandomRange(0,0.2f);
 				if (HasCtrl(hasBall,true)) {
- 					qq = ball.x + joypad.joy.x * 6 * 3;
+					// A neutral stick means forward, as for a high ball.
+ 					qq = ball.x + (joypad.joy == Vector2.zero ? side : joypad.joy.x) * 6 * 3;
 					qw = ball.z + joypad.joy.y * 6 * 3;
 					bf+=fx;
 				} else {

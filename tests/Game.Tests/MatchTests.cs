@@ -17,6 +17,17 @@ public class MatchTests : SceneTest
         return game;
     }
 
+    // A quick game started from the host as a player starts it, run on until someone holds the ball in play.
+    static Game QuickGameFromTheHost()
+    {
+        Start();
+        foreach (var button in new[] { "buttonPlay", "MenuButtonQuickGame", "buttonNext", "buttonNext" }) Click(button);
+        Run("wait 2");
+        var game = Global.global.game;
+        RunUntil(() => game.intro == 0 && game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 60);
+        return game;
+    }
+
     [Fact]
     public void AutoplayPlaysAQuickGameToItsEndAndTheResultMenuShowsTheScore()
     {
@@ -60,6 +71,7 @@ public class MatchTests : SceneTest
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.True(Menu<MenuMatchResult>().IsOpen);
         Assert.Equal("GAVE UP", Find<Text>("labelResult").text);
+        Assert.DoesNotContain("[buttonHome]", MenuScene.Describe()); // its ways on are NEXT and TEAM MANAGER, locked till it is booked
         Assert.False(Menu<MenuMatchResult>().resultStatGoals.gameObject.activeInHierarchy); // no stats for a give-up
         Assert.Equal(1f, Time.timeScale);
         // The news popup closed, HOME cuts the back history as before any match: BACK goes where the player came from.
@@ -187,11 +199,7 @@ public class MatchTests : SceneTest
     [Fact]
     public void ThePlayersThrowInByTheGoalLineAimedAlongTheTouchLineComesBackIntoThePitch()
     {
-        Start();
-        foreach (var button in new[] { "buttonPlay", "MenuButtonQuickGame", "buttonNext", "buttonNext" }) Click(button);
-        Run("wait 2");
-        var game = Global.global.game;
-        RunUntil(() => game.intro == 0 && game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 60);
+        var game = QuickGameFromTheHost();
         game.hasBall = game.getBall = -1;
         game.hadBall = 15; // the other team touched it last
         game.ball.Reset(45f, 0f, 28f);
@@ -200,6 +208,27 @@ public class MatchTests : SceneTest
         Run("stick 1 0"); // towards the near goal line, where no team-mate stands
         Assert.True(RunUntil(() => Run("press Pass 0.2") == null && game.throwin != 20, 15));
         Assert.True(RunUntil(() => game.throwin == 0 && Mathf.Abs(game.ball.z) < 30f, 15));
+    }
+
+    [Fact]
+    public void ThePlayersKeeperPassingOnHisGoalLineWithTheStickAtRestAndNoTeamMateNearPlaysTheBallOn()
+    {
+        var game = QuickGameFromTheHost();
+        var team = game.stick[game.hasCtrl[0]].team;
+        int keeper = System.Array.FindIndex(game.stick, s => s.team == team && s.role == Game.Role.Goal);
+        // He holds the ball on his goal line, as far out as he runs, with every team-mate up at the halfway line.
+        float goal = Mathf.Sign(game.stick[keeper].pos3d.x);
+        foreach (var mate in game.stick) if (mate.team == team && mate.role != Game.Role.Goal) mate.pos3d = mate.runTo = new Vector3(0f, 0f, mate.pos3d.z);
+        game.stick[keeper].pos3d = game.stick[keeper].runTo = new Vector3(53.19f * goal, 0f, -0.5f);
+        game.ball.Reset(Game.HALFX * goal, 0f, -0.5f);
+        game.hasBall = game.hadBall = game.hasCtrl[0] = keeper;
+        game.getBall = -1;
+        Run("stick 0 0");
+        Run("wait 0.5");
+        Run("press Pass 0.2");
+        Assert.True(RunUntil(() => game.hasBall == -1, 1));
+        Assert.True(RunUntil(() => game.hasBall >= 0, 10)); // taken by someone
+        Assert.True(Mathf.Abs(game.ball.x) < 50f);
     }
 
     [Fact]

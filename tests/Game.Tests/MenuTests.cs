@@ -140,8 +140,11 @@ public class MenuTests : SceneTest
         Assert.Equal(2, GameEngineSingleton<GameProfile>.Instance.gameSettingDifficultyLevel);
         Run("click buttonNext");
         Assert.Same(Menu<MenuPrepareMatch>(), Manager.CurrentMenu);
+        Assert.DoesNotContain("[button", MenuScene.Describe()); // the game hides its way back there
         Run("wait 2");
         Assert.StartsWith("MATCH ARG 0 : 0 NED", MenuScene.Describe());
+        Assert.True(Global.global.game.hud.panelEasyGameHint.gameObject.activeSelf);
+        Assert.DoesNotContain("hint", MenuScene.Describe()); // its text is not known: a blank placeholder
     }
 
     [Fact]
