@@ -201,14 +201,9 @@ public static class MenuScene
                 button.onClick.AddPersistentListener(owner, handler);
                 if (!button.GetComponentInChildren<Text>(true)) SceneBuilder.Label(button.transform, "label", label);
             }
-        // The prepare screen's back and home sit in its PREV button, which the game hides. The result's ways on are
-        // NEXT (its back) and TEAM MANAGER, which the game locks until the result is booked: it has no back or home.
+        // The prepare screen's back and home sit in its PREV button (labelled above), which the game hides.
         var prepare = (MenuPrepareMatch)menus["MenuPrepareMatch"];
-        foreach (var name in new[] { "buttonBack", "buttonHome" })
-        {
-            prepare.transform.Find(name).SetParent(prepare.buttonPrev.transform, false);
-            UnityEngine.Object.DestroyImmediate(menus["MenuMatchResult"].transform.Find(name).gameObject);
-        }
+        foreach (var name in new[] { "buttonBack", "buttonHome" }) prepare.transform.Find(name).SetParent(prepare.buttonPrev.transform, false);
         // A card's own button has no handler: the scene does not show it.
         foreach (var node in owners.Where(o => o is PanelTeamLeagueSelectTeamNode || o is PanelSeasonSelectSeasonNode || o is PanelSeasonSelectTeamNode || o is PanelEditTeamNode))
             ((Button)node.GetType().GetField("button").GetValue(node)).gameObject.SetActive(false);
@@ -224,7 +219,8 @@ public static class MenuScene
     // time and difficulty icons, the prize table its content, a leaderboard row is a button. The season
     // menu switches its three info panels; the video count sits in its video panel. The online battle's
     // XP sits in its VS panel and its bet's price in its top price panel; a profile's name, XP, rank and
-    // pictures in its details panel. The online player cards have their searching pictures.
+    // pictures in its details panel. The online player cards have their searching pictures. The result's ways
+    // on are NEXT (its back) and TEAM MANAGER, which the game locks until the result is booked: it has no back or home.
     static void CompleteMenus(Dictionary<string, GameEngineMenu> menus)
     {
         Unset(menus["MenuQuickGame"], "selectedLeagueHome", "selectedLeagueAway", "selectedTeamHome", "selectedTeamAway");
@@ -281,6 +277,7 @@ public static class MenuScene
             foreach (var part in new Component[] { profile.labelName, profile.labelXP, profile.rankStatus, profile.imageProfile, profile.imageCountry })
                 part.transform.SetParent(profile.panelDetails, false);
         var result = (MenuMatchResult)menus["MenuMatchResult"];
+        foreach (var name in new[] { "buttonBack", "buttonHome" }) UnityEngine.Object.DestroyImmediate(result.transform.Find(name).gameObject);
         if (result.panelContent != result.scrollView.content) UnityEngine.Object.DestroyImmediate(result.panelContent.gameObject);
         result.panelContent = (RectTransform)result.scrollView.content;
         foreach (var stat in result.GetComponentsInChildren<PanelResultsStat>(true)) stat.transform.SetParent(result.panelResultsStats, false);
