@@ -676,7 +676,7 @@ public partial class Game : MonoBehaviour
 	            if (GameEngineMath.GetRandomBool(90))
 	            {
 		            var length = audioClipWhistle.Length;
-		            start = Random.Range(1, length - 1);
+		            start = Random.Range(1, length);
 	            }
 	            var audioClip = audioClipWhistle[start];
                 PlayRecordableAudioClip(audioClip, point, volume);

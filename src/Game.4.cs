@@ -541,8 +541,8 @@ public partial class Game : MonoBehaviour
                     this.lastButtonTime = this.joypad.buttonPressTime;
                 }
                 // Corner 10 asks for a header with a button-2 release; corner 11 decides by a 75%
-                // roll.
-                if ((this.corner == 10 && this.joypad.ButtonPushEnd(2, false, Team.NotSet)) || (this.corner == 11 && this.RandomValue() < 0.75f))
+                // roll when the taker reaches the ball.
+                if ((this.corner == 10 && this.joypad.ButtonPushEnd(2, false, Team.NotSet)) || (this.corner == 11 && this.distToBall(this.hasBall) < 0.6f && this.RandomValue() < 0.75f))
                 {
                     this.header = true;
                 }
@@ -553,14 +553,15 @@ public partial class Game : MonoBehaviour
                     int receiver = this.hasBall;
                     if (this.header)
                     {
+                        receiver = -1;
                         float bestZ = 999f;
-                        // For a header, the search looks at the taker's team slots 5..10 that
-                        // stand beyond x 36 in the attack direction, and the one closest to z=0
-                        // wins. fallrueck is rolled from that player's fallrueckAttribute scaled
-                        // by 0.7.
+                        // For a header, the search looks at the taker's team-mates in slots 5..10
+                        // that stand beyond x 36 in the attack direction, and the one closest to
+                        // z=0 wins (with none there, no one receives). fallrueck is rolled from
+                        // that player's fallrueckAttribute scaled by 0.7.
                         for (int j = ownFirst + 5; j <= ownFirst + 10; j++)
                         {
-                            if (this.stick[j].active)
+                            if (j != this.hasBall && this.stick[j].active)
                             {
                                 float absZ = Mathf.Abs(this.stick[j].pos3d.z);
                                 if (absZ < bestZ && this.stick[j].pos3d.x * (float)attackDir > 36f)

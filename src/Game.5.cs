@@ -275,8 +275,8 @@ public partial class Game : MonoBehaviour {
 						22,15, 22,-15, 17,21, 17,-21, 10,27, 
 						10,-27, 0,30, 0,-30, -22,15, -22,-15,
 						-30,0, 999,999 };
-					// Past x 30, each pair is recombined with cos/sin of j. j is 0.5, or 1 past x
-					// 42, and is negated when the carrier is on the z>0 side.
+					// Past x 30, each pair is turned by j radians. j is 0.5, or 1 past x 42, and
+					// is negated when the carrier is on the z>0 side.
 					if (mx>30) {
 						float j=0.5f;
 						if (mx>42) j=1;
@@ -284,7 +284,7 @@ public partial class Game : MonoBehaviour {
 						for (int i=0;dirs[i]!=999;i+=2) {
 							float x = dirs[i];
 							float y = dirs[i+1];
-							dirs[i] = (int)(Mathf.Cos(j)*x+Mathf.Sin(j)*y);
+							dirs[i] = (int)(Mathf.Cos(j)*x-Mathf.Sin(j)*y);
 							dirs[i+1] = (int)(Mathf.Sin(j)*x+Mathf.Cos(j)*y);
 						}
 					} else {
@@ -429,7 +429,7 @@ public partial class Game : MonoBehaviour {
 					// 0.72–0.96.
 					dribble-=((2*Mathf.PI)*(30f/60));
 					dribbleDistance = RandomRange(0.12f,0.16f) * 6;
-					if (stick[hadBall].curSpeed>0.1f) PlayRecordableAudioClip(ball.audioClipBallKick,Vector3.zero,1.5f/4);
+					if (stick[hasBall].curSpeed>0.1f) PlayRecordableAudioClip(ball.audioClipBallKick,Vector3.zero,1.5f/4);
 				}
 				float r=stick[hasBall].isSprinting ? 1.5f : 1.0f;
 				float fac=0.5f;
@@ -543,7 +543,7 @@ public partial class Game : MonoBehaviour {
 				if (stick[hasBall].runDir.x<-0.1f && this.side<0 || stick[hasBall].runDir.x>0.1f && this.side>0) forcedReverse=true;
 			}
 			if (t==2) {
-				if (stick[hasBall].runDir.x>-0.1f && this.side<0 || stick[hasBall].runDir.x<0.1f && this.side>0) forcedReverse=true;
+				if (stick[hasBall].runDir.x>0.1f && this.side<0 || stick[hasBall].runDir.x<-0.1f && this.side>0) forcedReverse=true;
 			}
 			if (Mathf.Abs(ball.x-bx)<36) {
 				if (forcedReverse) wd*=0.75f;

@@ -692,7 +692,7 @@ public partial class Game : MonoBehaviour {
                 {
                     hasCtrl[b] = a;
                     team[b] = Team.NotSet;
-                    b++;
+                    break;
                 }
             }
         }

@@ -115,6 +115,8 @@ public class Joypad : MonoBehaviour
 
     public void Reset()
     {
+        data[0].Reset();
+
         for(int i = 1; i < GameEngineSingleton<GameProfile>.Instance.players; ++i)
         {
             data[i].Reset();

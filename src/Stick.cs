@@ -588,7 +588,7 @@ public class Stick : MonoBehaviour {
 		if (makeSpecialCharacterCount  != -1)
 		{
 			int randomEnd = (int)GameEngineMath.ScaleValueWithSourceClamped((GameProfile.Instance.playerLevel + teamRating) * 0.5f, playerLevelMinValue, playerLevelMaxValue, makeSpecialCharacterCount * 0.4f, makeSpecialCharacterCount);
-			int randomIndex = Random.Range(0, randomEnd);
+			int randomIndex = Random.Range(0, randomEnd + 1);
 
 			chosenDefinition = GameProfile.Instance.GetSpecialCharacter(type, randomIndex);
 		}
@@ -1128,7 +1128,7 @@ public class Stick : MonoBehaviour {
 		{
 			if (trip == 1)
 			{
-				if (timer <= 0.5f)
+				if (timer <= 0.4f)
 				{
 					float t = timer / 0.4f * Mathf.PI;
 					float maxHeight = 1.4f;

@@ -232,6 +232,26 @@ public class MatchTests : SceneTest
     }
 
     [Fact]
+    public void ThePlayersCornerAskingForAHeaderWithNobodyInTheBoxIsNotCrossedToTheTaker()
+    {
+        var game = QuickGameFromTheHost();
+        float end = -game.side; // the goal line his team attacks
+        game.hasBall = game.getBall = -1;
+        game.hadBall = 15; // the other team touched it last
+        game.ball.Reset(50f * end, 0f, 20f);
+        game.ball.PassTo(60f * end, 20f, 1f, false, true);
+        Assert.True(RunUntil(() => game.corner == 10 && game.hasBall == game.hasCtrl[0] && game.timer > 0.6f, 15)); // at the ball
+        int taker = game.hasBall;
+        // Shoot asks for a header, with every team-mate back at the halfway line: the ball goes along the stick.
+        foreach (var mate in game.stick) if (mate.team == game.stick[taker].team && mate != game.stick[taker]) mate.pos3d = mate.runTo = new Vector3(0f, 0f, mate.pos3d.z);
+        Run("stick 0 -1"); // into the pitch
+        Run("press Shoot 0.2");
+        Assert.True(RunUntil(() => game.corner == 0, 5));
+        Run("wait 0.5");
+        Assert.True(Vector3.Distance(game.ball.transform.position, game.stick[taker].pos3d) > 3f, "the ball went along the stick");
+    }
+
+    [Fact]
     public void APassRollsToItsTargetALoftedOneLandsThereAndOneAgainstAPostIsTurnedBackIntoPlay()
     {
         var game = StartMatch();
