@@ -108,8 +108,11 @@ public class MenuGameMode : Menu
                     }
                 }
 
-                int index = Random.Range(0, autoplayList.Count);
-                autoplayList[index].OnClicked();
+                if (autoplayList.Count > 0)
+                {
+                    int index = Random.Range(0, autoplayList.Count);
+                    autoplayList[index].OnClicked();
+                }
             }
             else
             {

@@ -177,6 +177,7 @@ public class MenuOnlineTeamSelect : Menu, IGameEngineSnapScrollViewSelection {
 
     public void OnTeamUnlockedHome(TeamDefinition teamDefinition) {
         VerifySelection();
+        BuildNavigationHome();
     }
 
     void VerifySelection() {

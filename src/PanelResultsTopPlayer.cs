@@ -24,7 +24,7 @@ public class PanelResultsTopPlayer : MonoBehaviour
         playerDefinition.teamDefinition.SetTeamLogo(imageTeamLogo.GetComponent<GameEngineSpriteResource>());
         labelPlayerName.text = playerDefinition.playerName;
         labelPlayerNo.text = string.Empty + playerDefinition.no;
-        imagePreview.sprite = characterDefinition.itemSprite;
+        imagePreview.sprite = characterDefinition != null ? characterDefinition.itemSprite : null;
         GameEngineMisc.DestroyChildGameObjects(panelAttributes, true, true, true);
 
         if (characterDefinition != null)
@@ -41,7 +41,7 @@ public class PanelResultsTopPlayer : MonoBehaviour
             }
         }
 
-        if (characterDefinition.itemType == GameEngineItemDefinition.ItemType.Purchasable)
+        if (characterDefinition != null && characterDefinition.itemType == GameEngineItemDefinition.ItemType.Purchasable)
         {
             labelCharacterName.gameObject.SetActive(true);
             labelCharacterName.text = characterDefinition.itemName;
@@ -52,6 +52,6 @@ public class PanelResultsTopPlayer : MonoBehaviour
         }
 
 
-        imageBackground.sprite = characterDefinition.itemSpriteBackground;
+        imageBackground.sprite = characterDefinition != null ? characterDefinition.itemSpriteBackground : spriteBackgroundDefault;
     }
 }

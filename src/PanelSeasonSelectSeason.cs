@@ -21,6 +21,7 @@ public class PanelSeasonSelectSeason : MonoBehaviour
             node.transform.SetParent(nodes, false);
         }
 
+        scrollView.onPageChange -= OnDivisionSelected;
         scrollView.onPageChange += OnDivisionSelected;
         scrollView.RebuildContent();
     }

@@ -21,6 +21,7 @@ public class PanelSeasonSelectTeam : MonoBehaviour
             node.transform.SetParent(nodes, false);
         }
 
+        scrollView.onPageChange -= OnTeamSelected;
         scrollView.onPageChange += OnTeamSelected;
         scrollView.RebuildContent();
 

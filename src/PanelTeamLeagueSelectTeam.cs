@@ -24,6 +24,7 @@ public class PanelTeamLeagueSelectTeam : MonoBehaviour
             node.onVideoWatched = OnVideoWatched;
         }
 
+        scrollView.onPageChange -= OnTeamSelected;
         scrollView.onPageChange += OnTeamSelected;
         scrollView.RebuildContent();
     }

@@ -53,6 +53,11 @@ public class PanelTeamLeagueSelectTeamNode : MonoBehaviour
             buttonVideo.gameObject.SetActive(false);
             buttonPass.gameObject.SetActive(false);
         }
+        else
+        {
+            buttonVideo.gameObject.SetActive(true);
+            buttonPass.gameObject.SetActive(true);
+        }
     }
 
     public void UpdateTeam()

@@ -67,7 +67,7 @@ public class PlayerNodeSmall : MonoBehaviour
         playerDefinition = playerDefinition_;
         labelPlayerName.text = playerDefinition.playerName;
         labelPlayerNo.text = string.Empty + playerDefinition.no;
-        imagePreview.sprite = playerDefinition.characterDefinition.itemSprite;
+        imagePreview.sprite = playerDefinition.characterDefinition != null ? playerDefinition.characterDefinition.itemSprite : null;
         GameEngineMisc.DestroyChildGameObjects(panelAttributes, true, true, true);
         CharacterDefinition characterDefinition = playerDefinition.characterDefinition;
         if (characterDefinition != null)

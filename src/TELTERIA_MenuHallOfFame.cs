@@ -79,15 +79,18 @@ public class MenuHallOfFame : Menu, IGameEngineSnapScrollViewSelection
 
         foreach (TrophyDefinition trophyDefinition in GameEngineSingleton<GameProfile>.Instance.trophyDefinitions)
         {
-            if (dictTrophyOverview.ContainsKey(trophyDefinition.trophyCategoryFilter))
+            foreach (string filter in dictTrophyOverview.Keys)
             {
-                TrophyOverviewNode nodeOverview = dictTrophyOverview[trophyDefinition.trophyCategoryFilter];
-
-                nodeOverview.count++;
-
-                if (trophyDefinition.unlocked)
+                if (GameEngineMisc.CommaSeparatedStringMatches(trophyDefinition.trophyCategoryFilter, filter))
                 {
-                    nodeOverview.unlocked++;
+                    TrophyOverviewNode nodeOverview = dictTrophyOverview[filter];
+
+                    nodeOverview.count++;
+
+                    if (trophyDefinition.unlocked)
+                    {
+                        nodeOverview.unlocked++;
+                    }
                 }
             }
         }
@@ -191,7 +194,10 @@ public class MenuHallOfFame : Menu, IGameEngineSnapScrollViewSelection
             scrollView.SetNavigationUp(scrollView.content.GetChild(i).transform, scrollViewTrophyOverview.GetComponent<Selectable>());
         }
 
-        scrollViewTrophyOverview.GetComponent<GameEngineFocusable>().SetNavigationDown(scrollView.content.GetChild(0).GetComponent<Selectable>());
+        if (scrollView.content.childCount > 0)
+        {
+            scrollViewTrophyOverview.GetComponent<GameEngineFocusable>().SetNavigationDown(scrollView.content.GetChild(0).GetComponent<Selectable>());
+        }
 
         scrollView.Scroll(GameEngineScrollView.ScrollTo.Beginning, false);
     }

@@ -11,26 +11,28 @@ public class TutorialText : MonoBehaviour
     public Text labelText;
     public CanvasGroup canvasGroup;
     public Image backgroundImage;
+    private float fadeInTime;
 
     public void OnEnable()
     {
         this.canvasGroup = GetComponent<CanvasGroup>();
         this.canvasGroup.alpha = 0;
+        this.fadeInTime = 0;
     }
 
     public void Update()
     {
-        if(this.fadeInDelay > 0)
+        if(this.fadeInTime < this.fadeInDelay)
         {
-            this.fadeInDelay -= Time.deltaTime;
-            // Clamping to exactly 0 is what lets the equality test below start the fade.
-            if(fadeInDelay < 0)
+            this.fadeInTime += Time.deltaTime;
+            // Clamping to exactly the delay is what lets the equality test below start the fade.
+            if(fadeInTime > fadeInDelay)
             {
-                fadeInDelay = 0;
+                fadeInTime = fadeInDelay;
             }
         }
 
-        if (this.fadeInDelay == 0)
+        if (this.fadeInTime == this.fadeInDelay)
         {
             // Lerp by deltaTime closes part of the remaining gap each frame, so alpha approaches 1
             // without a fixed end time.
