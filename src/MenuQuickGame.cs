@@ -307,12 +307,16 @@ public class MenuQuickGame : Menu, IGameEngineSnapScrollViewSelection
     {
         panelTeamLeagueSelectLeagueAway.panelTeamSelect.UpdateTeam(teamDefinition);
         VerifySelection();
+        BuildNavigationHome();
+        BuildNavigationAway();
     }
 
     public void OnTeamUnlockedAway(TeamDefinition teamDefinition)
     {
         panelTeamLeagueSelectLeagueHome.panelTeamSelect.UpdateTeam(teamDefinition);
         VerifySelection();
+        BuildNavigationHome();
+        BuildNavigationAway();
     }
 
     public void SelectTeam(PanelTeamLeagueSelect league, PanelTeamLeagueSelectTeamNode teamNode)
