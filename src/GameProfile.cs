@@ -779,7 +779,7 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
 
         if (eventConfiguration != null)
         {
-            return this.selectedEventConfiguration.XP;
+            return eventConfiguration.XP;
         }
 
         if (GameEngineSingleton<PlayerAccount>.Instance.titleData == null || GameEngineSingleton<PlayerAccount>.Instance.titleData.XPCalculation == null)

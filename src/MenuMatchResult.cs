@@ -359,10 +359,9 @@ public class MenuMatchResult : Menu
 				GameEngineSingleton<GameProfile>.Instance.SendDivisionAnalytics(GameEngineSingleton<GameProfile>.Instance.selectedDivisionDefinition, "Finished");
 			}
 
+			GameEngineSingleton<GameProfile>.Instance.matchResults.didAccount = true;
 			this.SubmitResult();
 		}
-		
-		GameEngineSingleton<GameProfile>.Instance.matchResults.didAccount = true;
 
 		if (!doRefund)
 		{
@@ -491,6 +490,9 @@ public class MenuMatchResult : Menu
 					HideSpinner();
 					submitResultInProgress = false;
 					UpdateInteractability();
+					GameEngineSingleton<GameProfile>.Instance.matchResults.didAccount = false;
+					labelHeaderCenter.text = "GO ONLINE TO EARN PRIZE MONEY";
+					labelHeaderCenter.gameObject.SetActive(true);
 				});
 		}
 	}
@@ -558,7 +560,7 @@ public class MenuMatchResult : Menu
 		int percentRight = right == 0 ? 0 : (int)(100f / (left + right) * right);
 		int remainder = 100 - (percentLeft + percentRight);
 
-		if (remainder > 0)
+		if (remainder > 0 && left + right > 0)
 		{
 			if (percentLeft > percentRight)
 			{

@@ -46,6 +46,7 @@ public class MenuOnlineMatch : Menu {
         playerNode.SetPlayer(GameEngineSingleton<PlayerAccount>.Instance.userProfile.userDisplayName, rankInfo.rank, GameEngineSingleton<PlayerAccount>.Instance.userProfile.userProfilePicture, GameEngineSingleton<PlayerAccount>.Instance.userProfile.userCountryCode);
         panelBet.SetDefaultBet();
 
+        buttonPrev.interactable = true;
         buttonNext.gameObject.SetActive(true);
         buttonHelp.gameObject.SetActive(true);
 
@@ -180,6 +181,7 @@ public class MenuOnlineMatch : Menu {
             GameEngineSingleton<NetworkManager>.Instance.Disconnect();
             GameEngineSingleton<NetworkManager>.Instance.Invoke("Connect", 3.0f);
             matchMaker = null;
+            buttonPrev.interactable = true;
         }
         else {
             paymentInProgress = true;

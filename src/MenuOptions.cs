@@ -67,10 +67,10 @@ public class MenuOptions : Menu
 		this.UpdateOptions();
 	}
 
-	public void OnAudioChanged (bool muted)
+	public void OnAudioChanged (bool soundOn)
 	{
 		GameEngineSingleton<GameEngineAudio>.Instance.Click(false);
-		GameEngineSingleton<GameEngineAudio>.Instance.muteAllAudio = !muted;
+		GameEngineSingleton<GameEngineAudio>.Instance.muteAllAudio = !soundOn;
 		this.UpdateOptions();
 		if (GameEngineSingleton<GameEngineAudio>.Instance.muteAllAudio)
 		{

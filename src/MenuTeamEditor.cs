@@ -827,7 +827,10 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 						}
 					}
 				}
-				this.panelEditLeagues.divisionDefinition.seasonName = this.downloadKit.LeagueName;
+				if (!string.IsNullOrEmpty(this.downloadKit.LeagueName))
+				{
+					this.panelEditLeagues.divisionDefinition.seasonName = this.downloadKit.LeagueName;
+				}
 				this.ProcessDownloadQueue();
 				return;
 			}

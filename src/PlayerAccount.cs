@@ -557,7 +557,7 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
 				return;
 			ExecuteCloudScript("UpdateSpins", null, (result, resultArguments) =>
 			{
-				if (resultArguments.ContainsKey("Spins"))
+				if (resultArguments != null && resultArguments.ContainsKey("Spins"))
 				{
 					SpinGotConfiguration(resultArguments["Spins"].ToString());
 				}
@@ -579,7 +579,7 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
 	{
 		ExecuteCloudScript("UpdateSpinsVideoWatched", null, (result, resultArguments) =>
 		{
-			if (resultArguments.ContainsKey("Spins"))
+			if (resultArguments != null && resultArguments.ContainsKey("Spins"))
 			{
 				SpinGotConfiguration(resultArguments["Spins"].ToString());
 			}

@@ -80,6 +80,24 @@ public class MatchTests : SceneTest
         Assert.True(Menu<MenuQuickGame>().IsOpen);
     }
 
+    // The backend is out when the result is sent: the result says so and is sent again when it opens again.
+    [Fact]
+    public void AResultTheBackendMissedIsToldAndSentAgainWhenTheResultOpensAgain()
+    {
+        StartMatch();
+        PlayFab.PlayFabClientAPI.offline = true;
+        Click("ButtonPause");
+        Click("ButtonQuit");
+        FrameLoop.Step();
+        Assert.Contains("labelHeaderCenter \"GO ONLINE TO EARN PRIZE MONEY\"", MenuScene.Describe());
+        Assert.False(Profile.matchResults.didAccount);
+        PlayFab.PlayFabClientAPI.offline = false;
+        foreach (var button in new[] { "buttonBack", "buttonTeamManager", "buttonBack" }) Click(button); // the news, TEAM MANAGER and back
+        Assert.True(Menu<MenuMatchResult>().IsOpen);
+        Assert.True(Profile.matchResults.didAccount);
+        Assert.DoesNotContain("labelHeaderCenter", MenuScene.Describe());
+    }
+
     [Fact]
     public void TheTutorialShowsItsHintsInTurnAndGoesBackToTheMenuItCameFrom()
     {

@@ -177,6 +177,33 @@ public class OnlineTests : SceneTest
         Assert.DoesNotMatch("labelXP|labelPrice", MenuScene.Describe());
     }
 
+    // Met, but the backend is out when the match is to start: the game goes to the main menu; the battle opened
+    // again lets the player go back.
+    [Fact]
+    public void AMatchThatCannotStartLeavesTheMenuAndItsPrevWorksWhenItOpensAgain()
+    {
+        FindOpponent(0);
+        Assert.True(Until(() => network.opponentPlayer != null, 5));
+        PlayFab.PlayFabClientAPI.offline = true;
+        Assert.True(Until(() => Manager.CurrentMenu == Manager.menuMain, 5));
+        PlayFab.PlayFabClientAPI.offline = false;
+        Manager.ShowMenu(Menu<MenuOnlineMatch>());
+        Click("buttonPrev");
+        Assert.False(Menu<MenuOnlineMatch>().IsOpen);
+    }
+
+    // The opponent leaves before the match starts: the game looks for another, and PREV goes back to the bet.
+    [Fact]
+    public void AnOpponentLeavingBeforeTheStartIsLookedForAgainAndPrevWorks()
+    {
+        FindOpponent(0);
+        Assert.True(Until(() => network.opponentPlayer != null, 5));
+        opponent.Leave();
+        Assert.True(Until(() => MenuScene.Interactable(Menu<MenuOnlineMatch>().buttonPrev), 5));
+        Click("buttonPrev");
+        Assert.True(Menu<MenuOnlineMatch>().panelBet.gameObject.activeSelf);
+    }
+
     // Met, paid and in the match scene: both ready, the master (the other copy) starts the match.
     GameSynchronizer StartMatch()
     {

@@ -94,6 +94,14 @@ public class ShopTests : SceneTest
         Assert.Equal(png, File.ReadAllBytes(Path.Combine(data, "DivisionLogoPath_" + league.seasonID + ".png")));
         Assert.Equal(png, league.logo.texture.EncodeToPNG());
         Assert.False(File.Exists(Path.Combine(data, "TeamLogoPath_" + TeamManager.Instance.GetTeamByUniqueId("BRA").no + ".png")));
+
+        // A kit without a league name keeps the league's.
+        File.WriteAllText(kit, "{\"Teams\": {\"BRA\": {\"TeamShortName\": \"SAM\"}}}");
+        Click("buttonLeagueKit");
+        Click("buttonDownload");
+        Assert.True(RunUntil(() => !Editor.panelDownload.gameObject.activeSelf, 1));
+        Assert.Equal("SAM", TeamManager.Instance.GetTeamByUniqueId("BRA").nameShort);
+        Assert.Equal("STICK LEAGUE", league.seasonName);
     }
 
     // Rules the jobs rest on.
