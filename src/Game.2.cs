@@ -346,9 +346,9 @@ public partial class Game : MonoBehaviour
             if (lastTouch == -1) 
                 lastTouch = 0;
 
-            if (Mathf.Abs(ball.x) > 54.335f)
+            if (Mathf.Abs(ball.x) > HALFX + BALL_R)
             {
-                if (Mathf.Abs(ball.x) <= 56.6f && Mathf.Abs(ball.posOverGoalLine.z) <= GOALZ && Mathf.Abs(ball.z) <= GOALZ && ball.posOverGoalLine.y <= GOALY && ball.y <= GOALY)
+                if (Mathf.Abs(ball.x) <= HALFX + GOALX && Mathf.Abs(ball.posOverGoalLine.z) <= GOALZ && Mathf.Abs(ball.z) <= GOALZ && ball.posOverGoalLine.y <= GOALY && ball.y <= GOALY)
                 {
                     // goal, no shootout, goal for left or right team depends on ball position
                     if (shootout == 0)
@@ -396,7 +396,7 @@ public partial class Game : MonoBehaviour
                 }
             }
 
-            if (ball.z > 30.335f || ball.z < -30.335f)
+            if (ball.z > HALFZ + BALL_R || ball.z < -(HALFZ + BALL_R))
             {
 	            if (shootout == 0) // no score, no shootout
 	            {
@@ -675,11 +675,9 @@ public partial class Game : MonoBehaviour
 				int start = 0;
 	            if (GameEngineMath.GetRandomBool(90))
 	            {
-		            var length = audioClipWhistle.Length;
-		            start = Random.Range(1, length);
+		            start = Random.Range(1, audioClipWhistle.Length);
 	            }
-	            var audioClip = audioClipWhistle[start];
-                PlayRecordableAudioClip(audioClip, point, volume);
+                PlayRecordableAudioClip(audioClipWhistle[start], point, volume);
                 break;
         }
     }
@@ -765,21 +763,21 @@ public partial class Game : MonoBehaviour
                             }
                             else
                             {
-                                float value3 = 0f;
+                                float distBonus = 0f;
                                 if (jdir !=0 && angleDifference < 180f)
-                                    value3 += dist * GameEngineMath.ScaleValueInvertedWithSourceClamped(angleDifference, 0f, 180f, 0.15f, 0f);
+                                    distBonus += dist * GameEngineMath.ScaleValueInvertedWithSourceClamped(angleDifference, 0f, 180f, 0.15f, 0f);
 
                                 float pldir2 =
                                     GameEngineMath.VectorToAngle(new Vector2(stick[j].pos3d.x - pb.x,
                                         stick[j].pos3d.z - pb.z));
                                 float angleDifference2 = Mathf.Abs(gdir - pldir2);
                                 if (angleDifference2 > 180f) angleDifference2 = 360f - angleDifference2;
-                                float value4 =
+                                float goalBonusScale =
                                     GameEngineMath.ScaleValueInvertedWithSourceClamped(angleDifference2, 0f, 60f,
                                         0.30f, 0.10f);
-                                value3 += dist * GameEngineMath.ScaleValueWithSourceClamped(angleDifference2, 0f, 90f, value4, 0f);
+                                distBonus += dist * GameEngineMath.ScaleValueWithSourceClamped(angleDifference2, 0f, 90f, goalBonusScale, 0f);
 
-                                dist -= value3;
+                                dist -= distBonus;
                             }
                         }
                         else

@@ -37,7 +37,7 @@ public partial class Game : MonoBehaviour {
 		if (chearer == -1 && shootout != 0) {
 			// The kick is over after one second of flight, a goal, a save, the ball going out, or
 			// x beyond 54.335.
-			if (ball.flyTime >= 1f || goal != 0 || pole || out_ != 0  || ball.x > 54.335f) {
+			if (ball.flyTime >= 1f || goal != 0 || pole || out_ != 0  || ball.x > HALFX + BALL_R) {
 				if (goal == 0) {
 					// A miss plays the crowd clip and sets out_, which the shootout check in
 					// UpdateTime treats as a finished kick.
@@ -503,14 +503,14 @@ public partial class Game : MonoBehaviour {
 		// play random crowd cheers
 		if (end == 0) {
 			// Each window fires once, because timerSound++ moves it past the window's end;
-			// timerSound resets after HALFZ, so the cycle repeats.
+			// timerSound resets after 30, so the cycle repeats.
 			if (timerSound > 5f && timerSound < 6f){
 				timerSound++;
 				PlayRandomCrowdCheer();
 			} else if (timerSound > 20f && timerSound < 21f) {
 				timerSound++;
 				PlayRandomCrowdCheer();
-			} else if (timerSound > HALFZ) {
+			} else if (timerSound > 30f) {
 				timerSound = 0f;
 			}
 		}
@@ -697,7 +697,7 @@ public partial class Game : MonoBehaviour {
 					if (stick[i].team == won) {
 						if (stick[i].life > 1f) { // dance area
 							stick[i].life = 0f;
-							stick[i].runTo.Set (Mathf.Sin((float)stick[i].KI) * 6f * 0.75f, 0f, -6f + Mathf.Sin (stick[i].KI * 1.2f) * 6f * 0.75f);
+							stick[i].runTo.Set (Mathf.Sin(stick[i].KI) * 6f * 0.75f, 0f, -6f + Mathf.Sin (stick[i].KI * 1.2f) * 6f * 0.75f);
 						}
 
 						// show team winning
@@ -936,12 +936,12 @@ public partial class Game : MonoBehaviour {
 			}
 			else {
 				float j = 0f;
-				if ((((int)stick[i].team == (int)Team.Team1) && out_ == 10) || (((int)stick[i].team == (int)Team.Team2) && out_ == 11)) {
+				if (((stick[i].team == Team.Team1) && out_ == 10) || ((stick[i].team == Team.Team2) && out_ == 11)) {
 					if (stick[i].role == Role.Def) j = 51f * step;
 					if (stick[i].role == Role.Mid) j = 57f * step;
 					if (stick[i].role == Role.Off) j = 48f * step;
 				}
-				if ((((int)stick[i].team == (int)Team.Team1) && out_ == 11) || (((int)stick[i].team == (int)Team.Team2) && out_ == 10)) {
+				if (((stick[i].team == Team.Team1) && out_ == 11) || ((stick[i].team == Team.Team2) && out_ == 10)) {
 					if (stick[i].role == Role.Def) j = 12f * step;
 					if (stick[i].role == Role.Mid) j = 18f * step;
 					if (stick[i].role == Role.Off) j = 18f * step;
@@ -1013,9 +1013,9 @@ public partial class Game : MonoBehaviour {
 
 			float way = 0f;
 			if ((int)stick[i].team == freekick)
-				way = GameEngineMath.ScaleValueWithSourceClamped(foulPos.x * step, -54f, HALFX, -12f, 51f);
+				way = GameEngineMath.ScaleValueWithSourceClamped(foulPos.x * step, -HALFX, HALFX, -12f, 51f);
 			else
-				way = GameEngineMath.ScaleValueWithSourceClamped(foulPos.x * step, -54f, HALFX, -((int)(stick[i].role) - 1f) * 6f, ((int)(stick[i].role) - 1f) * 6f * 2f);
+				way = GameEngineMath.ScaleValueWithSourceClamped(foulPos.x * step, -HALFX, HALFX, -((int)(stick[i].role) - 1f) * 6f, ((int)(stick[i].role) - 1f) * 6f * 2f);
 
 			// Each outfield stick shifts in x by an amount scaled from the foul's x, then steps 3
 			// at a time until at least 6 (kicking team) or 9 (opponents) from the foul spot.

@@ -175,9 +175,9 @@ public partial class Game : MonoBehaviour
         shooter -= (this.shootout - 1) / 2 % 5;
         shooter = this.CheckSticksAndRedCards(shooter);
         // Shooter at 37.2, ball at 42 and keeper at 52.8, all on z=0 and mirrored by dir.
-        this.stick[shooter].runTo.Set(37.199997f * (float)dir, 0f, 0f);
-        this.stick[keeper].runTo.Set(52.800003f * (float)dir, 0f, 0f);
-        this.ball.Reset(42f * (float)dir, 0f, 0f);
+        this.stick[shooter].runTo.Set(37.199997f * dir, 0f, 0f);
+        this.stick[keeper].runTo.Set(52.800003f * dir, 0f, 0f);
+        this.ball.Reset(42f * dir, 0f, 0f);
         for (int k = 0; k < this.sticks; k++)
         {
             this.stick[k].dontRun = false;
@@ -377,7 +377,7 @@ public partial class Game : MonoBehaviour
         }
         // The threshold grows 3.5 s for each whistle already played: more than 20 s for the first,
         // 23.5 s for the second and 27 s for the third.
-        if (this.crowdWhistleTimer <= 20f + (float)this.crowdWhistlesDone * 3.5f)
+        if (this.crowdWhistleTimer <= 20f + this.crowdWhistlesDone * 3.5f)
             return;
 
         // Past the threshold nothing plays unless the last toucher is a defender or keeper. The
@@ -515,7 +515,7 @@ public partial class Game : MonoBehaviour
                         {
                             power += this.RandomRange(0f, 0.5f);
                             // The computer clearance goes to x=0 at a random z within ±22.5.
-                            this.ball.PassHigh(0f, this.RandomRange(-1f, 1f) * 30f * 0.75f, power);
+                            this.ball.PassHigh(0f, this.RandomRange(-1f, 1f) * HALFZ * 0.75f, power);
                         }
                     }
                     this.stick[this.hasBall].doPass();
@@ -564,7 +564,7 @@ public partial class Game : MonoBehaviour
                             if (j != this.hasBall && this.stick[j].active)
                             {
                                 float absZ = Mathf.Abs(this.stick[j].pos3d.z);
-                                if (absZ < bestZ && this.stick[j].pos3d.x * (float)attackDir > 36f)
+                                if (absZ < bestZ && this.stick[j].pos3d.x * attackDir > 36f)
                                 {
                                     bestZ = absZ;
                                     receiver = j;
@@ -723,7 +723,7 @@ public partial class Game : MonoBehaviour
                             power += this.RandomRange(0f, 0.5f);
                             // The computer high ball goes 12 ahead in attackDir, with up to ±6
                             // sideways.
-                            this.ball.PassHigh(this.ball.x + 12f * (float)attackDir, this.ball.z + this.RandomRange(-1f, 1f) * 6f, power);
+                            this.ball.PassHigh(this.ball.x + 12f * attackDir, this.ball.z + this.RandomRange(-1f, 1f) * 6f, power);
                         }
                     }
                     // Unlike the goal kick, both the pass and free-kick tallies rise whichever
@@ -839,7 +839,7 @@ public partial class Game : MonoBehaviour
         // skipped.
         if (this.throwin == 24)
         {
-            if (Mathf.Abs(this.ball.z) < 30f && this.stick[this.hadBall].throwin == ThrowPhase.None)
+            if (Mathf.Abs(this.ball.z) < HALFZ && this.stick[this.hadBall].throwin == ThrowPhase.None)
             {
                 this.throwin = 0;
                 this.lastButtonPushed = 0;
@@ -893,7 +893,7 @@ public partial class Game : MonoBehaviour
                         // within ±GOALZ. Power ends up between 0.9 and 1.4.
                         if (this.RandomRange(0f, 1.5f) < this.stick[who].shootingAttribute)
                         {
-                            aimZ = 4.185f;
+                            aimZ = GOALZ * 0.9f;
                             if (this.RandomValue() > 0.5f)
                                 aimZ = -aimZ;
                         }
@@ -915,7 +915,7 @@ public partial class Game : MonoBehaviour
                     int goalSide = (this.ball.x < 0f) ? -1 : 1;
                     if (isShot)
                     {
-                        this.ball.ShotTo(54f * (float)goalSide, aimZ, power, false, false);
+                        this.ball.ShotTo(HALFX * goalSide, aimZ, power, false, false);
                         if (isHigh)
                         {
                             this.ball.accY *= 1.75f;
@@ -925,7 +925,7 @@ public partial class Game : MonoBehaviour
                     }
                     else
                     {
-                        this.ball.PassTo(54f * (float)goalSide, aimZ, power, false, true);
+                        this.ball.PassTo(HALFX * goalSide, aimZ, power, false, true);
                         this.stick[this.hasBall].doPass();
                     }
                     this.getBall = -1;

@@ -512,7 +512,7 @@ public partial class Game : MonoBehaviour {
 				// shootingAttribute/1.5 and flips it 30% of the time; otherwise it aims anywhere
 				// across the goal width.
 				if (RandomRange(0,1.5f) < stick[who].shootingAttribute) {
-					bz=4.185f;
+					bz=GOALZ*0.9f;
 					if (mz<0) bz=-bz;
 					if (RandomValue()>0.7f) bz=-bz;
 				} else {
@@ -528,8 +528,7 @@ public partial class Game : MonoBehaviour {
 			float wd2 = 0.7f+stick[who].shootingAttribute*0.7f;
 			if (wd>wd2) wd=wd2;
 			if (HasCtrl(hasBall,true)) {
-				float x = Mathf.Min(0.5f,joypad.buttonPressTime/0.666f*0.5f);
-				wd+=x;
+				wd+=Mathf.Min(0.5f,joypad.buttonPressTime/0.666f*0.5f);
 			} else {
 				wd += Mathf.Clamp(timeBall*0.25f,0,0.5f);
 			}
@@ -556,11 +555,10 @@ public partial class Game : MonoBehaviour {
 				ball.ShotTo(bx,pz,wd,false, forceLob);
 				pp.matchResults.shotsOnGoal[(int)stick[hasBall].team]++;
 				PlayRecordableAudioClip(audioClipCrowdExcite,Vector3.zero,1);
-				int st3 = t==1 ? 11 : 0;
 				// After a shot the opponents' first index is set as getBall. The keeper reacts at
 				// once within 12 of a goal line; otherwise after a random delay with a 5% extra
 				// 0.1 s.
-				getBall=st3;
+				getBall=st2;
 				hadBall=hasBall;
 				hasBall=-1;
 				if(Mathf.Abs(ball.x)>HALFX-12) goalieDelay=0;
@@ -751,22 +749,20 @@ public partial class Game : MonoBehaviour {
 					bz=Mathf.Min(joypad.joy.y*1.75f,1)*GOALZ*0.9f;
 				} else {
 					if (RandomRange(0,1.5f) < stick[who].shootingAttribute) {
-						bz=4.185f;
+						bz=GOALZ*0.9f;
 						if (mz<0) bz=-bz;
 						if (RandomValue()>0.7f) bz=-bz;
 					} else {
 						bz=GOALZ*RandomRange(-1,1);
 					}
 				}
-				float k=bz;
 				bool far=RandomRange(0,1.3f) < stick[who].shootingAttribute;
 				// A cross flagged fallrueck is hit harder, at 1.6 instead of 1.2. The far flag is
 				// set with chance shootingAttribute/1.3.
-				ball.ShotTo(bx,k,(fallrueck ? 1.6f : 1.2f),far,false);
+				ball.ShotTo(bx,bz,(fallrueck ? 1.6f : 1.2f),far,false);
 				pp.matchResults.shotsOnGoal[(int)stick[who].team]++;
 				PlayRecordableAudioClip(audioClipCrowdExcite,Vector3.zero,1);
-				int st3 = t==1 ? 11 : 0;
-				getBall=st3;
+				getBall=st2;
 				hadBall=who;
 				hasBall=-1;
 				goalieDelay=0.1f+RandomValue()*(1.3f-stick[who].goaltendingAttribute)*0.25f;

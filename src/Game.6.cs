@@ -340,7 +340,7 @@ public partial class Game : MonoBehaviour {
 			return;
 		}
 
-		const float kReceivePosXStart = 54f - 3f; // positions beyond this are being overrun for receive stick
+		const float kReceivePosXStart = HALFX - 3f; // positions beyond this are being overrun for receive stick
 		const float kReceivePosZRange = 5.5800004f; // positions beyond this are being overrun for receive stick
 		const int kFlightIndex = 10;
 

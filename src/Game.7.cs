@@ -147,8 +147,7 @@ public partial class Game : MonoBehaviour {
             {
                 for (int b = 1; b <= 3; b++)
                 {
-                    var card = topPlayersTransform.Find((a == 1 ? "CardLeft" : "CardRight") + b);
-                    cards.Add(card);
+                    cards.Add(topPlayersTransform.Find((a == 1 ? "CardLeft" : "CardRight") + b));
                 }
                 cardsTitle = topPlayersTransform.Find("TitleBack");  
                 int i = 0; 
@@ -178,11 +177,11 @@ public partial class Game : MonoBehaviour {
             var cardsTitlePos = cardsTitle.position;
             cardsTitle.transform.position = new Vector3(0, 2.0f, 35.0f);
             iTween.MoveTo(cardsTitle.gameObject, cardsTitlePos, 0.75f);
-            foreach (var i in cards)
+            foreach (var card in cards)
             {
-                var pos = i.position;
-                i.transform.position = new Vector3(pos.x*3, 2.0f, -35.0f);
-                iTween.MoveTo(i.gameObject, pos, 0.75f);
+                var pos = card.position;
+                card.transform.position = new Vector3(pos.x*3, 2.0f, -35.0f);
+                iTween.MoveTo(card.gameObject, pos, 0.75f);
             }
             PlayRecordableAudioClip(audioClipCrowdExcite, Vector3.zero,1.0f);
             NextStep(ref intro);
@@ -747,8 +746,7 @@ public partial class Game : MonoBehaviour {
     }
     public static float angleDiff(Stick stick, float point1x, float point1y, float point2x, float point2y)
     {
-        float diff = Vector2.Angle(new Vector2(point1x - stick.pos3d.x, point1y - stick.pos3d.z), new Vector2(point2x - stick.pos3d.x, point2y - stick.pos3d.z));
-        return diff;
+        return Vector2.Angle(new Vector2(point1x - stick.pos3d.x, point1y - stick.pos3d.z), new Vector2(point2x - stick.pos3d.x, point2y - stick.pos3d.z));
     }
     public static float angle(Stick stick, float x, float z)
     {

@@ -333,10 +333,10 @@ public partial class Game : MonoBehaviour
 
     public void RemoveDelegates()
     {
-        GameEngineAds.OnShowInterstitial -= new Action(OnShowInterstitial);
-        GameEngineAds.OnHideInterstitial -= new Action(OnHideInterstitial);
-        GameEngineInput.onControllerConnected -= new Action(OnControllerConnected);
-        GameEngineInput.onControllerDisconnected -= new Action(OnControllerDisconnected);
+        GameEngineAds.OnShowInterstitial -= OnShowInterstitial;
+        GameEngineAds.OnHideInterstitial -= OnHideInterstitial;
+        GameEngineInput.onControllerConnected -= OnControllerConnected;
+        GameEngineInput.onControllerDisconnected -= OnControllerDisconnected;
     }
 
     public void OnShowInterstitial()
@@ -382,9 +382,8 @@ public partial class Game : MonoBehaviour
         this.networkManager = GameEngineSingleton<NetworkManager>.Instance;
         this.gameSynchronizer = this.global.gameSynchronizer;
         this.atmospheresMaxRandom = 0;
-        for (int i = 0; i < this.stadiumAtmospheres.Length; i++)
+        foreach (StadiumAtmosphere stadiumAtmosphere in this.stadiumAtmospheres)
         {
-            StadiumAtmosphere stadiumAtmosphere = this.stadiumAtmospheres[i];
             this.atmospheresMaxRandom += stadiumAtmosphere.priority;
         }
     }
@@ -398,10 +397,10 @@ public partial class Game : MonoBehaviour
         Game.recorder.game = this;
         GameEngineSingleton<GameEngine>.Initialize();
         GameEngineSingleton<GameEngineAudio>.Instance.StopBackgroundMusic();
-        GameEngineAds.OnShowInterstitial += new Action(this.OnShowInterstitial);
-        GameEngineAds.OnHideInterstitial += new Action(this.OnHideInterstitial);
-        GameEngineInput.onControllerConnected += new Action(this.OnControllerConnected);
-        GameEngineInput.onControllerDisconnected += new Action(this.OnControllerDisconnected);
+        GameEngineAds.OnShowInterstitial += this.OnShowInterstitial;
+        GameEngineAds.OnHideInterstitial += this.OnHideInterstitial;
+        GameEngineInput.onControllerConnected += this.OnControllerConnected;
+        GameEngineInput.onControllerDisconnected += this.OnControllerDisconnected;
         GameEngineSingleton<GameEngine>.Instance.location = "Game";
         this.hasCtrl = new int[]
         {
@@ -493,19 +492,15 @@ public partial class Game : MonoBehaviour
             this.cameraCenter,
             this.cameraFoul
         };
-        Camera[] array = this.extraCameras;
-        for (int i = 0; i < array.Length; i++)
+        foreach (Camera camera in this.extraCameras)
         {
-            Camera camera = array[i];
             camera.enabled = false;
             camera.gameObject.SetActive(true);
         }
-        Camera[] array2 = this.camerasReplay;
-        for (int j = 0; j < array2.Length; j++)
+        foreach (Camera camera in this.camerasReplay)
         {
-            Camera camera2 = array2[j];
-            camera2.enabled = false;
-            camera2.gameObject.SetActive(true);
+            camera.enabled = false;
+            camera.gameObject.SetActive(true);
         }
         this.cameraIntro = GameObject.Find("CameraIntro").GetComponent<Camera>();
         this.cameraIntro.enabled = false;
@@ -520,7 +515,7 @@ public partial class Game : MonoBehaviour
         GameEngineSingleton<GameEngineAudio>.Instance.audioListener = base.GetComponent<AudioListener>();
         GameEngineSingleton<GameEngineAudio>.Instance.audioSourceBackground.volume = 1f;
         Game.logText = string.Empty;
-        this.timeStep = 90f / (float)this.pp.GetAbsoluteMatchTime();
+        this.timeStep = 90f / this.pp.GetAbsoluteMatchTime();
         this.InitDistanceTable();
         this.hud.HidePlayerInfo(true, true);
         this.hud.ShowPenaltyScore(false);
@@ -539,10 +534,8 @@ public partial class Game : MonoBehaviour
             this.gameSynchronizer.syncAudioClips.Add(this.audioClipCrowdAuuu.name, this.audioClipCrowdAuuu);
             this.gameSynchronizer.syncAudioClips.Add(this.audioClipCrowdGoal.name, this.audioClipCrowdGoal);
             this.gameSynchronizer.syncAudioClips.Add(this.audioClipWhistleEnd.name, this.audioClipWhistleEnd);
-            AudioClip[] array3 = this.audioClipWhistle;
-            for (int k = 0; k < array3.Length; k++)
+            foreach (AudioClip audioClip in this.audioClipWhistle)
             {
-                AudioClip audioClip = array3[k];
                 this.gameSynchronizer.syncAudioClips.Add(audioClip.name, audioClip);
             }
         }
@@ -556,10 +549,8 @@ public partial class Game : MonoBehaviour
             this.PreparePenalty();
             this.hud.ShowPenaltyScore(true);
             this.shootout = 1;
-            Stick[] array4 = this.stick;
-            for (int l = 0; l < array4.Length; l++)
+            foreach (Stick stick in this.stick)
             {
-                Stick stick = array4[l];
                 stick.basePos = (stick.pos3d = stick.runTo);
             }
         }
@@ -588,11 +579,9 @@ public partial class Game : MonoBehaviour
             }
             else
             {
-                Stick[] array5 = this.stick;
-                for (int m = 0; m < array5.Length; m++)
+                foreach (Stick stick in this.stick)
                 {
-                    Stick stick2 = array5[m];
-                    stick2.pos3d = stick2.basePos;
+                    stick.pos3d = stick.basePos;
                 }
             }
             this.teamFlagLeft.SetActive(false);
@@ -601,25 +590,21 @@ public partial class Game : MonoBehaviour
         this.hud.UpdateGameControlBlocking();
         if (this.isRecording)
         {
-            Game.recorder.AddObject(this.ball.transform, (RecordObject.RecordFlags)7);
+            Game.recorder.AddObject(this.ball.transform, RecordObject.RecordFlags.RecordDefaults | RecordObject.RecordFlags.Scale);
             Game.recorder.AddObject(this.ball.shadow1.transform, RecordObject.RecordFlags.RecordDefaults);
             Game.recorder.AddObject(this.mainCamera.transform, RecordObject.RecordFlags.RecordDefaults);
             for (int n = 0; n < this.sticks; n++)
             {
-                Rigidbody[] ragdollBodyParts = this.stick[n].animatedCharacter.ragdollBodyParts;
-                for (int num = 0; num < ragdollBodyParts.Length; num++)
+                foreach (Rigidbody rigidbody in this.stick[n].animatedCharacter.ragdollBodyParts)
                 {
-                    Rigidbody rigidbody = ragdollBodyParts[num];
                     Game.recorder.AddObject(rigidbody.transform, RecordObject.RecordFlags.RecordDefaults);
                 }
                 Game.recorder.AddObject(this.stick[n].transform, RecordObject.RecordFlags.RecordDefaults);
                 Game.recorder.AddObject(this.stick[n].visualParts, RecordObject.RecordFlags.RecordDefaults);
             }
-            Rigidbody[] ragdollBodyParts2 = this.referee.animatedCharacter.ragdollBodyParts;
-            for (int num2 = 0; num2 < ragdollBodyParts2.Length; num2++)
+            foreach (Rigidbody rigidbody in this.referee.animatedCharacter.ragdollBodyParts)
             {
-                Rigidbody rigidbody2 = ragdollBodyParts2[num2];
-                Game.recorder.AddObject(rigidbody2.transform, RecordObject.RecordFlags.RecordDefaults);
+                Game.recorder.AddObject(rigidbody.transform, RecordObject.RecordFlags.RecordDefaults);
             }
             Game.recorder.AddObject(this.referee.transform, RecordObject.RecordFlags.RecordDefaults);
             Game.recorder.AddObject(this.referee.visualParts, RecordObject.RecordFlags.RecordDefaults);
@@ -801,8 +786,8 @@ public partial class Game : MonoBehaviour
 
     public void LateUpdate()
     {
-        Vector3 vector = this.mainCamera.WorldToScreenPoint(this.spectatorsStart.position);
-        if (!this.mainCamera.enabled || vector.y < (float)Screen.height)
+        Vector3 spectatorsStartOnScreen = this.mainCamera.WorldToScreenPoint(this.spectatorsStart.position);
+        if (!this.mainCamera.enabled || spectatorsStartOnScreen.y < Screen.height)
         {
             this.spectatorsBottom.SetActive(true);
             if (this.flagsParticlesBottom.isPaused)
@@ -822,10 +807,8 @@ public partial class Game : MonoBehaviour
         {
             return;
         }
-        Stick[] array = this.stick;
-        for (int i = 0; i < array.Length; i++)
+        foreach (Stick stick in this.stick)
         {
-            Stick stick = array[i];
             if (stick.switchedFromPhysicToRagdoll)
             {
                 stick.switchedFromPhysicToRagdoll = false;
@@ -848,7 +831,6 @@ public partial class Game : MonoBehaviour
 
     private void CreateStickmen()
     {
-        bool flag = true;
         this.stick = new Stick[this.sticks];
         this.stick[0] = GameObject.Find("Stickman").GetComponent<Stick>();
         this.referee = UnityEngine.Object.Instantiate<Stick>(this.stick[0]);
@@ -867,14 +849,14 @@ public partial class Game : MonoBehaviour
         if (!this.isTutor && !this.pp.selectedTeam2.isAlwaysUnlocked)
         {
             int randomSpecialCharactersAmount = this.pp.GetRandomSpecialCharactersAmount();
-            int num = 0;
-            while (num < randomSpecialCharactersAmount)
+            int placed = 0;
+            while (placed < randomSpecialCharactersAmount)
             {
-                int num2 = UnityEngine.Random.Range((num == 0) ? 8 : 0, 11);
-                if (!this.useRandomSpecialCharacter[num2])
+                int slot = UnityEngine.Random.Range((placed == 0) ? 8 : 0, 11);
+                if (!this.useRandomSpecialCharacter[slot])
                 {
-                    this.useRandomSpecialCharacter[num2] = true;
-                    num++;
+                    this.useRandomSpecialCharacter[slot] = true;
+                    placed++;
                 }
             }
         }
@@ -885,8 +867,8 @@ public partial class Game : MonoBehaviour
                 this.stick[i] = UnityEngine.Object.Instantiate<Stick>(this.stick[0]);
             }
             this.stick[i].KI = i;
-            this.stick[i].life = (float)i * 0.015f;
-            this.stick[i].timerEvalRun = (float)i * 0.015f;
+            this.stick[i].life = i * 0.015f;
+            this.stick[i].timerEvalRun = i * 0.015f;
             this.stick[i].team = ((i <= 10) ? Game.Team.Team1 : Game.Team.Team2);
             this.stick[i].rot3d = ((this.stick[i].team == Game.Team.Team1) ? 0 : 180);
             this.stick[i].active = (!this.isSpace && !this.isTutor);
@@ -907,49 +889,49 @@ public partial class Game : MonoBehaviour
             });
             this.stick[i].doStand();
         }
-        bool flag2 = false;
-        bool flag3 = false;
+        bool yellowUsed = false;
+        bool darkUsed = false;
         if (this.pp.selectedTeam1.selectedMaterialTeam1 == this.pp.selectedTeam1.materialDresses[0])
         {
-            flag2 |= this.pp.selectedTeam1.yellowUsedForHome;
-            flag3 |= this.pp.selectedTeam1.darkUsedForHome;
+            yellowUsed |= this.pp.selectedTeam1.yellowUsedForHome;
+            darkUsed |= this.pp.selectedTeam1.darkUsedForHome;
         }
         else if (this.pp.selectedTeam1.selectedMaterialTeam1 == this.pp.selectedTeam1.materialDresses[1])
         {
-            flag2 |= this.pp.selectedTeam1.yellowUsedForAway;
-            flag3 |= this.pp.selectedTeam1.darkUsedForAway;
+            yellowUsed |= this.pp.selectedTeam1.yellowUsedForAway;
+            darkUsed |= this.pp.selectedTeam1.darkUsedForAway;
         }
         else if (this.pp.selectedTeam1.selectedMaterialTeam1 == this.pp.selectedTeam1.materialDresses[2])
         {
-            flag3 |= flag;
+            darkUsed = true;
         }
         else if (this.pp.selectedTeam1.selectedMaterialTeam1 == this.pp.selectedTeam1.materialDresses[5])
         {
-            flag2 |= flag;
+            yellowUsed = true;
         }
         if (this.pp.selectedTeam2.selectedMaterialTeam2 == this.pp.selectedTeam2.materialDresses[0])
         {
-            flag2 |= this.pp.selectedTeam2.yellowUsedForHome;
-            flag3 |= this.pp.selectedTeam2.darkUsedForHome;
+            yellowUsed |= this.pp.selectedTeam2.yellowUsedForHome;
+            darkUsed |= this.pp.selectedTeam2.darkUsedForHome;
         }
         else if (this.pp.selectedTeam2.selectedMaterialTeam2 == this.pp.selectedTeam2.materialDresses[1])
         {
-            flag2 |= this.pp.selectedTeam2.yellowUsedForAway;
-            flag3 |= this.pp.selectedTeam2.darkUsedForAway;
+            yellowUsed |= this.pp.selectedTeam2.yellowUsedForAway;
+            darkUsed |= this.pp.selectedTeam2.darkUsedForAway;
         }
         else if (this.pp.selectedTeam2.selectedMaterialTeam2 == this.pp.selectedTeam2.materialDresses[2])
         {
-            flag3 |= flag;
+            darkUsed = true;
         }
         else if (this.pp.selectedTeam2.selectedMaterialTeam2 == this.pp.selectedTeam2.materialDresses[5])
         {
-            flag2 |= flag;
+            yellowUsed = true;
         }
-        if (!flag2)
+        if (!yellowUsed)
         {
             this.referee.SetMaterial(this.pp.refereeYellow);
         }
-        else if (!flag3)
+        else if (!darkUsed)
         {
             this.referee.SetMaterial(this.pp.refereeGray);
         }
