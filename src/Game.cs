@@ -880,13 +880,7 @@ public partial class Game : MonoBehaviour
             {
                 this.stick[i].active = true;
             }
-            this.stick[i].name = string.Concat(new object[]
-            {
-                "Stickman/",
-                this.stick[i].team,
-                "/KI:",
-                this.stick[i].KI
-            });
+            this.stick[i].name = "Stickman/" + this.stick[i].team + "/KI:" + this.stick[i].KI;
             this.stick[i].doStand();
         }
         bool yellowUsed = false;
