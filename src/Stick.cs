@@ -620,13 +620,13 @@ public class Stick : MonoBehaviour {
 	{
 		if (this.role != Game.Role.Referee)
 		{
-			if (Mathf.Abs(pos3d.z) < 4.65f)
+			if (Mathf.Abs(pos3d.z) < Game.GOALZ)
 			{
-				pos3d.x = Mathf.Clamp (pos3d.x, -56f, 56f);
-				runTo.x = Mathf.Clamp (runTo.x, -56f, 56f);
+				pos3d.x = Mathf.Clamp (pos3d.x, -Game.MAXXGOAL, Game.MAXXGOAL);
+				runTo.x = Mathf.Clamp (runTo.x, -Game.MAXXGOAL, Game.MAXXGOAL);
 			} else {
-				pos3d.x = Mathf.Clamp (pos3d.x, -64.4f, 64.4f);
-				runTo.x = Mathf.Clamp (runTo.x, -64.4f, 64.4f);
+				pos3d.x = Mathf.Clamp (pos3d.x, -Game.MAXX, Game.MAXX);
+				runTo.x = Mathf.Clamp (runTo.x, -Game.MAXX, Game.MAXX);
 			}		
 		}
 
@@ -638,8 +638,8 @@ public class Stick : MonoBehaviour {
 		if (game.start != 0 && game.end == 0)
 		{
 			// don't run outside the field
-			pos3d.z = Mathf.Clamp (pos3d.z, -37.8f, 37.8f);
-			runTo.z = Mathf.Clamp (runTo.z, -37.8f, 37.8f);
+			pos3d.z = Mathf.Clamp (pos3d.z, -Game.MAXZ, Game.MAXZ);
+			runTo.z = Mathf.Clamp (runTo.z, -Game.MAXZ, Game.MAXZ);
 		}
 
 		if (isSprinting)
