@@ -856,15 +856,15 @@ public class Stick : MonoBehaviour {
 				rot = 57.29578f * Mathf.Atan2 (this.joypad.joy.x, this.joypad.joy.y) - 90f;
 			}
 
-			float addWidtH = 0;
+			float addWidth = 0;
 
 			if (this.joypad.ButtonPush(Joypad.ButtonA, false, Game.Team.NotSet))
 			{
-				addWidtH = Mathf.Min (4f, this.joypad.buttonPressTime * 6f);
+				addWidth = Mathf.Min (4f, this.joypad.buttonPressTime * 6f);
 			}
 			
 			this.arrow.rotation = Quaternion.Euler(90f, rot, 0f);
-			this.arrow.localScale = new Vector3(this.scaleArrow.x - Mathf.Abs(Mathf.Sin(rot * Mathf.Deg2Rad) * 3f) + addWidtH, this.scaleArrow.y - addWidtH, 1f);
+			this.arrow.localScale = new Vector3(this.scaleArrow.x - Mathf.Abs(Mathf.Sin(rot * Mathf.Deg2Rad) * 3f) + addWidth, this.scaleArrow.y - addWidth, 1f);
 		}
 		
 		if (specialCharacterRunParticleL != null)
@@ -1531,8 +1531,7 @@ public class Stick : MonoBehaviour {
 	
 	public bool CanRun()
 	{
-		bool stickData = true;
-		return this.faint == 0 && standup == 0 && receive == 0 && jump == 0 && pass == 0 && kick == 0 && trip == 0 && slide == 0 && goaljump == 0 && this.active == stickData;
+		return this.faint == 0 && standup == 0 && receive == 0 && jump == 0 && pass == 0 && kick == 0 && trip == 0 && slide == 0 && goaljump == 0 && this.active;
 	}
 
 	public bool CanStartSprint()
@@ -1669,8 +1668,7 @@ public class Stick : MonoBehaviour {
 		this.runTo = new Vector3 (this.ball.x + (this.ball.accX * 10f), 0f, this.ball.z + (this.ball.accZ * 10f));
 		this.runDir.Set (this.runTo.x - this.pos3d.x, this.runTo.z - this.pos3d.z);
 		this.runDir.Normalize ();
-		Vector3 loolAt = new Vector3 (this.ball.x - (this.ball.accX * 10f), 0f, this.ball.z - (this.ball.accZ * 10f));
-		this.SetRot3d (loolAt);
+		this.SetRot3d (new Vector3 (this.ball.x - (this.ball.accX * 10f), 0f, this.ball.z - (this.ball.accZ * 10f)));
 		this.rot3dnow = this.rot3d;
 
 		animatedCharacter.EnableRagdoll();
