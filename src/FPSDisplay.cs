@@ -27,7 +27,7 @@ public class FPSDisplay : MonoBehaviour
 		game = Global.global.game;
 
 		totalFrames = 1;
-		totalTime = (float)Time.deltaTime;
+		totalTime = Time.deltaTime;
 	}
 
     void Update () 
@@ -60,7 +60,7 @@ public class FPSDisplay : MonoBehaviour
 		string text = string.Format(
 			"{0:0.} fps, {1:0.} avg, getball: {2}, hasball: {3}, hadball: {4}, level: {5}, calcLevel: {6:0.000}, hasTurn: {7}, list: {8}",
 			fps,
-			((float)totalFrames)/totalTime,
+			totalFrames/totalTime,
 			Global.global.game.getBall,
 			Global.global.game.hasBall,
 			Global.global.game.hadBall,
@@ -276,23 +276,23 @@ public class FPSDisplay : MonoBehaviour
 			stickShot.doKick(false, false);
 			if(testNet == 0)
 			{
-				ball.Reset(54f, 5.4f, 0);
+				ball.Reset(Game.HALFX, 5.4f, 0);
 				Physics.SyncTransforms();
-				ball.ShotTo(54f + 3f * factor, 0, 0.1f, false, false);
+				ball.ShotTo(Game.HALFX + 3f * factor, 0, 0.1f, false, false);
 				testNet ++;
 			}
 			else if(testNet == 1)
 			{
 				ball.Reset(48f * factor, 0, -18f);
 				Physics.SyncTransforms();
-				ball.ShotTo(54f + 3.6f * factor, 0, 1.5f, false, false);
+				ball.ShotTo(Game.HALFX + 3.6f * factor, 0, 1.5f, false, false);
 				testNet ++;
 			}
 			else if(testNet == 2)
 			{
 				ball.Reset(0, 0.5f, 0);
 				Physics.SyncTransforms();
-				ball.ShotTo(54f + 6f * factor, 0, 1.9f, false, true);
+				ball.ShotTo(Game.HALFX + 6f * factor, 0, 1.9f, false, true);
 				testNet = 0;
 			}
 
