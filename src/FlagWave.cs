@@ -12,7 +12,7 @@ public class FlagWave : MonoBehaviour
 	void Start () 
 	{ 
 		org = transform.localRotation.eulerAngles;
-		start = ((float)startAngle) * Mathf.Deg2Rad;
+		start = startAngle * Mathf.Deg2Rad;
 	}
 
 	void Update () 
