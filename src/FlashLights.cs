@@ -22,7 +22,7 @@ public class FlashLights : MonoBehaviour
 		if (timer < 2f / 40) return;
 		timer = Random.value * 2 / 100;
 
-		Vector3 test = Vector3.Lerp(leftTop, bottomRight, Random.value);
-		transform.position = startPosition + new Vector3(Mathf.Lerp(leftTop.x, bottomRight.x, Random.value), test.y, test.z);
+		Vector3 offset = Vector3.Lerp(leftTop, bottomRight, Random.value);
+		transform.position = startPosition + new Vector3(Mathf.Lerp(leftTop.x, bottomRight.x, Random.value), offset.y, offset.z);
 	}
 }
