@@ -259,12 +259,11 @@ public class JoypadData
     {
         Vector3[] worldCorners = new Vector3[4];
         uiElement.GetWorldCorners(worldCorners);
-        Rect result = new Rect(
+        return new Rect(
                                worldCorners[0].x,
                                worldCorners[0].y,
                                worldCorners[2].x - worldCorners[0].x,
                                worldCorners[2].y - worldCorners[0].y);
-        return result;
     }
 
     void HandleTouchInput(Vector2 touchPos, TouchPhase touchPhase, int fingerId)
