@@ -620,13 +620,13 @@ public class Stick : MonoBehaviour {
 	{
 		if (this.role != Game.Role.Referee)
 		{
-			if (Mathf.Abs(pos3d.z) < 4.65f)
+			if (Mathf.Abs(pos3d.z) < Game.GOALZ)
 			{
-				pos3d.x = Mathf.Clamp (pos3d.x, -56f, 56f);
-				runTo.x = Mathf.Clamp (runTo.x, -56f, 56f);
+				pos3d.x = Mathf.Clamp (pos3d.x, -Game.MAXXGOAL, Game.MAXXGOAL);
+				runTo.x = Mathf.Clamp (runTo.x, -Game.MAXXGOAL, Game.MAXXGOAL);
 			} else {
-				pos3d.x = Mathf.Clamp (pos3d.x, -64.4f, 64.4f);
-				runTo.x = Mathf.Clamp (runTo.x, -64.4f, 64.4f);
+				pos3d.x = Mathf.Clamp (pos3d.x, -Game.MAXX, Game.MAXX);
+				runTo.x = Mathf.Clamp (runTo.x, -Game.MAXX, Game.MAXX);
 			}		
 		}
 
@@ -638,8 +638,8 @@ public class Stick : MonoBehaviour {
 		if (game.start != 0 && game.end == 0)
 		{
 			// don't run outside the field
-			pos3d.z = Mathf.Clamp (pos3d.z, -37.8f, 37.8f);
-			runTo.z = Mathf.Clamp (runTo.z, -37.8f, 37.8f);
+			pos3d.z = Mathf.Clamp (pos3d.z, -Game.MAXZ, Game.MAXZ);
+			runTo.z = Mathf.Clamp (runTo.z, -Game.MAXZ, Game.MAXZ);
 		}
 
 		if (isSprinting)
@@ -856,15 +856,15 @@ public class Stick : MonoBehaviour {
 				rot = 57.29578f * Mathf.Atan2 (this.joypad.joy.x, this.joypad.joy.y) - 90f;
 			}
 
-			float addWidtH = 0;
+			float addWidth = 0;
 
 			if (this.joypad.ButtonPush(Joypad.ButtonA, false, Game.Team.NotSet))
 			{
-				addWidtH = Mathf.Min (4f, this.joypad.buttonPressTime * 6f);
+				addWidth = Mathf.Min (4f, this.joypad.buttonPressTime * 6f);
 			}
 			
 			this.arrow.rotation = Quaternion.Euler(90f, rot, 0f);
-			this.arrow.localScale = new Vector3(this.scaleArrow.x - Mathf.Abs(Mathf.Sin(rot * Mathf.Deg2Rad) * 3f) + addWidtH, this.scaleArrow.y - addWidtH, 1f);
+			this.arrow.localScale = new Vector3(this.scaleArrow.x - Mathf.Abs(Mathf.Sin(rot * Mathf.Deg2Rad) * 3f) + addWidth, this.scaleArrow.y - addWidth, 1f);
 		}
 		
 		if (specialCharacterRunParticleL != null)
@@ -1531,8 +1531,7 @@ public class Stick : MonoBehaviour {
 	
 	public bool CanRun()
 	{
-		bool stickData = true;
-		return this.faint == 0 && standup == 0 && receive == 0 && jump == 0 && pass == 0 && kick == 0 && trip == 0 && slide == 0 && goaljump == 0 && this.active == stickData;
+		return this.faint == 0 && standup == 0 && receive == 0 && jump == 0 && pass == 0 && kick == 0 && trip == 0 && slide == 0 && goaljump == 0 && this.active;
 	}
 
 	public bool CanStartSprint()
@@ -1669,8 +1668,7 @@ public class Stick : MonoBehaviour {
 		this.runTo = new Vector3 (this.ball.x + (this.ball.accX * 10f), 0f, this.ball.z + (this.ball.accZ * 10f));
 		this.runDir.Set (this.runTo.x - this.pos3d.x, this.runTo.z - this.pos3d.z);
 		this.runDir.Normalize ();
-		Vector3 loolAt = new Vector3 (this.ball.x - (this.ball.accX * 10f), 0f, this.ball.z - (this.ball.accZ * 10f));
-		this.SetRot3d (loolAt);
+		this.SetRot3d (new Vector3 (this.ball.x - (this.ball.accX * 10f), 0f, this.ball.z - (this.ball.accZ * 10f)));
 		this.rot3dnow = this.rot3d;
 
 		animatedCharacter.EnableRagdoll();
