@@ -188,8 +188,7 @@ public class NetworkManager : GameEngineNetworkManager<NetworkManager>, ExitGame
                 }
             }
 
-            string		playFabId = props["PlayFabId"] as string;
-            player.playFabId = playFabId;
+            player.playFabId = props["PlayFabId"] as string;
 
             string teamId = props["Team"] as string;
             player.teamDefinition = teamId == null ? null : GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId(teamId);
@@ -259,15 +258,12 @@ public class NetworkManager : GameEngineNetworkManager<NetworkManager>, ExitGame
 
 	public string GetNewRevengeRoomName()
 	{
-		var room_ = localPlayer.id + "_" + opponentPlayer.id + "_" + ++revengeNr + "_" + UnityEngine.Random.Range(0, 100000000);
-		return room_;
+		return localPlayer.id + "_" + opponentPlayer.id + "_" + ++revengeNr + "_" + UnityEngine.Random.Range(0, 100000000);
 	}
 
 	public override void BuildMatchProperties(Dictionary<string, object> properties)
     {
-        string revengeRoomName = GetNewRevengeRoomName();
-
-        properties.Add("RevengeRoomName", revengeRoomName);
+        properties.Add("RevengeRoomName", GetNewRevengeRoomName());
     }
 
     public override void OnMatchPropertiesReceived()
