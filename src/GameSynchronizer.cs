@@ -377,27 +377,23 @@ public class GameSynchronizer : Photon.PunBehaviour, INetworkManagerListener, IG
 
         if (!networkManager.localPlayer.leftGame && networkManager.opponentPlayer.leftGame)
         {
-            MultiplayerResult result = new MultiplayerResult(MultiplayerResult.Reason.GiveUpOpponent, networkManager.localPlayer, networkManager.opponentPlayer, networkManager.localPlayer.score.Value, networkManager.opponentPlayer.score.Value);
-            GameEngineSingleton<GameProfile>.Instance.multiplayerResult = result;
+            GameEngineSingleton<GameProfile>.Instance.multiplayerResult = new MultiplayerResult(MultiplayerResult.Reason.GiveUpOpponent, networkManager.localPlayer, networkManager.opponentPlayer, networkManager.localPlayer.score.Value, networkManager.opponentPlayer.score.Value);
             GameEngineSingleton<GameEngineAnalytics>.Instance.DesignEvent("Match:End:OpponentGiveUp");
         }
         else
         if (!networkManager.opponentPlayer.leftGame && networkManager.localPlayer.leftGame)
         {
-            MultiplayerResult result = new MultiplayerResult(MultiplayerResult.Reason.GiveUpLocal, networkManager.localPlayer, networkManager.opponentPlayer, networkManager.localPlayer.score.Value, networkManager.opponentPlayer.score.Value);
-            GameEngineSingleton<GameProfile>.Instance.multiplayerResult = result;
+            GameEngineSingleton<GameProfile>.Instance.multiplayerResult = new MultiplayerResult(MultiplayerResult.Reason.GiveUpLocal, networkManager.localPlayer, networkManager.opponentPlayer, networkManager.localPlayer.score.Value, networkManager.opponentPlayer.score.Value);
             GameEngineSingleton<GameEngineAnalytics>.Instance.DesignEvent("Match:End:GiveUp");
         }
         else if (networkManager.localPlayer.leftGame && networkManager.opponentPlayer.leftGame)
         {
-            MultiplayerResult result = new MultiplayerResult(MultiplayerResult.Reason.MatchEnd, networkManager.localPlayer, networkManager.opponentPlayer, networkManager.localPlayer.score.Value, networkManager.opponentPlayer.score.Value);
-            GameEngineSingleton<GameProfile>.Instance.multiplayerResult = result;
+            GameEngineSingleton<GameProfile>.Instance.multiplayerResult = new MultiplayerResult(MultiplayerResult.Reason.MatchEnd, networkManager.localPlayer, networkManager.opponentPlayer, networkManager.localPlayer.score.Value, networkManager.opponentPlayer.score.Value);
             GameEngineSingleton<GameEngineAnalytics>.Instance.DesignEvent("Match:End:BothLeft");
         }
         else if (networkManager.opponentPlayer.hasFinished && networkManager.localPlayer.hasFinished)
         {
-            MultiplayerResult result = new MultiplayerResult(MultiplayerResult.Reason.MatchEnd, networkManager.localPlayer, networkManager.opponentPlayer, networkManager.localPlayer.score.Value, networkManager.opponentPlayer.score.Value);
-            GameEngineSingleton<GameProfile>.Instance.multiplayerResult = result;
+            GameEngineSingleton<GameProfile>.Instance.multiplayerResult = new MultiplayerResult(MultiplayerResult.Reason.MatchEnd, networkManager.localPlayer, networkManager.opponentPlayer, networkManager.localPlayer.score.Value, networkManager.opponentPlayer.score.Value);
             GameEngineSingleton<GameEngineAnalytics>.Instance.DesignEvent("Match:End:EndMatch");
         }
 
