@@ -71,13 +71,13 @@ public class TeamManager : GameEngineSingleton<TeamManager>
     /// Linear scan of all team definitions matching uniqueID; the first match wins and null means
     /// no team has that ID.
     /// </summary>
-    public TeamDefinition GetTeamByUniqueId(string teamName)
+    public TeamDefinition GetTeamByUniqueId(string uniqueId)
     {
-        foreach(var profileDefinition in GameEngineSingleton<GameProfile>.Instance.teamDefinitions)
+        foreach(var teamDefinition in GameEngineSingleton<GameProfile>.Instance.teamDefinitions)
         {
-            if(profileDefinition.uniqueID == teamName)
+            if(teamDefinition.uniqueID == uniqueId)
             {
-                return profileDefinition;
+                return teamDefinition;
             }
         }
 
@@ -89,11 +89,11 @@ public class TeamManager : GameEngineSingleton<TeamManager>
     /// </summary>
     public TeamDefinition GetTeamByUniqueId(int uniqueId)
     {
-        foreach (var profileDefinition in GameEngineSingleton<GameProfile>.Instance.teamDefinitions)
+        foreach (var teamDefinition in GameEngineSingleton<GameProfile>.Instance.teamDefinitions)
         {
-            if (profileDefinition.no == uniqueId)
+            if (teamDefinition.no == uniqueId)
             {
-                return profileDefinition;
+                return teamDefinition;
             }
         }
 
