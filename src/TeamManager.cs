@@ -133,9 +133,7 @@ public class TeamManager : GameEngineSingleton<TeamManager>
         var data = new Dictionary<string, string>();
         foreach (var teamDefinition in GameEngineSingleton<GameProfile>.Instance.teamDefinitions)
         {
-            TeamConfiguration teamConfig = new TeamConfiguration(teamDefinition);
-
-            data.Add("Team_" + teamDefinition.uniqueID, JsonWrapper.SerializeObject(teamConfig));
+            data.Add("Team_" + teamDefinition.uniqueID, JsonWrapper.SerializeObject(new TeamConfiguration(teamDefinition)));
             ++count;
 
             if(count == 10)
@@ -177,8 +175,7 @@ public class TeamManager : GameEngineSingleton<TeamManager>
         {
             if(!data.ContainsKey("Team_" + teamDefinition.uniqueID))
             {
-                TeamConfiguration teamConfig = new TeamConfiguration(teamDefinition);
-                data.Add("Team_" + teamDefinition.uniqueID, JsonWrapper.SerializeObject(teamConfig));
+                data.Add("Team_" + teamDefinition.uniqueID, JsonWrapper.SerializeObject(new TeamConfiguration(teamDefinition)));
             }
         }
 
