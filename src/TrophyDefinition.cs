@@ -105,23 +105,23 @@ public class TrophyDefinition : ItemDefinition {
 
 
     public string GetHeader() {
-        string str = this.itemName.ToUpper();
+        string header = this.itemName.ToUpper();
         if (this.team != null)
         {
             if (this.type == TrophyUnlock.WinDivision && this.division != null)
             {
-                str = (this.division.seasonName + " " + this.team.nameShort).ToUpper();
+                header = (this.division.seasonName + " " + this.team.nameShort).ToUpper();
             }
             else if (!string.IsNullOrEmpty(this.team.nameShortEdited_) && !string.IsNullOrEmpty(this.team.nameShort_))
             {
                 string toSearch = " " + this.team.nameShort_;
-                if (str.EndsWith(toSearch))
+                if (header.EndsWith(toSearch))
                 {
                     string replaceWith = " " + this.team.nameShortEdited_;
-                    str = str.Replace(toSearch, replaceWith);
+                    header = header.Replace(toSearch, replaceWith);
                 }
             }
         }
-        return str;
+        return header;
     }
 }
