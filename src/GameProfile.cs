@@ -1000,17 +1000,17 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
 
         if(!this.specialCharacterDefinitions.ContainsKey(type))
         {
-            List<CharacterDefinition> temp = new List<CharacterDefinition>();
+            List<CharacterDefinition> specialCharacters = new List<CharacterDefinition>();
 
             foreach(CharacterDefinition character in this.characterDefinitions)
             {
                 if (character.itemType == GameEngineItemDefinition.ItemType.Purchasable && character.itemCategory == type)
                 {
-                    temp.Add(character);
+                    specialCharacters.Add(character);
                 }
             }
 
-            this.specialCharacterDefinitions[type] = temp;
+            this.specialCharacterDefinitions[type] = specialCharacters;
         }
 
         return this.specialCharacterDefinitions[type];
