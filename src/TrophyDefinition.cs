@@ -97,9 +97,9 @@ public class TrophyDefinition : ItemDefinition {
     }
 
     public override CatalogItem GetCatalogItem(string catalogVersion) {
-        CatalogItem c = base.GetCatalogItem(catalogVersion);
-        c.IsStackable = true;
-        return c;
+        CatalogItem catalogItem = base.GetCatalogItem(catalogVersion);
+        catalogItem.IsStackable = true;
+        return catalogItem;
     }
 
 
