@@ -321,9 +321,7 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
             if (firstRank)
             {
                 string winner = string.Empty;
-                int result = GameEngineSingleton<SeasonManager>.Instance.GetSeasonResult(autoselectDef, ref winner);
-
-                return result == 1;
+                return GameEngineSingleton<SeasonManager>.Instance.GetSeasonResult(autoselectDef, ref winner) == 1;
             }
             else
             {
