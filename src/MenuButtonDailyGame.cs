@@ -44,23 +44,23 @@ public class MenuButtonDailyGame : MenuButton {
 		labelWaiting.gameObject.SetActive (false);
 		GameEngineMisc.DestroyChildGameObjects (this.scrollView.content, true, true, true);
 		if (GameEngineSingleton<PlayerAccount>.Instance.titleData.EventCollections != null) {
-			foreach (EventCollection current in GameEngineSingleton<PlayerAccount>.Instance.titleData.EventCollections) {
-				if (current.IsDisabled()) {
+			foreach (EventCollection eventCollection in GameEngineSingleton<PlayerAccount>.Instance.titleData.EventCollections) {
+				if (eventCollection.IsDisabled()) {
 					continue;
 				}
 
-				if (current.HasJustExpired()) {
+				if (eventCollection.HasJustExpired()) {
 					continue;
 				}
 
-				foreach (EventConfiguration current2 in current.EventConfigurations) {
-					if (current2.Disabled) {
+				foreach (EventConfiguration eventConfiguration in eventCollection.EventConfigurations) {
+					if (eventConfiguration.Disabled) {
 						continue;
 					}
 
 					PanelDailyGame panelDailyGame = UnityEngine.Object.Instantiate<GameObject>(this.prefabDailyGame.gameObject).GetComponent<PanelDailyGame>();
 					panelDailyGame.transform.SetParent(this.scrollView.content, false);
-					panelDailyGame.SetEventConfiguration(current2);
+					panelDailyGame.SetEventConfiguration(eventConfiguration);
 				}
 			}
 		}
