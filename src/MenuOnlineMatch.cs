@@ -265,9 +265,9 @@ public class MenuOnlineMatch : Menu {
         menuManager.PushMenu(dialog);
     }
 
-    public override void OnNetworkConnectFailed(DisconnectCause cuase) {
-        base.OnNetworkConnectFailed(cuase);
-        OnConnectionFailed(null, cuase);
+    public override void OnNetworkConnectFailed(DisconnectCause cause) {
+        base.OnNetworkConnectFailed(cause);
+        OnConnectionFailed(null, cause);
     }
 
     public override void OnNetworkLobbyJoined(string name) {
