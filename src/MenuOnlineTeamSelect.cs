@@ -219,8 +219,8 @@ public class MenuOnlineTeamSelect : Menu, IGameEngineSnapScrollViewSelection {
     public int GameEngineSnapScrollViewGetSelectedIndex(GameEngineSnapScrollView snapScrollView) {
         if (snapScrollView == panelTeamLeagueSelectLeagueHome.panelLeagueSelect.scrollView) {
             int i = 0;
-            foreach (Transform content in panelTeamLeagueSelectLeagueHome.panelLeagueSelect.scrollView.content) {
-                if (content.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == selectedLeagueHome.divisionDefinition) {
+            foreach (Transform node in panelTeamLeagueSelectLeagueHome.panelLeagueSelect.scrollView.content) {
+                if (node.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == selectedLeagueHome.divisionDefinition) {
                     return i;
                 }
 
