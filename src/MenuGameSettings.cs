@@ -123,8 +123,8 @@ public class MenuGameSettings : Menu
             changeDressRight.SetSelectedDress(GameEngineSingleton<GameProfile>.Instance.selectedTeam2.selectedMaterialTeam2);
         }
 
-        ((Graphic)panelFeePrizeInfo.panelFeeInfo.labelPrice).GetComponent<CanvasGroup>().alpha = 1.0f;
-        ((Graphic)panelFeePrizeInfo.panelPrizeInfo.labelPrice).GetComponent<CanvasGroup>().alpha = 1.0f;
+        panelFeePrizeInfo.panelFeeInfo.labelPrice.GetComponent<CanvasGroup>().alpha = 1.0f;
+        panelFeePrizeInfo.panelPrizeInfo.labelPrice.GetComponent<CanvasGroup>().alpha = 1.0f;
     }
 
     public override void OnMenuClose()

@@ -398,7 +398,7 @@ public class MenuMatchResult : Menu
 		
 		if (topPlayerLeft.score > 0)
 		{
-			panelLeft = (UnityEngine.Object.Instantiate(prefabTopPlayer.gameObject) as GameObject).GetComponent<PanelResultsTopPlayer>();
+			panelLeft = UnityEngine.Object.Instantiate(prefabTopPlayer.gameObject).GetComponent<PanelResultsTopPlayer>();
 			
 			panelLeft.SetPlayer(GameEngineSingleton<GameProfile>.Instance.selectedTeam1, topPlayerLeft.playerDefinition, topPlayerLeft.characterDefinition);
 			panelLeft.gameObject.SetActive(true);
@@ -411,7 +411,7 @@ public class MenuMatchResult : Menu
 		
 		if (topPlayerRight.score > 0)
 		{
-			panelRight = (UnityEngine.Object.Instantiate(prefabTopPlayer.gameObject) as GameObject).GetComponent<PanelResultsTopPlayer>();
+			panelRight = UnityEngine.Object.Instantiate(prefabTopPlayer.gameObject).GetComponent<PanelResultsTopPlayer>();
 			
 			panelRight.SetPlayer(GameEngineSingleton<GameProfile>.Instance.selectedTeam2, topPlayerRight.playerDefinition, topPlayerRight.characterDefinition);
 			panelRight.gameObject.SetActive(true);

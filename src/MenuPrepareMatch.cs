@@ -63,8 +63,8 @@ public class MenuPrepareMatch : Menu {
     }
 
     public void StartFeeEvent() {
-        this.panelFeePrizeInfo.panelFeeInfo.Pay(GameEngineSingleton<GameProfile>.Instance.selectedEventConfiguration.Fee, this.menuHeader, new System.Action(this.OnPayFeeFinished), true, true, 2, 1);
-        this.panelFeePrizeInfo.panelPrizeInfo.Pay(GameEngineSingleton<GameProfile>.Instance.selectedEventConfiguration.Prize, this.menuHeader, new System.Action(this.OnPayFeeFinished), false, false, 2, 1);
+        this.panelFeePrizeInfo.panelFeeInfo.Pay(GameEngineSingleton<GameProfile>.Instance.selectedEventConfiguration.Fee, this.menuHeader, this.OnPayFeeFinished, true, true, 2, 1);
+        this.panelFeePrizeInfo.panelPrizeInfo.Pay(GameEngineSingleton<GameProfile>.Instance.selectedEventConfiguration.Prize, this.menuHeader, this.OnPayFeeFinished, false, false, 2, 1);
         StartMatch();
     }
 

@@ -334,7 +334,7 @@ public class MenuQuickGame : Menu, IGameEngineSnapScrollViewSelection
         {
             if (GameEngineSingleton<PlayerAccount>.Instance.IsUserLoggedIn())
             {
-                panelPriceInfo.SetPrice(GameEngineSingleton<GameProfile>.Instance.selectedGameModeDefinition, (EventConfiguration)null, (DivisionDefinition)null, selectedTeamHome.teamDefinition, selectedTeamAway.teamDefinition, -1, false);
+                panelPriceInfo.SetPrice(GameEngineSingleton<GameProfile>.Instance.selectedGameModeDefinition, null, null, selectedTeamHome.teamDefinition, selectedTeamAway.teamDefinition, -1, false);
                 labelXP.text = "+" + GameEngineSingleton<GameProfile>.Instance.GetXP(GameEngineSingleton<GameProfile>.Instance.selectedGameModeDefinition, null, null, selectedTeamHome.teamDefinition, selectedTeamAway.teamDefinition, -1) + "XP";
             }
             else
