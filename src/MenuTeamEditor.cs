@@ -61,7 +61,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 	public void Awake()
 	{
 		base.Awake();
-		this.panelChangePlayers.shopPanel.snapScrollView.onPageChange += new GameEngineSnapScrollView.PageSnapChange(this.OnCharacterPageChanged);
+		this.panelChangePlayers.shopPanel.snapScrollView.onPageChange += this.OnCharacterPageChanged;
 	}
 
 	public override void OnMenuOpening()
@@ -73,7 +73,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		this.panelEditTeams.panelLeagueSelect.scrollView.selectionInterface = this;
 		this.panelEditLeagues.panelLeagueSelect.scrollView.selectionInterface = this;
 		this.panelChangePlayers.shopPanel.menuShopInterface = this;
-		this.panelEditPlayer.onPlayerEdited = new Action<PlayerDefinition>(this.OnPlayerEdited);
+		this.panelEditPlayer.onPlayerEdited = this.OnPlayerEdited;
 		this.BuildLeagueNodes();
 		this.ShowTab(this.lastTab);
 		this.VerifySelection();
@@ -321,9 +321,9 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		List<DivisionDefinition> quickGameDefinitions = GameEngineSingleton<GameProfile>.Instance.GetQuickGameDefinitions();
 		this.panelEditTeams.panelLeagueSelect.SetLeagues(quickGameDefinitions);
 		this.panelEditLeagues.panelLeagueSelect.SetLeagues(quickGameDefinitions);
-		this.panelEditTeams.panelLeagueSelect.onLeagueSelected = new Action<PanelTeamLeagueSelectLeagueNode>(this.OnLeagueSelectedEditTeam);
-		this.panelEditTeams.panelTeamSelect.onTeamSelected = new Action<PanelEditTeamNode>(this.OnTeamSelected);
-		this.panelEditLeagues.panelLeagueSelect.onLeagueSelected = new Action<PanelTeamLeagueSelectLeagueNode>(this.OnLeagueSelectedEditDivision);
+		this.panelEditTeams.panelLeagueSelect.onLeagueSelected = this.OnLeagueSelectedEditTeam;
+		this.panelEditTeams.panelTeamSelect.onTeamSelected = this.OnTeamSelected;
+		this.panelEditLeagues.panelLeagueSelect.onLeagueSelected = this.OnLeagueSelectedEditDivision;
 		DivisionDefinition leagueDivision = GameEngineSingleton<GameProfile>.Instance.GetDivisionByID(GameEngineSingleton<GameEngineStorage>.Instance.plist.getString("TeamEditorLeague_Division", null));
 		DivisionDefinition teamDivision = GameEngineSingleton<GameProfile>.Instance.GetDivisionByID(GameEngineSingleton<GameEngineStorage>.Instance.plist.getString("TeamEditorTeam_Division", null));
 		this.selectedLeagueEditTeam = this.panelEditTeams.panelLeagueSelect.GetLeagueNode(teamDivision);
@@ -365,10 +365,10 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		league.panelLeagueSelect.SelectLeague(leagueNode);
 		TeamDefinition teamByUniqueId = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId(GameEngineSingleton<GameEngineStorage>.Instance.plist.getString(teamKey, null));
 		league.panelTeamSelect.SetTeams(leagueNode.divisionDefinition.TeamsSortedName, this.panelEditTeams.panelLeagueSelect.GetComponent<Selectable>(), this.panelEditTeams.panelTeamSelect.GetComponent<Selectable>());
-		league.panelTeamSelect.onTeamEdited = new Action(this.OnTeamEdited);
-		league.panelTeamSelect.onTeamLogoEdit = new Action(this.OnTeamLogoEdit);
-		league.panelTeamSelect.onDownloadKitHome = new Action(this.OnDownloadHomeDress);
-		league.panelTeamSelect.onDownloadKitAway = new Action(this.OnDownloadAwayDress);
+		league.panelTeamSelect.onTeamEdited = this.OnTeamEdited;
+		league.panelTeamSelect.onTeamLogoEdit = this.OnTeamLogoEdit;
+		league.panelTeamSelect.onDownloadKitHome = this.OnDownloadHomeDress;
+		league.panelTeamSelect.onDownloadKitAway = this.OnDownloadAwayDress;
 		PanelEditTeamNode teamNode = league.panelTeamSelect.GetTeamNode(teamByUniqueId);
 		if (teamNode == null)
 		{
@@ -383,10 +383,10 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		this.selectedLeagueEditLeague = leagueNode;
 		league.panelLeagueSelect.SelectLeague(leagueNode);
 		league.SetDivision(leagueNode.divisionDefinition);
-		league.onLeagueEdited = new Action(this.OnLeagueEdited);
-		league.onLeagueLogoEdit = new Action(this.OnLeagueLogoEdit);
-		league.onLeagueBallEdit = new Action(this.OnLeagueBallEdit);
-		league.onLeagueDownloadConfiguration = new Action(this.OnDownloadLeagueConfiguration);
+		league.onLeagueEdited = this.OnLeagueEdited;
+		league.onLeagueLogoEdit = this.OnLeagueLogoEdit;
+		league.onLeagueBallEdit = this.OnLeagueBallEdit;
+		league.onLeagueDownloadConfiguration = this.OnDownloadLeagueConfiguration;
 		this.UpdateSelectedLeague();
 	}
 
@@ -427,7 +427,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		for (int i = 0; i < 11; i++)
 		{
 			this.playerNodes[i].SetPlayer(this.selectedTeam.teamDefinition.players[i]);
-			this.playerNodes[i].onPlayerNodeClicked = new Action<PlayerNodeSmall>(this.OnPlayerNodeSmallClicked);
+			this.playerNodes[i].onPlayerNodeClicked = this.OnPlayerNodeSmallClicked;
 			this.playerNodes[i].selected = false;
 			this.playerNodes[i].fadeIfNotSelected = false;
 		}
@@ -562,11 +562,11 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		case PanelDownload.DownloadType.Home:
 		case PanelDownload.DownloadType.Away:
 			this.panelDownload.SetText("Downloading " + this.panelDownload.inputURL.text);
-			GameEngineSingleton<GameEngineDownload>.Instance.DownloadImage(this.panelDownload.inputURL.text, new Action<Texture2D>(this.OnDownloadImageDone), true);
+			GameEngineSingleton<GameEngineDownload>.Instance.DownloadImage(this.panelDownload.inputURL.text, this.OnDownloadImageDone, true);
 			break;
 		case PanelDownload.DownloadType.DivisionConfiguration:
 			this.panelDownload.SetText("Downloading " + this.panelDownload.inputURL.text);
-			GameEngineSingleton<GameEngineDownload>.Instance.Download(this.panelDownload.inputURL.text, new Action<byte[], string>(this.OnDownloadDone));
+			GameEngineSingleton<GameEngineDownload>.Instance.Download(this.panelDownload.inputURL.text, this.OnDownloadDone);
 			break;
 		}
 	}
@@ -734,7 +734,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				text = text + " for team " + this.currentDownloadItem.teamDefinition.uniqueID;
 			}
 			this.panelDownload.SetText(text);
-			GameEngineSingleton<GameEngineDownload>.Instance.DownloadImage(this.currentDownloadItem.URL, new Action<Texture2D>(this.OnDownloadConfigurationImageDone), true);
+			GameEngineSingleton<GameEngineDownload>.Instance.DownloadImage(this.currentDownloadItem.URL, this.OnDownloadConfigurationImageDone, true);
 		}
 		else if (this.updatedTeams != null && this.updatedTeams.Count > 0)
 		{
@@ -744,7 +744,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 			if (range != null && range.Count > 0)
 			{
 				this.panelDownload.SetText("Saving configuration, " + (range.Count + this.updatedTeams.Count) + " left");
-				GameEngineSingleton<TeamManager>.Instance.SaveTeams(range, new Action(this.ProcessDownloadQueue));
+				GameEngineSingleton<TeamManager>.Instance.SaveTeams(range, this.ProcessDownloadQueue);
 			}
 		}
 		else
