@@ -363,13 +363,13 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		this.selectedLeagueEditTeam = leagueNode;
 		string teamKey = "TeamEditorTeam_Division" + this.selectedLeagueEditTeam.divisionDefinition.seasonID + "_Team";
 		league.panelLeagueSelect.SelectLeague(leagueNode);
-		TeamDefinition teamByUniqueId = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId(GameEngineSingleton<GameEngineStorage>.Instance.plist.getString(teamKey, null));
+		TeamDefinition teamDefinition = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId(GameEngineSingleton<GameEngineStorage>.Instance.plist.getString(teamKey, null));
 		league.panelTeamSelect.SetTeams(leagueNode.divisionDefinition.TeamsSortedName, this.panelEditTeams.panelLeagueSelect.GetComponent<Selectable>(), this.panelEditTeams.panelTeamSelect.GetComponent<Selectable>());
 		league.panelTeamSelect.onTeamEdited = this.OnTeamEdited;
 		league.panelTeamSelect.onTeamLogoEdit = this.OnTeamLogoEdit;
 		league.panelTeamSelect.onDownloadKitHome = this.OnDownloadHomeDress;
 		league.panelTeamSelect.onDownloadKitAway = this.OnDownloadAwayDress;
-		PanelEditTeamNode teamNode = league.panelTeamSelect.GetTeamNode(teamByUniqueId);
+		PanelEditTeamNode teamNode = league.panelTeamSelect.GetTeamNode(teamDefinition);
 		if (teamNode == null)
 		{
 			teamNode = league.panelTeamSelect.GetFirstTeamNode();
@@ -573,29 +573,29 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 
 	public void ApplyDownloadedTeamLogo(TeamDefinition teamDefinition, byte[] bytes)
 	{
-		string text = Application.persistentDataPath + "/TeamLogoPath_" + teamDefinition.no + ".png";
-		System.IO.File.WriteAllBytes(text, bytes);
-		teamDefinition.LoadCustomLogo(text);
+		string path = Application.persistentDataPath + "/TeamLogoPath_" + teamDefinition.no + ".png";
+		System.IO.File.WriteAllBytes(path, bytes);
+		teamDefinition.LoadCustomLogo(path);
 	}
 
 	public void ApplyDownloadedDivisionLogo(DivisionDefinition divisionDefinition, byte[] bytes)
 	{
-		string text = Application.persistentDataPath + "/DivisionLogoPath_" + divisionDefinition.seasonID + ".png";
-		System.IO.File.WriteAllBytes(text, bytes);
-		divisionDefinition.LoadCustomLogo(text);
+		string path = Application.persistentDataPath + "/DivisionLogoPath_" + divisionDefinition.seasonID + ".png";
+		System.IO.File.WriteAllBytes(path, bytes);
+		divisionDefinition.LoadCustomLogo(path);
 	}
 
 	public void ApplyDownloadedDivisionBall(DivisionDefinition divisionDefinition, byte[] bytes)
 	{
-		string text = Application.persistentDataPath + "/DivisionBallPath_" + divisionDefinition.seasonID + ".png";
-		System.IO.File.WriteAllBytes(text, bytes);
-		divisionDefinition.LoadCustomBall(text);
+		string path = Application.persistentDataPath + "/DivisionBallPath_" + divisionDefinition.seasonID + ".png";
+		System.IO.File.WriteAllBytes(path, bytes);
+		divisionDefinition.LoadCustomBall(path);
 	}
 
 	public void ApplyDownloadedDress(TeamDefinition teamDefinition, int dressIndex, byte[] bytes)
 	{
-		string text = Application.persistentDataPath + "/TeamLogoDress_" + teamDefinition.materialDresses[dressIndex].name + ".png";
-		System.IO.File.WriteAllBytes(text, bytes);
+		string path = Application.persistentDataPath + "/TeamLogoDress_" + teamDefinition.materialDresses[dressIndex].name + ".png";
+		System.IO.File.WriteAllBytes(path, bytes);
 		teamDefinition.LoadDressTexture(teamDefinition.materialDresses[dressIndex]);
 	}
 
@@ -658,15 +658,15 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 
 	public void DownloadFailed(string reason)
 	{
-		Dialog component = UnityEngine.Object.Instantiate<GameObject>(this.prefabDialog.gameObject).GetComponent<Dialog>();
-		component.labelHeader.text = "DOWNLOAD";
-		component.labelButtonLeft.text = "OK";
-		component.labelTitle.text = reason;
-		component.panelButtonRight.gameObject.SetActive(false);
-		component.onRightButton = null;
-		component.initialSelectedGameObject = component.panelButtonLeft;
-		component.onCloseIsLeft = true;
-		this.menuManager.PushMenu(component, null, null, null, delegate
+		Dialog dialog = UnityEngine.Object.Instantiate<GameObject>(this.prefabDialog.gameObject).GetComponent<Dialog>();
+		dialog.labelHeader.text = "DOWNLOAD";
+		dialog.labelButtonLeft.text = "OK";
+		dialog.labelTitle.text = reason;
+		dialog.panelButtonRight.gameObject.SetActive(false);
+		dialog.onRightButton = null;
+		dialog.initialSelectedGameObject = dialog.panelButtonLeft;
+		dialog.onCloseIsLeft = true;
+		this.menuManager.PushMenu(dialog, null, null, null, delegate
 		{
 			GameEngineSingleton<GameEngineInput>.Instance.selectedGameObject = this.panelDownload.buttonAction.gameObject;
 		});
@@ -721,30 +721,30 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		if (this.downloadQueue != null && this.downloadQueue.Count > 0)
 		{
 			this.currentDownloadItem = this.downloadQueue[0];
-			string text = string.Concat(new object[]
+			string progressText = string.Concat(new object[]
 			{
 				"Downloading ",
 				this.downloadedItems,
 				"/",
 				this.downloadQueue.Count + this.downloadedItems
 			});
-			text = text + "\n" + this.currentDownloadItem.URL;
+			progressText = progressText + "\n" + this.currentDownloadItem.URL;
 			if (this.currentDownloadItem.teamDefinition != null)
 			{
-				text = text + " for team " + this.currentDownloadItem.teamDefinition.uniqueID;
+				progressText = progressText + " for team " + this.currentDownloadItem.teamDefinition.uniqueID;
 			}
-			this.panelDownload.SetText(text);
+			this.panelDownload.SetText(progressText);
 			GameEngineSingleton<GameEngineDownload>.Instance.DownloadImage(this.currentDownloadItem.URL, this.OnDownloadConfigurationImageDone, true);
 		}
 		else if (this.updatedTeams != null && this.updatedTeams.Count > 0)
 		{
 			int batchSize = Math.Min(10, this.updatedTeams.Count);
-			List<TeamDefinition> range = this.updatedTeams.GetRange(0, batchSize);
+			List<TeamDefinition> batch = this.updatedTeams.GetRange(0, batchSize);
 			this.updatedTeams.RemoveRange(0, batchSize);
-			if (range != null && range.Count > 0)
+			if (batch != null && batch.Count > 0)
 			{
-				this.panelDownload.SetText("Saving configuration, " + (range.Count + this.updatedTeams.Count) + " left");
-				GameEngineSingleton<TeamManager>.Instance.SaveTeams(range, this.ProcessDownloadQueue);
+				this.panelDownload.SetText("Saving configuration, " + (batch.Count + this.updatedTeams.Count) + " left");
+				GameEngineSingleton<TeamManager>.Instance.SaveTeams(batch, this.ProcessDownloadQueue);
 			}
 		}
 		else
@@ -763,8 +763,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 	{
 		if (!string.IsNullOrEmpty(text))
 		{
-			PanelDownload.DownloadType type = this.panelDownload.type;
-			if (type == PanelDownload.DownloadType.DivisionConfiguration)
+			if (this.panelDownload.type == PanelDownload.DownloadType.DivisionConfiguration)
 			{
 				this.downloadKit = null;
 				try
@@ -790,39 +789,39 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				}
 				foreach (KeyValuePair<string, DivisionKitTeam> entry in this.downloadKit.Teams)
 				{
-					string key = entry.Key;
-					DivisionKitTeam value = entry.Value;
-					if (!string.IsNullOrEmpty(key))
+					string teamID = entry.Key;
+					DivisionKitTeam kitTeam = entry.Value;
+					if (!string.IsNullOrEmpty(teamID))
 					{
-						TeamDefinition teamByUniqueId = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId(key);
-						if (teamByUniqueId != null)
+						TeamDefinition team = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId(teamID);
+						if (team != null)
 						{
-							if (!string.IsNullOrEmpty(value.TeamLogoURL))
+							if (!string.IsNullOrEmpty(kitTeam.TeamLogoURL))
 							{
-								this.downloadQueue.Add(new DivisionKitDownloadItem(PanelDownload.DownloadType.Logo, value.TeamLogoURL, teamByUniqueId));
+								this.downloadQueue.Add(new DivisionKitDownloadItem(PanelDownload.DownloadType.Logo, kitTeam.TeamLogoURL, team));
 							}
-							if (!string.IsNullOrEmpty(value.TeamHomeKitURL))
+							if (!string.IsNullOrEmpty(kitTeam.TeamHomeKitURL))
 							{
-								this.downloadQueue.Add(new DivisionKitDownloadItem(PanelDownload.DownloadType.Home, value.TeamHomeKitURL, teamByUniqueId));
+								this.downloadQueue.Add(new DivisionKitDownloadItem(PanelDownload.DownloadType.Home, kitTeam.TeamHomeKitURL, team));
 							}
-							if (!string.IsNullOrEmpty(value.TeamAwayKitURL))
+							if (!string.IsNullOrEmpty(kitTeam.TeamAwayKitURL))
 							{
-								this.downloadQueue.Add(new DivisionKitDownloadItem(PanelDownload.DownloadType.Away, value.TeamAwayKitURL, teamByUniqueId));
+								this.downloadQueue.Add(new DivisionKitDownloadItem(PanelDownload.DownloadType.Away, kitTeam.TeamAwayKitURL, team));
 							}
 							bool teamChanged = false;
-							if (!string.IsNullOrEmpty(value.TeamName))
+							if (!string.IsNullOrEmpty(kitTeam.TeamName))
 							{
-								teamByUniqueId.nameTeam = value.TeamName;
+								team.nameTeam = kitTeam.TeamName;
 								teamChanged = true;
 							}
-							if (!string.IsNullOrEmpty(value.TeamShortName))
+							if (!string.IsNullOrEmpty(kitTeam.TeamShortName))
 							{
-								teamByUniqueId.nameShort = value.TeamShortName;
+								team.nameShort = kitTeam.TeamShortName;
 								teamChanged = true;
 							}
 							if (teamChanged)
 							{
-								this.updatedTeams.Add(teamByUniqueId);
+								this.updatedTeams.Add(team);
 							}
 						}
 					}
@@ -975,8 +974,8 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		Transform selectedTransform = this.panelChangePlayers.shopPanel.snapScrollView.selectedTransform;
 		if (selectedTransform != null)
 		{
-			ShopItemCharacter component = selectedTransform.GetComponent<ShopItemCharacter>();
-			iTween.ScaleTo(component.labelOwnCount.gameObject, iTween.Hash(new object[]
+			ShopItemCharacter shopItemCharacter = selectedTransform.GetComponent<ShopItemCharacter>();
+			iTween.ScaleTo(shopItemCharacter.labelOwnCount.gameObject, iTween.Hash(new object[]
 			{
 				"x",
 				2f,
@@ -989,7 +988,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				"delay",
 				0
 			}));
-			iTween.ScaleTo(component.labelOwnCount.gameObject, iTween.Hash(new object[]
+			iTween.ScaleTo(shopItemCharacter.labelOwnCount.gameObject, iTween.Hash(new object[]
 			{
 				"x",
 				1f,
@@ -1002,7 +1001,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				"delay",
 				0.25f
 			}));
-			iTween.ScaleTo(component.labelOwnCount.gameObject, iTween.Hash(new object[]
+			iTween.ScaleTo(shopItemCharacter.labelOwnCount.gameObject, iTween.Hash(new object[]
 			{
 				"x",
 				2f,
@@ -1015,7 +1014,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				"delay",
 				0.5f
 			}));
-			iTween.ScaleTo(component.labelOwnCount.gameObject, iTween.Hash(new object[]
+			iTween.ScaleTo(shopItemCharacter.labelOwnCount.gameObject, iTween.Hash(new object[]
 			{
 				"x",
 				1f,
@@ -1028,7 +1027,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				"delay",
 				0.75f
 			}));
-			iTween.ScaleTo(component.labelOwnCount.gameObject, iTween.Hash(new object[]
+			iTween.ScaleTo(shopItemCharacter.labelOwnCount.gameObject, iTween.Hash(new object[]
 			{
 				"x",
 				2f,
@@ -1041,7 +1040,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				"delay",
 				1f
 			}));
-			iTween.ScaleTo(component.labelOwnCount.gameObject, iTween.Hash(new object[]
+			iTween.ScaleTo(shopItemCharacter.labelOwnCount.gameObject, iTween.Hash(new object[]
 			{
 				"x",
 				1f,
@@ -1054,7 +1053,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				"delay",
 				1.25f
 			}));
-			iTween.ScaleTo(component.labelOwnCount.gameObject, iTween.Hash(new object[]
+			iTween.ScaleTo(shopItemCharacter.labelOwnCount.gameObject, iTween.Hash(new object[]
 			{
 				"x",
 				2f,
@@ -1067,7 +1066,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				"delay",
 				1.5f
 			}));
-			iTween.ScaleTo(component.labelOwnCount.gameObject, iTween.Hash(new object[]
+			iTween.ScaleTo(shopItemCharacter.labelOwnCount.gameObject, iTween.Hash(new object[]
 			{
 				"x",
 				1f,
@@ -1080,8 +1079,8 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				"delay",
 				1.75f
 			}));
-			component.particleOwn.gameObject.SetActive(false);
-			component.particleOwn.gameObject.SetActive(true);
+			shopItemCharacter.particleOwn.gameObject.SetActive(false);
+			shopItemCharacter.particleOwn.gameObject.SetActive(true);
 		}
 	}
 
@@ -1116,13 +1115,13 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 			return;
 		}
 		GameEngineSingleton<GameEngineAudio>.Instance.Click(false);
-		ShopItemCharacter component = this.panelChangePlayers.shopPanel.snapScrollView.selectedTransform.GetComponent<ShopItemCharacter>();
+		ShopItemCharacter shopItemCharacter = this.panelChangePlayers.shopPanel.snapScrollView.selectedTransform.GetComponent<ShopItemCharacter>();
 		PlayerDefinition playerDefinition = this.selectedTeam.teamDefinition.players[selectedPlayer];
 		if (playerDefinition.IsPurchased())
 		{
 			playerDefinition.Revoke();
 		}
-		playerDefinition.Assign(component.storeItem.itemDefinition.instances[0].instanceId);
+		playerDefinition.Assign(shopItemCharacter.storeItem.itemDefinition.instances[0].instanceId);
 		for (int i = 0; i < 11; i++)
 		{
 			this.playerNodes[i].SetPlayer(this.selectedTeam.teamDefinition.players[i]);
@@ -1132,7 +1131,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 				this.playerNodes[i].Deployed();
 			}
 		}
-		component.UpdateContent();
+		shopItemCharacter.UpdateContent();
 		this.panelChangePlayers.UpdateAllCharacters(playerDefinition);
 		this.UpdateChangePlayerSelectedCharacterStat(this.panelChangePlayers.shopPanel.snapScrollView.selectedTransform);
 		GameEngineSingleton<TeamManager>.Instance.SaveTeam(this.selectedTeam.teamDefinition);
@@ -1218,9 +1217,9 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		if (snapScrollView == this.panelEditTeams.panelLeagueSelect.scrollView)
 		{
 			int teamLeagueIndex = 0;
-			foreach (Transform transform in this.panelEditTeams.panelLeagueSelect.scrollView.content)
+			foreach (Transform node in this.panelEditTeams.panelLeagueSelect.scrollView.content)
 			{
-				if (transform.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == this.selectedLeagueEditTeam.divisionDefinition)
+				if (node.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == this.selectedLeagueEditTeam.divisionDefinition)
 				{
 					return teamLeagueIndex;
 				}
@@ -1230,9 +1229,9 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		if (snapScrollView == this.panelEditLeagues.panelLeagueSelect.scrollView)
 		{
 			int leagueIndex = 0;
-			foreach (Transform transform2 in this.panelEditLeagues.panelLeagueSelect.scrollView.content)
+			foreach (Transform node in this.panelEditLeagues.panelLeagueSelect.scrollView.content)
 			{
-				if (transform2.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == this.selectedLeagueEditLeague.divisionDefinition)
+				if (node.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == this.selectedLeagueEditLeague.divisionDefinition)
 				{
 					return leagueIndex;
 				}
@@ -1244,14 +1243,12 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 
 	public void OnChangePlayerNodeClicked()
 	{
-		ShopItemCharacter shopItemCharacter = null;
 		Transform selectedTransform = this.panelChangePlayers.shopPanel.snapScrollView.selectedTransform;
 		if (selectedTransform == null)
 		{
 			return;
 		}
-		shopItemCharacter = selectedTransform.GetComponent<ShopItemCharacter>();
-		shopItemCharacter.OnPurchaseClicked();
+		selectedTransform.GetComponent<ShopItemCharacter>().OnPurchaseClicked();
 	}
 
 	public void SelectDivisionAndTeam(DivisionDefinition divisionDefinition, TeamDefinition teamDefinition)
