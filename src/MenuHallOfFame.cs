@@ -108,10 +108,10 @@ public class MenuHallOfFame : Menu, IGameEngineSnapScrollViewSelection
 
     void SelectTrophyOverview(TrophyOverviewNode node)
     {
-        foreach (Transform node2 in nodeTrophyOverviewPanel)
+        foreach (Transform child in nodeTrophyOverviewPanel)
         {
-            TrophyOverviewNode nodeOverview2 = node2.GetComponent<TrophyOverviewNode>();
-            nodeOverview2.isSelected = false;
+            TrophyOverviewNode nodeOverview = child.GetComponent<TrophyOverviewNode>();
+            nodeOverview.isSelected = false;
         }
 
         if (node != null)
