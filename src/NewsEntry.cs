@@ -67,12 +67,12 @@ public class NewsEntry : MonoBehaviour
         image.color = new Color32(0, 0, 0, 0);
 
 
-        foreach (var  images1 in popup.images)
+        foreach (var  popupImage in popup.images)
         {
 
-            if (images1.name == notification.Image)
+            if (popupImage.name == notification.Image)
             {
-                image.sprite = images1.sprite;
+                image.sprite = popupImage.sprite;
                 image.color = new Color32(255, 255, 255, 255);
                 break;
             }
