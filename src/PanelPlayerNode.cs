@@ -71,8 +71,7 @@ public class PanelPlayerNode : MonoBehaviour
     public void ShowRandomUserPic()
     {
         var user = Random.Range(0, searchPics.Length);
-        var image = searchPics[user];
-        imagePlayer.sprite = image;
+        imagePlayer.sprite = searchPics[user];
         timeBeforeNextSearchPic = 0.075f;
     }
 
