@@ -321,9 +321,7 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
             if (firstRank)
             {
                 string winner = string.Empty;
-                int result = GameEngineSingleton<SeasonManager>.Instance.GetSeasonResult(autoselectDef, ref winner);
-
-                return result == 1;
+                return GameEngineSingleton<SeasonManager>.Instance.GetSeasonResult(autoselectDef, ref winner) == 1;
             }
             else
             {
@@ -1000,17 +998,17 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
 
         if(!this.specialCharacterDefinitions.ContainsKey(type))
         {
-            List<CharacterDefinition> temp = new List<CharacterDefinition>();
+            List<CharacterDefinition> specialCharacters = new List<CharacterDefinition>();
 
             foreach(CharacterDefinition character in this.characterDefinitions)
             {
                 if (character.itemType == GameEngineItemDefinition.ItemType.Purchasable && character.itemCategory == type)
                 {
-                    temp.Add(character);
+                    specialCharacters.Add(character);
                 }
             }
 
-            this.specialCharacterDefinitions[type] = temp;
+            this.specialCharacterDefinitions[type] = specialCharacters;
         }
 
         return this.specialCharacterDefinitions[type];
