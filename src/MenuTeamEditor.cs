@@ -721,13 +721,7 @@ public class MenuTeamEditor : Menu, GameEngineShopItemInterface, IGameEngineSnap
 		if (this.downloadQueue != null && this.downloadQueue.Count > 0)
 		{
 			this.currentDownloadItem = this.downloadQueue[0];
-			string progressText = string.Concat(new object[]
-			{
-				"Downloading ",
-				this.downloadedItems,
-				"/",
-				this.downloadQueue.Count + this.downloadedItems
-			});
+			string progressText = "Downloading " + this.downloadedItems + "/" + (this.downloadQueue.Count + this.downloadedItems);
 			progressText = progressText + "\n" + this.currentDownloadItem.URL;
 			if (this.currentDownloadItem.teamDefinition != null)
 			{
