@@ -97,31 +97,31 @@ public class TrophyDefinition : ItemDefinition {
     }
 
     public override CatalogItem GetCatalogItem(string catalogVersion) {
-        CatalogItem c = base.GetCatalogItem(catalogVersion);
-        c.IsStackable = true;
-        return c;
+        CatalogItem catalogItem = base.GetCatalogItem(catalogVersion);
+        catalogItem.IsStackable = true;
+        return catalogItem;
     }
 
 
 
     public string GetHeader() {
-        string str = this.itemName.ToUpper();
+        string header = this.itemName.ToUpper();
         if (this.team != null)
         {
             if (this.type == TrophyUnlock.WinDivision && this.division != null)
             {
-                str = (this.division.seasonName + " " + this.team.nameShort).ToUpper();
+                header = (this.division.seasonName + " " + this.team.nameShort).ToUpper();
             }
             else if (!string.IsNullOrEmpty(this.team.nameShortEdited_) && !string.IsNullOrEmpty(this.team.nameShort_))
             {
                 string toSearch = " " + this.team.nameShort_;
-                if (str.EndsWith(toSearch))
+                if (header.EndsWith(toSearch))
                 {
                     string replaceWith = " " + this.team.nameShortEdited_;
-                    str = str.Replace(toSearch, replaceWith);
+                    header = header.Replace(toSearch, replaceWith);
                 }
             }
         }
-        return str;
+        return header;
     }
 }
