@@ -585,6 +585,11 @@ public partial class Game : MonoBehaviour
                             this.fallrueck = (this.RandomValue() < 0.5f);
                         }
                     }
+                    else if (System.Array.FindIndex(this.stick, (this.corner == 10) ? 5 : 16, 6, s => s.active && s != this.stick[this.hasBall]) == -1)
+                    {
+                        // With no one else active in slots 5..10 (corner 10) or 16..21, no one receives.
+                        receiver = -1;
+                    }
                     else
                     {
                         while (receiver == this.hasBall || !this.stick[receiver].active)

@@ -269,6 +269,30 @@ public class MatchTests : SceneTest
         Assert.True(Vector3.Distance(game.ball.transform.position, game.stick[taker].pos3d) > 3f, "the ball went along the stick");
     }
 
+    // Every roll 0.9: a 75% chance fails and a draw from RandomRange(0, 5.99) is always its last slot.
+    class FailingRolls : System.Random { public override double NextDouble() => 0.9; }
+
+    [Fact]
+    public void AComputerCornerWithTheHeaderRollFailedAndNoTeamMateInItsSlotsIsKickedAndTheMatchGoesOn()
+    {
+        var game = MatchScene(debug: true);
+        RunUntil(() => game.intro == 0 && game.start != 0 && game.kickoff == 0 && game.out_ == 0 && game.hasBall >= 0, 60);
+        GUILayout.press = "Remove 8"; // 16..21 inactive
+        FrameLoop.Step();
+        game.hadBall = 5;
+        GUILayout.press = "Corner"; // ARG's stick 5 plays it over his own goal line
+        FrameLoop.Step();
+        Assert.True(RunUntil(() => game.corner == 11 && game.hasBall >= 0, 15));
+        typeof(UnityEngine.Random).GetField("random", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new FailingRolls());
+        // Frames that never end fail here instead of holding the test run.
+        var kick = System.Threading.Tasks.Task.Run(() => RunUntil(() => game.corner == 0, 15));
+        Assert.True(kick.Wait(System.TimeSpan.FromSeconds(20)) && kick.Result, "the corner was kicked");
+        UnityEngine.Random.InitState(1);
+        Assert.Equal(-1, game.getBall); // to no one
+        float time = game.time;
+        Assert.True(RunUntil(() => game.hasBall >= 0 && game.time > time, 15)); // taken by someone, the clock running
+    }
+
     [Fact]
     public void APassRollsToItsTargetALoftedOneLandsThereAndOneAgainstAPostIsTurnedBackIntoPlay()
     {
